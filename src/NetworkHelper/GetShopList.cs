@@ -1,0 +1,54 @@
+namespace NetworkHelper
+{
+    /// <summary>
+    /// ショップ情報を取得する
+    /// </summary>
+    public class GetShopList
+    {
+        public class Product
+        {
+            #region fields
+            public string      ProductId;
+            public uint        Qunantity;
+            public uint        Discount;
+            #endregion fields
+		}
+
+        private struct Args
+        {
+            public ulong        user_id;
+            public string       api_key;
+            public int          platform;
+            public string       version;
+
+            public Args(ulong user_id, string api_key)
+            {
+                this.user_id = user_id;
+                this.api_key = api_key;
+                platform = 2;
+                version = PackageUtility.version;
+            }
+        }
+		
+        #region members
+        public readonly string                          Method;
+        public readonly ushort                          Status;
+        public string                                   ExpireDateTime;
+        public Product[]                                ShopList;
+        #endregion members
+		
+        #region methods
+        /// <summary>
+        /// Connect
+        /// </summary>
+        public static GameServer.Connection Connect(ulong user_id, string api_key)
+		{
+            return Utility.Connect(
+                "POST",
+                "get_shop_list",
+                new Args(user_id, api_key),
+                "http://app.game-server.example/bowling/", timeout: 30);
+        }
+        #endregion methods
+    }
+}

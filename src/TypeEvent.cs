@@ -1,0 +1,9 @@
+/// <summary>
+/// Undefined is 0, the value an unset field holds.
+/// </summary>
+public enum TypeEvent
+{
+	Undefined,
+	NoActionPointForSpecialStage,
+	CatSale
+}

@@ -1,0 +1,44 @@
+using UnityEngine;
+
+[AddComponentMenu("NGUI/UI/Viewport Camera")]
+[RequireComponent(typeof(Camera))]
+[ExecuteInEditMode]
+public class UIViewport : MonoBehaviour
+{
+    public Camera sourceCamera;
+    public Transform topLeft;
+    public Transform bottomRight;
+    public float fullSize = 1f;
+
+    Camera mCam;
+
+    void Start()
+    {
+        mCam = camera;
+        if (sourceCamera == null)
+            sourceCamera = Camera.main;
+    }
+
+    void LateUpdate()
+    {
+        if (topLeft == null || bottomRight == null)
+            return;
+
+        Vector3 tl = sourceCamera.WorldToScreenPoint(topLeft.position);
+        Vector3 br = sourceCamera.WorldToScreenPoint(bottomRight.position);
+
+        // Screen y grows upward, so the bottom marker sets y. Markers at (100,500) and (300,200)
+        // on a 1000x1000 screen give (0.1, 0.2, 0.2, 0.3).
+        Rect rect = new Rect(tl.x / Screen.width, br.y / Screen.height,
+            (br.x - tl.x) / Screen.width, (tl.y - br.y) / Screen.height);
+
+        // fullSize is the orthographic size at full screen height.
+        float size = fullSize * rect.height;
+
+        if (rect != mCam.rect)
+            mCam.rect = rect;
+
+        if (mCam.orthographicSize != size)
+            mCam.orthographicSize = size;
+    }
+}
