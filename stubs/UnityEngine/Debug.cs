@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine's Debug: writes to the console.
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		public static void Log (object message)
+		{
+			System.Console.WriteLine (message);
+		}
+	}
+}
