@@ -1,11 +1,26 @@
-// Stand-in for UnityEngine's Debug: writes to the console.
+// Stand-in for UnityEngine.Debug: writes to the console and to Engine.Logs.
+using System;
+
 namespace UnityEngine
 {
 	public static class Debug
 	{
-		public static void Log (object message)
+		static void Write (string line)
 		{
-			System.Console.WriteLine (message);
+			Engine.Logs.Add (line);
+			Console.WriteLine (line);
 		}
+
+		public static void Log (object message) { Write (message == null ? "Null" : message.ToString ()); }
+		public static void LogWarning (object message) { Write ("Warning: " + message); }
+		public static void LogError (object message) { Write ("Error: " + message); }
+		public static void LogException (Exception exception) { Write ("Exception: " + exception); }
+	}
+
+	public static class GUI
+	{
+		/// Nothing is drawn: a button is never pressed.
+		public static bool Button (Rect position, string text) { return false; }
+		public static void Label (Rect position, string text) { }
 	}
 }
