@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GameServer;
+using static GameServer;
 
 public class FriendRecordObject : MonoBehaviour {
 

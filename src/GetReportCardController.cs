@@ -104,7 +104,7 @@ public class GetReportCardController : MonoBehaviour {
 						// match, so entries must come in the same stage order as the master data.
 						// For example, reports for stages 1 and 3 against master stages 1, 2, 3
 						// fill stage 1, leave stage 2 at defaults, then fill stage 3.
-						if( response.ReportCard[responseCount].StageId == MasterData.stages.details[i].level ) {
+						if( (int)response.ReportCard[responseCount].StageId == MasterData.stages.details[i].level ) {
 							sList[i].Score = (int)response.ReportCard[responseCount].Score;
 							sList[i].Achievement = response.ReportCard[responseCount].Achievement;
 							sList[i].Unlock = false;

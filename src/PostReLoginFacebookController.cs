@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-using GameServer;
+using static GameServer;
 
 
 /// <summary>

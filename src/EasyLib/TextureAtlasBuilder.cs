@@ -339,7 +339,7 @@ namespace EasyLib
     {
       // Texture2D starts with undefined contents, so every pixel is cleared first to keep unused
       // space transparent.
-      Texture2D atlas = new Texture2D(width, height, TextureFormat.ARGB32, false);
+      Texture2D atlas = new Texture2D(width, height, UnityEngine.TextureFormat.ARGB32, false);
       atlas.hideFlags = HideFlags.HideAndDontSave;
       for (int y = 0; y < atlas.height; ++y)
       {
@@ -382,7 +382,7 @@ namespace EasyLib
 
     Texture2D CreateTexture(Texture2D[] textures)
     {
-      Texture2D atlas = new Texture2D(width, height, TextureFormat.ARGB32, false);
+      Texture2D atlas = new Texture2D(width, height, UnityEngine.TextureFormat.ARGB32, false);
       atlas.hideFlags = HideFlags.HideAndDontSave;
       for (int y = 0; y < atlas.height; ++y)
       {
