@@ -481,7 +481,7 @@ public class BallController : MonoBehaviour {
 				// When steering, the conveyor adds a plain force and the flag is cleared so the
 				// velocity-change push below is not applied as well.
 				if (isTransportByConveyor) {
-					if (conveyorDirection == LevelFieldConveyor.Direction.Right) {
+					if (conveyorDirection == LevelFieldConveyor.Direction.LeftToRight) {
 						force += Vector3.right * 2.5f;
 					}
 					else {
@@ -498,7 +498,7 @@ public class BallController : MonoBehaviour {
 		// Without steering the conveyor nudges sideways velocity toward 2.5 units per second and
 		// stops adding once that is reached.
 		if (isTransportByConveyor) {
-			if (conveyorDirection == LevelFieldConveyor.Direction.Right) {
+			if (conveyorDirection == LevelFieldConveyor.Direction.LeftToRight) {
 				if (rigidbody.velocity.x < 2.5f) {
 					rigidbody.AddForce(Vector3.right * 2.5f * Time.fixedDeltaTime, ForceMode.VelocityChange);
 				}

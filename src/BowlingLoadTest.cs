@@ -147,7 +147,7 @@ public class BowlingLoadTest : MonoBehaviour
 				UserData.Instance.gem = (int)responsePutStageStart.GoldTuna;
 				UserData.Instance.money = (int)responsePutStageStart.CatCoin;
 				// Any nonzero flag counts as cleared. Otherwise the extra mission is locked.
-				ExtraMission.State extraState = ( responsePutStageStart.ExtraMissionClear != 0 ) ? ExtraMission.State.Success : ExtraMission.State.Locked;
+				ExtraMission.State extraState = ( responsePutStageStart.ExtraMissionClear != 0 ) ? ExtraMission.State.Completed : ExtraMission.State.Locked;
 				BowlingManager.playId = responsePutStageStart.PlayId;
 				LevelDetailObject.Place ( this.stageId , levelData.levelData , levelData.scoreTable , new bool[]{ responsePutStageStart.Card1 != 0 , responsePutStageStart.Card2 != 0 } , (int)responsePutStageStart.CardId , 
 				                         extraState , responsePutStageStart.SpecialArea != 0 , false );

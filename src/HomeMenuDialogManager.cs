@@ -773,6 +773,11 @@ public class HomeMenuDialogManager : SingletonMonoBehaviour<HomeMenuDialogManage
         ShowMenuCommonDialog(detail);
     }
 
+    public void Error()
+    {
+        Error(false);
+    }
+
     /// <summary>
     /// メンテナンス表示.
     /// </summary>

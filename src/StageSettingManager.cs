@@ -638,7 +638,7 @@ public class StageSettingManager : MonoBehaviour
 
         //表示準備
         bool isSpecialStage = HomeMenuManager.currentAreaType != GameData.AreaType.normal ? true : false;
-        ExtraMission.State extraState = UserData.Instance.stage[HomeMenuManager.selectStageLevel].extraCleard ? ExtraMission.State.Achieved : ExtraMission.State.NotAchieved;
+        ExtraMission.State extraState = UserData.Instance.stage[HomeMenuManager.selectStageLevel].extraCleard ? ExtraMission.State.Completed : ExtraMission.State.Unlocked;
         bool stageCatchPerfect = (LevelDataUtility.GetTotalPin(HomeMenuManager.selectStageLevel) == putStageStartController.stageStartResponse.getPin) ? true : false;
         // Perfect only when the stage's total pin count equals the getPin from the stage-start
         // response, so this reads the response that was stored before GetEvent ran.
