@@ -1,8 +1,9 @@
 /// <summary>
-/// Fixed at compile time; both values are copied into callers.
+/// Fixed at compile time; each value is copied into callers.
 /// </summary>
 public static class Platform
 {
 	public const int id = 2;
+	public const int Android = id;
 	public const string assetPath = "android";
 }

@@ -5,6 +5,12 @@ namespace NetworkHelper
     /// </summary>
     public class GetPurchaseInfo
     {
+        public enum StatusCode
+        {
+            Success = 0,
+            Maintenance = 9500,
+        }
+
         private struct Args
         {
             public ulong        user_id;

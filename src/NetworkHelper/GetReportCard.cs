@@ -17,6 +17,12 @@ namespace NetworkHelper
             #endregion fields
 		}
 
+        public enum StatusCode
+        {
+            Success = 0,
+            Maintenance = 9500,
+        }
+
         private struct Args
         {
             public ulong        user_id;

@@ -961,8 +961,33 @@ namespace NetworkHelper
         }
         #endregion
     }
+    public enum StatusCode
+    {
+        ReLoginCheck = 9800,
+        ServerMaintenance = 9900,
+        ParseError = 9999,
+    }
+
+    public enum ErrorCode
+    {
+        Normal = 0,
+        ClientUpdate = 500,
+        Maintenance = 900,
+        GodError = 9000,
+        UnityGuiError = 9999,
+    }
+
     public class Utility
     {
+        public enum ResultCode
+        {
+            TITLE_REQUIRED = 9500,
+            RELOGIN_REQUIRED = 9800,
+            SERVER_MAINTENANCE_ERROR = 9900,
+            CLIENT_ERROR = 9999,
+            GOLD_TUNA_NO_MONEY = 5102,
+        }
+
         public static string Base64Encoding(string source)
         {
             return System.Convert.ToBase64String(Encoding.UTF8.GetBytes(source));

@@ -5,6 +5,13 @@ namespace NetworkHelper
 	/// </summary>
 	public class PutBarricadeUnlock
 	{
+		public enum StatusCode
+		{
+			Success = 0,
+			NoGem = 5102,
+			Maintenance = 9500,
+		}
+
 		private struct Args
 		{
 			public ulong        user_id;

@@ -5,6 +5,16 @@ namespace NetworkHelper
     /// </summary>
 	public class PutCampaignCode
 	{
+		public enum StatusCode
+		{
+			Success = 0,
+			Id_error = 6001,
+			Id_limit = 6002,
+			Code_error = 6003,
+			Code_used = 6004,
+			Maintenance = 9500,
+		}
+
 		private struct Args
 		{
 			public ulong        user_id;
