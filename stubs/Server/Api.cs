@@ -26,8 +26,9 @@
 //   put_share: ShareDataList answers, for each share id, how many times it was shared today: the first share
 //   of the day (Shared 1) puts a 3 action point present in the post box, later ones (Shared > 1) give nothing.
 // - Campaign codes go through Campaigns (one campaign, code "WELCOME"); the reward arrives as a present.
-// Status codes picked here, where the game names none: UnknownUser, NoSuchPost, BadInviteCode, ReceiptRefused;
-// NoTuna, CampaignIdLimit..CampaignCodeUsed must match the values the game's code gives its symbolic codes.
+// Status codes: NoTuna (ResultCode.GOLD_TUNA_NO_MONEY, PutBarricadeUnlock.StatusCode.NoGem) and the Campaign*
+// codes (PutCampaignCode.StatusCode) are the values the game's code gives them. Picked here, where the game
+// checks none: UnknownUser (post_login/post_*facebook with no such user), NoSuchPost, BadInviteCode, ReceiptRefused.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,7 +40,7 @@ namespace ServerStandIn
 	public partial class GameServerHost
 	{
 		public const ushort Ok = 0, NoEnergy = 1804, CannotAfford = 5102, TitleRequired = 9500, ReloginRequired = 9800, Maintenance = 9900;
-		public const ushort NoTuna = 5101, CampaignIdLimit = 5201, CampaignIdError = 5202, CampaignCodeError = 5203, CampaignCodeUsed = 5204;
+		public const ushort NoTuna = 5102, CampaignIdError = 6001, CampaignIdLimit = 6002, CampaignCodeError = 6003, CampaignCodeUsed = 6004;
 		public const ushort UnknownUser = 1001, NoSuchPost = 1101, BadInviteCode = 1201, ReceiptRefused = 1301;
 		public const int RecoverySeconds = 1200;
 		public const ulong ActionPointMax = 6;
