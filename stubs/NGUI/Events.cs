@@ -1,0 +1,57 @@
+// Stand-ins for NGUI's UIEventListener and UIButton. NGUI delivers a tap as the OnClick message
+// (OnPress, OnDrag likewise) to the object under the finger; these pass it on to their delegates.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIEventListener : MonoBehaviour
+{
+	public delegate void VoidDelegate(GameObject go);
+	public delegate void BoolDelegate(GameObject go, bool state);
+	public delegate void VectorDelegate(GameObject go, Vector2 delta);
+
+	public VoidDelegate onClick;
+	public BoolDelegate onPress;
+	public VectorDelegate onDrag;
+
+	void OnClick()
+	{
+		if (onClick != null) onClick(gameObject);
+	}
+
+	void OnPress(bool isPressed)
+	{
+		if (onPress != null) onPress(gameObject, isPressed);
+	}
+
+	void OnDrag(Vector2 delta)
+	{
+		if (onDrag != null) onDrag(gameObject, delta);
+	}
+}
+
+public class UIButton : MonoBehaviour
+{
+	// The object whose UISprite shows the button's sprite; its own object if not set.
+	public GameObject tweenTarget;
+	public List<EventDelegate> onClick = new List<EventDelegate>();
+
+	[SerializeField] string mNormalSprite;
+
+	// The sprite shown when the button is not pressed; setting it shows it.
+	public string normalSprite
+	{
+		get { return mNormalSprite; }
+		set
+		{
+			mNormalSprite = value;
+			GameObject target = tweenTarget != null ? tweenTarget : gameObject;
+			UISprite sprite = target.GetComponent<UISprite>();
+			if (sprite != null) sprite.spriteName = value;
+		}
+	}
+
+	void OnClick()
+	{
+		if (enabled) EventDelegate.Execute(onClick);
+	}
+}
