@@ -13,7 +13,7 @@ public class UIEventListener : MonoBehaviour
 	public BoolDelegate onPress;
 	public VectorDelegate onDrag;
 
-	void OnClick()
+	public void OnClick()
 	{
 		if (onClick != null) onClick(gameObject);
 	}
@@ -50,7 +50,7 @@ public class UIButton : MonoBehaviour
 		}
 	}
 
-	void OnClick()
+	public void OnClick()
 	{
 		if (enabled) EventDelegate.Execute(onClick);
 	}
