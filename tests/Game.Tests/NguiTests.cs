@@ -55,9 +55,11 @@ public class NguiTests
 		Assert.False(slideIn.enabled);
 
 		control.PlayLeave();
+		Engine.Step(9);
+		Assert.Equal(1, finishes);
+		Assert.InRange(leaveSprite.alpha, 0.4f, 0.6f);
 		Assert.True(Engine.RunUntil(() => finishes == 2, 5f));
 		Assert.Equal(0f, leaveSprite.alpha);
-		Assert.True(Time.realtimeSinceStartup >= 0.8f);
 	}
 
 	[Fact]
