@@ -14,9 +14,6 @@ public abstract class UITweener : MonoBehaviour
 		PingPong,
 	}
 
-	// The tween whose onFinished callbacks are running.
-	public static UITweener current;
-
 	public Style style = Style.Once;
 	// True: advances by real (unscaled) time, so a paused game (timeScale 0) still tweens.
 	public bool ignoreTimeScale = true;
@@ -100,10 +97,7 @@ public abstract class UITweener : MonoBehaviour
 			OnUpdate(mFactor, true);
 			// Disabled before the callbacks, so a callback that plays this tween again keeps it on.
 			enabled = false;
-			UITweener before = current;
-			current = this;
 			EventDelegate.Execute(onFinished);
-			current = before;
 		}
 		else
 		{
