@@ -197,11 +197,11 @@ namespace UnityEngine
 				if (co.done || co.owner.destroyed) { co.done = true; continue; }
 				object w = co.waitingFor;
 				bool ready;
-				if (w is WaitForEndOfFrame) ready = kind == 1 && co.waitFrame <= Time.frameCount;
+				if (w is Coroutine) ready = ((Coroutine)w).done;
+				else if (w is WaitForEndOfFrame) ready = kind == 1 && co.waitFrame <= Time.frameCount;
 				else if (w is WaitForFixedUpdate) ready = kind == 2;
 				else if (kind != 0) ready = false;
 				else if (w is WaitForSeconds) ready = Time.time >= co.resumeAt;
-				else if (w is Coroutine) ready = ((Coroutine)w).done && co.waitFrame < Time.frameCount;
 				else if (w is WWW) ready = ((WWW)w).isDone;
 				else if (w is AsyncOperation) ready = ((AsyncOperation)w).isDone;
 				else ready = co.waitFrame < Time.frameCount;

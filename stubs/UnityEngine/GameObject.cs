@@ -72,6 +72,7 @@ namespace UnityEngine
 				if (r.m_Type0 != null && GetComponent (r.m_Type0) == null) AddComponent (r.m_Type0);
 			Component c = (Component)Activator.CreateInstance (type, true);
 			c.gameObjectValue = this;
+			Cloner.FillDefaults (c, type, 0);
 			components.Add (c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null) {

@@ -147,6 +147,31 @@ namespace UnityEngine
 			return go;
 		}
 
+		/// Gives null serialized fields the values Unity's serializer gives objects of a scene or prefab:
+		/// "" for strings, empty arrays and lists, new instances of [Serializable] classes and AnimationCurve.
+		internal static void FillDefaults (object target, Type type, int depth)
+		{
+			if (depth > 7) return;
+			for (Type ty = type; ty != null && ty != typeof (Object) && ty != typeof (object); ty = ty.BaseType) {
+				if (ty == typeof (Component) || ty == typeof (Behaviour) || ty == typeof (MonoBehaviour) || ty.Assembly == typeof (Object).Assembly) continue;
+				foreach (FieldInfo f in ty.GetFields (All)) {
+					if (!Serialized (f) || f.GetValue (target) != null) continue;
+					Type ft = f.FieldType;
+					if (ft == typeof (string)) f.SetValue (target, "");
+					else if (ft.IsArray && ft.GetArrayRank () == 1) f.SetValue (target, Array.CreateInstance (ft.GetElementType (), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition () == typeof (List<>)) f.SetValue (target, Activator.CreateInstance (ft));
+					else if (ft == typeof (AnimationCurve)) f.SetValue (target, new AnimationCurve ());
+					else if (ft.IsClass && !ft.IsAbstract && !typeof (Object).IsAssignableFrom (ft) && !typeof (Delegate).IsAssignableFrom (ft)
+						&& ft.IsDefined (typeof (SerializableAttribute), false) && !(ft.Namespace ?? "").StartsWith ("System")
+						&& ft.GetConstructor (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) {
+						object o = Activator.CreateInstance (ft, true);
+						FillDefaults (o, ft, depth + 1);
+						f.SetValue (target, o);
+					}
+				}
+			}
+		}
+
 		static bool Serialized (FieldInfo f)
 		{
 			if (f.IsStatic || f.IsInitOnly || f.IsDefined (typeof (NonSerializedAttribute), false)) return false;
