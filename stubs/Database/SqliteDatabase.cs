@@ -1,7 +1,7 @@
 // Stand-in for the SQLite wrapper's SqliteDatabase (src holds the rest of that wrapper: DataTable,
 // DataRow, SqliteException), on Microsoft.Data.Sqlite. The database is a file under
 // Application.persistentDataPath; the first time it is opened it is made from the template the app
-// ships for it (Database/StreamingAssets/<name>.sql), as the wrapper copies its database out of
+// ships for it (src/StreamingAssets/<name>.sql), as the wrapper copies its database out of
 // StreamingAssets. Results fill the project's DataTable; errors throw the project's SqliteException.
 using System;
 using System.IO;
