@@ -1,0 +1,355 @@
+// Jobs J43-J48 of the Bowling scene, driven through the game's own entries on a scene built as the
+// Bowling scene holds it (BowlingScene below), against the server stand-in.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The Bowling scene as the code finds it: the "/3DRoot/..." and "/UI Root/Camera" paths, the singletons
+/// with their inspector fields, the level builder's prefabs (named as the master data's level ids) and the
+/// level asset master. Inspector fields are filled with plain child objects of the field's type (Fill);
+/// only what the code looks for by name or structure is wired by hand.
+/// </summary>
+static class BowlingScene
+{
+	public const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+	public static void SetStatic(Type type, string field, object value)
+	{
+		type.GetField(field, Any).SetValue(null, value);
+	}
+
+	public static object Call(object target, string method, params object[] args)
+	{
+		return target.GetType().GetMethod(method, Any).Invoke(target, args);
+	}
+
+	/// <summary>Engine reset plus the game's plain-C# singletons and statics the Bowling jobs touch.</summary>
+	public static void Reset()
+	{
+		Engine.Reset();
+		SetStatic(typeof(UserData), "sharedInstance", null);
+		SetStatic(typeof(GameData), "sharedInstance", null);
+		SetStatic(typeof(RankingData), "sharedInstance", null);
+		SetStatic(typeof(UserCard), "instance", null);
+		BowlingManager.playId = null;
+		LoadLevelHelper.Clear();
+		Time.timeScale = 1f;
+	}
+
+	/// <summary>The master data, loaded as TitleManager loads it: each bundle from the server through WWW.</summary>
+	public static void LoadMaster()
+	{
+		foreach (FieldInfo f in typeof(MasterData).GetFields(BindingFlags.Public | BindingFlags.Static)) {
+			string bundle = f.Name == "specialarea" ? "BowlingSpecialArea" : f.FieldType.Name;
+			if (f.Name == "area") bundle = "BowlingArea";
+			WWW www = new WWW("http://app.game-server.example/bowling/asset/android/" + bundle + ".unity3d");
+			Assert.True(Engine.RunUntil(() => www.isDone, 10f), bundle);
+			f.SetValue(null, www.assetBundle.mainAsset);
+		}
+	}
+
+	/// <summary>A new player: post_entry, then the game's own login, user data and stage start controllers.</summary>
+	public static void Login(int stageId)
+	{
+		UserData.Instance.platformId = "pid-test";
+		UserData.Instance.uuId = "uuid-test";
+		GameServer.Connection entry = NetworkHelper.PostEntry.Connect(UserData.Instance.platformId, UserData.Instance.uuId);
+		Assert.True(Engine.RunUntil(() => entry.isDone, 10f));
+		GameObject go = new GameObject("Controllers");
+		bool done = false;
+		go.AddComponent<PostLoginController>().RequestPostLogin(UserData.Instance.platformId, UserData.Instance.uuId, () => done = true);
+		Assert.True(Engine.RunUntil(() => done, 10f), string.Join("\n", Engine.Logs));
+		done = false;
+		GetUserDataController userData = go.AddComponent<GetUserDataController>();
+		userData.Initialize(UserData.Instance.userId, UserData.Instance.apiKey, null, null);
+		userData.RequestGetUserData(() => done = true);
+		Assert.True(Engine.RunUntil(() => done, 10f), string.Join("\n", Engine.Logs));
+		done = false;
+		// The StageSetting scene's header bars, which the stage start refreshes.
+		foreach (Type t in new[] { typeof(HeaderGem), typeof(HeaderCoin) })
+			Fill(go.AddComponent(t), go.transform);
+		go.AddComponent<PutStageStartController>().RequestStageStart(stageId, () => done = true);
+		Assert.True(Engine.RunUntil(() => done, 10f), string.Join("\n", Engine.Logs));
+		UnityEngine.Object.Destroy(go);
+	}
+
+	static bool Serialized(FieldInfo f)
+	{
+		return !f.IsStatic && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))
+			&& !f.IsDefined(typeof(HideInInspector), true);
+	}
+
+	/// <summary>
+	/// Fills the empty inspector fields of a component (and of its [Serializable] parts) with child objects
+	/// holding a component of the field's type, themselves filled, down to a few levels.
+	/// </summary>
+	public static void Fill(object target, Transform parent, int depth = 3)
+	{
+		if (depth <= 0) return;
+		foreach (FieldInfo f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
+			if (!Serialized(f)) continue;
+			Type t = f.FieldType;
+			object value = f.GetValue(target);
+			if (t == typeof(GameObject) && value == null) {
+				f.SetValue(target, Child(parent, f.Name).gameObject);
+			} else if (t == typeof(Transform) && value == null) {
+				f.SetValue(target, Child(parent, f.Name));
+			} else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && (UnityEngine.Object)value == null
+				&& t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour)) {
+				Transform child = Child(parent, f.Name);
+				Component c = child.gameObject.AddComponent(t);
+				f.SetValue(target, c);
+				Fill(c, child, depth - 1);
+			} else if (value != null && !t.IsArray && t.IsClass && t.IsDefined(typeof(SerializableAttribute), false)
+				&& t.Namespace == null && !typeof(UnityEngine.Object).IsAssignableFrom(t)) {
+				Fill(value, parent, depth);
+			}
+		}
+	}
+
+	public static Transform Child(Transform parent, string name)
+	{
+		GameObject go = new GameObject(char.ToUpperInvariant(name[0]) + name.Substring(1));
+		if (parent != null) go.transform.parent = parent;
+		return go.transform;
+	}
+
+	/// <summary>An object at a path (its parents made when missing), inactive until Activate.</summary>
+	public static T Add<T>(string path, bool fill = true) where T : Component
+	{
+		Transform parent = null;
+		string[] names = path.Trim('/').Split('/');
+		for (int i = 0; i < names.Length - 1; i++) {
+			GameObject found = parent == null ? GameObject.Find("/" + names[i]) : (parent.Find(names[i]) ?? null)?.gameObject;
+			if (found == null) {
+				found = new GameObject(names[i]);
+				if (parent != null) found.transform.parent = parent;
+			}
+			parent = found.transform;
+		}
+		GameObject go = new GameObject(names[names.Length - 1]);
+		if (parent != null) go.transform.parent = parent;
+		go.SetActive(false);
+		T component = go.AddComponent<T>();
+		if (fill) Fill(component, go.transform);
+		return component;
+	}
+
+	/// <summary>A tween on a dialog's contents reporting its end to the dialog (as wired in the scene).</summary>
+	public static void TweenTo(GameObject contents, MonoBehaviour dialog)
+	{
+		TweenScale tween = contents.AddComponent<TweenScale>();
+		tween.duration = 0.2f;
+		tween.enabled = false;
+		tween.onFinished.Add(new EventDelegate(dialog, "OnFinishedTween"));
+	}
+
+	public static GameObject Prefab<T>(string name, string tag, Action<T> setup = null) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		go.tag = tag;
+		go.AddComponent<BoxCollider>();
+		go.AddComponent<Renderer>();
+		T c = go.AddComponent<T>();
+		Fill(c, go.transform, 1);
+		if (setup != null) setup(c);
+		return go;
+	}
+
+	static GameObject Field(string name, params LevelBrickSystem.Type[] systems)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		foreach (LevelBrickSystem.Type type in systems) {
+			GameObject s = new GameObject(type.ToString());
+			s.tag = "System";
+			s.AddComponent<BoxCollider>();
+			s.AddComponent<LevelBrickSystem>().type = type;
+			s.transform.parent = go.transform;
+		}
+		return go;
+	}
+
+	public static BowlingManager manager;
+
+	/// <summary>
+	/// Builds the scene. The LevelController comes last: its Awake reads the placed LevelDetailObject and
+	/// hands it to BowlingManager.SetDetail, as when the scene loads.
+	/// </summary>
+	public static void Build()
+	{
+		new GameObject("3DRoot");
+		Add<Transform>("/3DRoot/BallRoot").gameObject.SetActive(true);
+
+		// The ball prefab of every cat: BallServer picks it by typeCharacter.
+		List<BallController> balls = new List<BallController>();
+		foreach (TypeCharacter type in MasterData.character.index) {
+			GameObject ball = new GameObject("Ball" + type);
+			ball.SetActive(false);
+			ball.AddComponent<Rigidbody>();
+			BallController bc = ball.AddComponent<BallController>();
+			bc.typeCharacter = type;
+			Fill(bc, ball.transform, 1);
+			bc.arm.gameObject.AddComponent<CapsuleCollider>();
+			balls.Add(bc);
+		}
+		manager = Add<BowlingManager>("/BowlingManager");
+		manager.ballServer.balls = balls.ToArray();
+		BowlingConfig config = ScriptableObject.CreateInstance<BowlingConfig>();
+		config.stoppingPower = new float[] { 0.1f, 0.2f, 0.3f };
+		config.stoppingPowerCutback = 0.05f;
+		config.lowSpeed = 0.2f;
+		config.speed = new float[] { 0.6f, 0.7f, 0.8f, 0.9f, 1f };
+		config.maneuver = Enumerable.Range(0, 5).Select(i => new BowlingConfig.Maneuver { force = 10f, insensitivity = 0.5f }).ToArray();
+		config.endurance = new float[] { 0f, 0.1f, 0.2f, 0.3f, 0.4f };
+		config.armMagic = 1f;
+		manager.GetType().GetField("config_", Any).SetValue(manager, config);
+		manager.gameObject.SetActive(true);
+
+		Add<Camera>("/UI Root/Camera").gameObject.SetActive(true);
+		Add<UIPanel>("/UI Root/Camera/Panel").gameObject.SetActive(true);
+		Add<Camera>("/3DRoot/CameraRoot/Main Camera").gameObject.AddComponent<LevelCamera>();
+		GameObject.Find("/3DRoot/CameraRoot").transform.Find("Main Camera").gameObject.SetActive(true);
+
+		BowlingEffects effects = Add<BowlingEffects>("/3DRoot/VisualEffects");
+		effects.poolHit.prefab = Prefab<BowlingHitEffect>("Hit", "Untagged");
+		effects.poolBonusHit.prefab = effects.poolHit.prefab;
+		effects.gameObject.SetActive(true);
+
+		foreach (Type t in new[] { typeof(BowlingAudio), typeof(BowlingScorer), typeof(BowlingScreenVeil), typeof(BowlingShadowCaster),
+			typeof(BowlingScreenFade), typeof(BowlingSubtitle), typeof(BowlingUINotification), typeof(BowlingCharacterCutIn),
+			typeof(ConnectingIndicator), typeof(CommunicationErrorDialog), typeof(BowlingConfetti), typeof(ExtraMissionResult) }) {
+			GameObject go = new GameObject(t.Name);
+			go.SetActive(false);
+			Fill(go.AddComponent(t), go.transform);
+			go.SetActive(true);
+		}
+		BowlingScorer.Instance.label.gameObject.AddComponent<TweenScale>().enabled = false;
+		BowlingScorer.Instance.scoreGauge.stars = new[] { new GameObject().AddComponent<UISprite>(), new GameObject().AddComponent<UISprite>(), new GameObject().AddComponent<UISprite>() };
+		BowlingScorer.Instance.scoreGauge.effects = new[] { new GameObject().AddComponent<StarEffect>(), new GameObject().AddComponent<StarEffect>(), new GameObject().AddComponent<StarEffect>() };
+
+		BowlingUI ui = Add<BowlingUI>("/UI Root/Camera/Panel/BowlingUI");
+		ui.flick = Child(ui.transform, "flick").gameObject.AddComponent<EasyFlickNGUI>();
+		ui.flick.directionEnable = EasyFlick.Direction.North;
+		ui.gameObject.SetActive(true);
+
+		CharacterSelector selector = Add<CharacterSelector>("/UI Root/Camera/Panel/CharacterSelector");
+		Child(selector.sourceItem.transform, "button").gameObject.AddComponent<UIEventListener>();
+		selector.grid.gameObject.AddComponent<UICenterOnChild>();
+		selector.balloon.contents.AddComponent<TweenScale>().enabled = false;
+		CharacterSelectorDialog dialog = selector.dialog;
+		foreach (Transform button in new[] { dialog.confirm, dialog.cancel }) {
+			Transform b = Child(button, "button");
+			b.gameObject.AddComponent<UIEventListener>();
+			b.gameObject.AddComponent<UILabel>();
+		}
+		foreach (CharacterSelectorDialog.Type type in Enum.GetValues(typeof(CharacterSelectorDialog.Type)))
+			Child(dialog.inner, type.ToString()).gameObject.AddComponent<CharacterSelectorDialogInner>().type = type;
+		dialog.optionalCoin.parent = Child(dialog.transform, "optional");
+		dialog.optionalTuna.parent = dialog.optionalCoin.parent;
+		TweenTo(dialog.contents, dialog);
+		TweenTo(selector.subDialog.contents, selector.subDialog);
+		selector.gameObject.SetActive(true);
+
+		PauseDialog pause = Add<PauseDialog>("/UI Root/Camera/Panel/PauseDialog");
+		TweenTo(pause.confirmDialog.contents, pause.confirmDialog);
+		foreach (SpriteRadioGroup group in new[] { pause.radioSE, pause.radioBGM }) {
+			int first = group == pause.radioSE ? 0 : 2;
+			group.items = new[] { Radio(group.transform, first), Radio(group.transform, first + 1) };
+		}
+		pause.scoreGauge.stars = BowlingScorer.Instance.scoreGauge.stars.Select(s => new GameObject().AddComponent<UISprite>()).ToArray();
+		pause.gameObject.SetActive(true);
+
+		BowlingResult result = Add<BowlingResult>("/UI Root/Camera/Panel/BowlingResult");
+		result.bonus.pin = Enumerable.Range(0, 10).Select(i => Child(result.transform, "pin" + i).gameObject.AddComponent<UISprite>()).ToArray();
+		result.bonus.card.gameObject.AddComponent<BoxCollider>();
+		result.bonus.card.gameObject.AddComponent<UIEventListener>();
+		foreach (UISprite button in new[] { result.backToHome, result.retry, result.help })
+			button.gameObject.AddComponent<UIEventListener>();
+		result.gameObject.SetActive(true);
+
+		BowlingTransition transition = Add<BowlingTransition>("/UI Root/Camera/Panel/BowlingTransition");
+		Fill(Child(transition.panel.transform, "stamp").gameObject.AddComponent<TransitionFootStamp>(), transition.panel.transform, 2);
+		transition.gameObject.SetActive(true);
+
+		// The level builder: the blocks and bricks the stage's level data names, and the area's asset list.
+		LevelBuilderForGame builder = Add<LevelBuilderForGame>("/LevelBuilder", false);
+		builder.localFields = new[] {
+			Field("City_0_000_Start"), Field("City_0_001_Lane"),
+			Field("City_0_002_Goal", LevelBrickSystem.Type.Goal, LevelBrickSystem.Type.GoalFlag, LevelBrickSystem.Type.EndOfField) };
+		builder.localPrefab = new[] {
+			Prefab<LevelBrickPin>("Pin", "Pin"),
+			Prefab<LevelBrickPin>("PinBonus", "Pin", p => p.pinType = PinType.Bonus),
+			Prefab<LevelBrickCard>("Card", "Card", c => c.figure.AddComponent<Renderer>()),
+			Prefab<LevelBrickBox>("Box", "Box") };
+		builder.localGimmicks = new GameObject[0];
+		builder.localBackgrounds = new GameObject[0];
+		builder.assetMaster = new GameObject("LevelAssetMaster").AddComponent<LevelAssetMaster>();
+		LevelAssetMaster.Detail city = new LevelAssetMaster.Detail { typeArea = TypeArea.City, field = ScriptableObject.CreateInstance<AssetNameList>(), gimmick = ScriptableObject.CreateInstance<AssetNameList>() };
+		FieldInfo items = typeof(AssetNameList).GetField("items", Any);
+		items.SetValue(city.field, builder.localFields.Select(f => f.name).ToArray());
+		items.SetValue(city.gimmick, new string[0]);
+		builder.assetMaster.details = new[] { city };
+		builder.gameObject.SetActive(true);
+	}
+
+	static SpriteRadioItem Radio(Transform parent, int index)
+	{
+		Transform t = Child(parent, "radio" + index);
+		t.gameObject.AddComponent<UIEventListener>();
+		SpriteRadioItem item = t.gameObject.AddComponent<SpriteRadioItem>();
+		Fill(item, t, 1);
+		item.GetType().GetField("index", Any).SetValue(item, index);
+		return item;
+	}
+
+	/// <summary>Places the stage chosen in StageSetting (as PlayBowling does) and loads the level.</summary>
+	public static LevelController Load(int stageId, bool[] cardAppear = null)
+	{
+		BowlingStages.Detail stage = MasterData.stages.FindByLevel(stageId);
+		LevelDetailObject.Place(stageId, stage.levelData, stage.scoreTable, cardAppear ?? new[] { true, false }, 7,
+			ExtraMission.State.Unlocked, false, false);
+		GameObject go = GameObject.Find("/3DRoot");
+		GameObject level = new GameObject("LevelController");
+		level.transform.parent = go.transform;
+		return level.AddComponent<LevelController>();
+	}
+
+	public static void Click(UIEventListener listener)
+	{
+		listener.onClick(listener.gameObject);
+	}
+
+	public static void NoErrors()
+	{
+		Assert.True(Errors() == "", Errors());
+	}
+
+	public static string Errors()
+	{
+		return string.Join("\n", Engine.Logs.Where(l => l.Contains("Exception")));
+	}
+}
+
+public class JobsBowlingTests
+{
+	[Fact]
+	public void J43_PlayStage_HitsScoreAndTheSequenceReachesTheResult()
+	{
+		using ServerFixture server = new ServerFixture();
+		BowlingScene.Reset();
+		BowlingScene.LoadMaster();
+		BowlingScene.Login(1);
+		BowlingScene.Build();
+		BowlingScene.Load(1);
+		BowlingManager manager = BowlingScene.manager;
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Entry && CharacterSelector.Instance.contents.activeSelf, 5f), BowlingScene.Errors());
+		BowlingScene.NoErrors();
+	}
+}
