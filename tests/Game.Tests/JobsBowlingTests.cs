@@ -37,6 +37,7 @@ static class BowlingScene
 		SetStatic(typeof(RankingData), "sharedInstance", null);
 		SetStatic(typeof(UserCard), "instance", null);
 		BowlingManager.playId = null;
+		SetStatic(typeof(AdMobManager), "instance_", null);
 		LoadLevelHelper.Clear();
 		Time.timeScale = 1f;
 	}
@@ -105,6 +106,23 @@ static class BowlingScene
 				Component c = child.gameObject.AddComponent(t);
 				f.SetValue(target, c);
 				Fill(c, child, depth - 1);
+			} else if (t.IsArray && value != null && ((Array)value).Length == 0 && (t.GetElementType() == typeof(GameObject)
+				|| typeof(Component).IsAssignableFrom(t.GetElementType()) && !t.GetElementType().IsAbstract)) {
+				// Arrays the code indexes (a slot per throw, star, colour...): four entries.
+				Array a = Array.CreateInstance(t.GetElementType(), 4);
+				for (int i = 0; i < 4; i++) {
+					Transform child = Child(parent, f.Name + i);
+					if (t.GetElementType() == typeof(GameObject)) {
+						a.SetValue(child.gameObject, i);
+					} else if (t.GetElementType() == typeof(Transform)) {
+						a.SetValue(child, i);
+					} else {
+						Component c = child.gameObject.AddComponent(t.GetElementType());
+						Fill(c, child, depth - 1);
+						a.SetValue(c, i);
+					}
+				}
+				f.SetValue(target, a);
 			} else if (value != null && !t.IsArray && t.IsClass && t.IsDefined(typeof(SerializableAttribute), false)
 				&& t.Namespace == null && !typeof(UnityEngine.Object).IsAssignableFrom(t)) {
 				Fill(value, parent, depth);
@@ -112,9 +130,13 @@ static class BowlingScene
 		}
 	}
 
+	/// <summary>A child object; like most of the scene's UI parts it carries (stopped) tweens the code may look up.</summary>
 	public static Transform Child(Transform parent, string name)
 	{
 		GameObject go = new GameObject(char.ToUpperInvariant(name[0]) + name.Substring(1));
+		go.AddComponent<TweenScale>().enabled = false;
+		go.AddComponent<TweenPosition>().enabled = false;
+		go.AddComponent<TweenAlpha>().enabled = false;
 		if (parent != null) go.transform.parent = parent;
 		return go.transform;
 	}
@@ -141,18 +163,20 @@ static class BowlingScene
 	}
 
 	/// <summary>A tween on a dialog's contents reporting its end to the dialog (as wired in the scene).</summary>
-	public static void TweenTo(GameObject contents, MonoBehaviour dialog)
+	public static void TweenTo(GameObject contents, MonoBehaviour dialog, string method = "OnFinishedTween")
 	{
-		TweenScale tween = contents.AddComponent<TweenScale>();
+		TweenScale tween = contents.GetComponent<TweenScale>();
 		tween.duration = 0.2f;
-		tween.enabled = false;
-		tween.onFinished.Add(new EventDelegate(dialog, "OnFinishedTween"));
+		tween.onFinished.Add(new EventDelegate(dialog, method));
 	}
 
+	static Transform prefabs;
+
+	/// <summary>A prefab: kept under an inactive root, so it doesn't run but its copies do.</summary>
 	public static GameObject Prefab<T>(string name, string tag, Action<T> setup = null) where T : Component
 	{
 		GameObject go = new GameObject(name);
-		go.SetActive(false);
+		go.transform.parent = prefabs;
 		go.tag = tag;
 		go.AddComponent<BoxCollider>();
 		go.AddComponent<Renderer>();
@@ -162,17 +186,10 @@ static class BowlingScene
 		return go;
 	}
 
-	static GameObject Field(string name, params LevelBrickSystem.Type[] systems)
+	static GameObject Field(string name)
 	{
 		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		foreach (LevelBrickSystem.Type type in systems) {
-			GameObject s = new GameObject(type.ToString());
-			s.tag = "System";
-			s.AddComponent<BoxCollider>();
-			s.AddComponent<LevelBrickSystem>().type = type;
-			s.transform.parent = go.transform;
-		}
+		go.transform.parent = prefabs;
 		return go;
 	}
 
@@ -184,6 +201,8 @@ static class BowlingScene
 	/// </summary>
 	public static void Build()
 	{
+		prefabs = new GameObject("Prefabs").transform;
+		prefabs.gameObject.SetActive(false);
 		new GameObject("3DRoot");
 		Add<Transform>("/3DRoot/BallRoot").gameObject.SetActive(true);
 
@@ -191,7 +210,7 @@ static class BowlingScene
 		List<BallController> balls = new List<BallController>();
 		foreach (TypeCharacter type in MasterData.character.index) {
 			GameObject ball = new GameObject("Ball" + type);
-			ball.SetActive(false);
+			ball.transform.parent = prefabs;
 			ball.AddComponent<Rigidbody>();
 			BallController bc = ball.AddComponent<BallController>();
 			bc.typeCharacter = type;
@@ -200,6 +219,8 @@ static class BowlingScene
 			balls.Add(bc);
 		}
 		manager = Add<BowlingManager>("/BowlingManager");
+		foreach (BallController filled in manager.ballServer.balls)
+			filled.transform.parent = prefabs;
 		manager.ballServer.balls = balls.ToArray();
 		BowlingConfig config = ScriptableObject.CreateInstance<BowlingConfig>();
 		config.stoppingPower = new float[] { 0.1f, 0.2f, 0.3f };
@@ -227,13 +248,25 @@ static class BowlingScene
 			typeof(ConnectingIndicator), typeof(CommunicationErrorDialog), typeof(BowlingConfetti), typeof(ExtraMissionResult) }) {
 			GameObject go = new GameObject(t.Name);
 			go.SetActive(false);
-			Fill(go.AddComponent(t), go.transform);
+			Component single = go.AddComponent(t);
+			Fill(single, go.transform);
+			if (t == typeof(BowlingSubtitle))
+				foreach (Type telop in new[] { typeof(GameTelopControl), typeof(GameTelop_ThrowEndControl), typeof(GameTelop_ThrowStartControl),
+					typeof(GameTelop_StrikeController), typeof(GameTelop_AcclaimController) }) {
+					Transform child = Child(go.transform, telop.Name);
+					Fill(child.gameObject.AddComponent(telop), child);
+					Child(child, "TelopRoot");
+				}
 			go.SetActive(true);
 		}
-		BowlingScorer.Instance.label.gameObject.AddComponent<TweenScale>().enabled = false;
-		BowlingScorer.Instance.scoreGauge.stars = new[] { new GameObject().AddComponent<UISprite>(), new GameObject().AddComponent<UISprite>(), new GameObject().AddComponent<UISprite>() };
-		BowlingScorer.Instance.scoreGauge.effects = new[] { new GameObject().AddComponent<StarEffect>(), new GameObject().AddComponent<StarEffect>(), new GameObject().AddComponent<StarEffect>() };
+		BowlingShadowCaster.Instance.materials = Enumerable.Range(0, 4).Select(i => new Material((Shader)null)).ToArray();
 
+		// The boot scene's ad manager (kept on load): the result interstitial shows on every third result.
+		AdMobManager ads = Add<AdMobManager>("/AdMobManager");
+		ads.adMobData = new[] { new AdMobManager.AdMobData { target = AdMobManager.AdMobData.Target.result,
+			type = AdMobManager.AdMobData.Type.interstitial, impressions = true, nendSpotID_Android = "1" } };
+		ads.gameObject.SetActive(true);
+		TweenTo(ExtraMissionResult.Instance.contents, ExtraMissionResult.Instance, "OnFinished");
 		BowlingUI ui = Add<BowlingUI>("/UI Root/Camera/Panel/BowlingUI");
 		ui.flick = Child(ui.transform, "flick").gameObject.AddComponent<EasyFlickNGUI>();
 		ui.flick.directionEnable = EasyFlick.Direction.North;
@@ -242,7 +275,6 @@ static class BowlingScene
 		CharacterSelector selector = Add<CharacterSelector>("/UI Root/Camera/Panel/CharacterSelector");
 		Child(selector.sourceItem.transform, "button").gameObject.AddComponent<UIEventListener>();
 		selector.grid.gameObject.AddComponent<UICenterOnChild>();
-		selector.balloon.contents.AddComponent<TweenScale>().enabled = false;
 		CharacterSelectorDialog dialog = selector.dialog;
 		foreach (Transform button in new[] { dialog.confirm, dialog.cancel }) {
 			Transform b = Child(button, "button");
@@ -263,7 +295,6 @@ static class BowlingScene
 			int first = group == pause.radioSE ? 0 : 2;
 			group.items = new[] { Radio(group.transform, first), Radio(group.transform, first + 1) };
 		}
-		pause.scoreGauge.stars = BowlingScorer.Instance.scoreGauge.stars.Select(s => new GameObject().AddComponent<UISprite>()).ToArray();
 		pause.gameObject.SetActive(true);
 
 		BowlingResult result = Add<BowlingResult>("/UI Root/Camera/Panel/BowlingResult");
@@ -282,12 +313,15 @@ static class BowlingScene
 		LevelBuilderForGame builder = Add<LevelBuilderForGame>("/LevelBuilder", false);
 		builder.localFields = new[] {
 			Field("City_0_000_Start"), Field("City_0_001_Lane"),
-			Field("City_0_002_Goal", LevelBrickSystem.Type.Goal, LevelBrickSystem.Type.GoalFlag, LevelBrickSystem.Type.EndOfField) };
+			Field("City_0_002_Goal") };
 		builder.localPrefab = new[] {
 			Prefab<LevelBrickPin>("Pin", "Pin"),
 			Prefab<LevelBrickPin>("PinBonus", "Pin", p => p.pinType = PinType.Bonus),
 			Prefab<LevelBrickCard>("Card", "Card", c => c.figure.AddComponent<Renderer>()),
-			Prefab<LevelBrickBox>("Box", "Box") };
+			Prefab<LevelBrickBox>("Box", "Box"),
+			Prefab<LevelBrickSystem>("Goal", "System", b => b.type = LevelBrickSystem.Type.Goal),
+			Prefab<LevelBrickSystem>("GoalFlag", "System", b => b.type = LevelBrickSystem.Type.GoalFlag),
+			Prefab<LevelBrickSystem>("EndOfField", "System", b => b.type = LevelBrickSystem.Type.EndOfField) };
 		builder.localGimmicks = new GameObject[0];
 		builder.localBackgrounds = new GameObject[0];
 		builder.assetMaster = new GameObject("LevelAssetMaster").AddComponent<LevelAssetMaster>();
@@ -313,12 +347,26 @@ static class BowlingScene
 	public static LevelController Load(int stageId, bool[] cardAppear = null)
 	{
 		BowlingStages.Detail stage = MasterData.stages.FindByLevel(stageId);
+		// The goal block's system bricks (goal line, flag, end of field), which the master data's small levels
+		// leave out; placed as elements so that each throw respawns them.
+		LevelData.Detail goal = stage.levelData.details[stage.levelData.details.Length - 1];
+		goal.elements = goal.elements.Concat(new[] { "Goal", "GoalFlag", "EndOfField" }.Select((id, i) =>
+			new LevelDataElement { id = id, position = new Vector3(0f, 0f, 10f * (i + 1)) })).ToArray();
 		LevelDetailObject.Place(stageId, stage.levelData, stage.scoreTable, cardAppear ?? new[] { true, false }, 7,
 			ExtraMission.State.Unlocked, false, false);
 		GameObject go = GameObject.Find("/3DRoot");
 		GameObject level = new GameObject("LevelController");
 		level.transform.parent = go.transform;
 		return level.AddComponent<LevelController>();
+	}
+
+	/// <summary>A swipe as NGUI reports it: press, drags, release.</summary>
+	public static void Flick(EasyFlick flick)
+	{
+		UIEventListener listener = flick.GetComponent<UIEventListener>();
+		listener.onPress(flick.gameObject, true);
+		for (int i = 0; i < 3; i++) listener.onDrag(flick.gameObject, new Vector2(0f, 200f));
+		listener.onPress(flick.gameObject, false);
 	}
 
 	public static void Click(UIEventListener listener)
@@ -350,6 +398,38 @@ public class JobsBowlingTests
 		BowlingScene.Load(1);
 		BowlingManager manager = BowlingScene.manager;
 		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Entry && CharacterSelector.Instance.contents.activeSelf, 5f), BowlingScene.Errors());
+
+		for (int throwIndex = 0; throwIndex < BowlingManager.playTimes; throwIndex++) {
+			Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Entry && CharacterSelector.Instance.contents.activeSelf, 5f), BowlingScene.Errors());
+			// The cat picked (J44 ends here), then the flick up the lane that launches the ball.
+			manager.SelectCharacter(TypeCharacter.Kihon);
+			foreach (BallController b in GameObject.Find("/3DRoot/BallRoot").GetComponentsInChildren<BallController>(true))
+			Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Launch, 2f));
+			BowlingScene.Flick(BowlingUI.Instance.flick);
+			Assert.Equal(BowlingSequence.Running, manager.sequence);
+			Engine.Step(2);
+			// What the physics reports as the ball rolls through the level: every brick's trigger, lane order.
+			LevelBrick[] bricks = GameObject.Find("/3DRoot/LevelController").GetComponentsInChildren<LevelBrick>();
+			foreach (LevelBrick brick in bricks.OrderBy(b => b.transform.position.z))
+				BowlingScene.Call(manager.ball, "OnTriggerEnter", brick.collider);
+			Engine.Step(2);
+			// Throw 1 takes the three pins (10 each) and the bonus pin (50); they stay down for throw 2 (the
+			// level's elements are disabled as they are taken), which finds none left.
+			Assert.Equal(80, BowlingScorer.Instance.displayScore);
+			Assert.Equal(4, BowlingScorer.Instance.numberOfPins);
+		}
+		// After the second throw: the extra mission (one box) is done and shown, tapped away, then the final
+		// result, under the first star.
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Extra && ExtraMissionResult.Instance.isActive, 5f), BowlingScene.Errors());
+		Engine.Step(30);
+		BowlingScene.Click(ExtraMissionResult.Instance.listener);
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Result && BowlingResult.Instance.root.activeSelf, 10f), manager.sequence + BowlingScene.Errors());
+		Assert.Equal(2, manager.numberOfPlayTimes);
+		Assert.True(BowlingScorer.Instance.MissionComplete());
+		Assert.Equal(0, BowlingScorer.Instance.GetStar());
+		Assert.Equal("すこあ：80", BowlingResult.Instance.score.total.text);
+		Assert.True(BowlingScorer.Instance.IsCardGet);
 		BowlingScene.NoErrors();
 	}
 }
+
