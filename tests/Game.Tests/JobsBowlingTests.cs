@@ -35,6 +35,7 @@ static class BowlingScene
 		SetStatic(typeof(UserData), "sharedInstance", null);
 		SetStatic(typeof(GameData), "sharedInstance", null);
 		SetStatic(typeof(RankingData), "sharedInstance", null);
+		SetStatic(typeof(TinyAudio), "sharedInstance", null);
 		SetStatic(typeof(UserCard), "instance", null);
 		BowlingManager.playId = null;
 		SetStatic(typeof(AdMobManager), "instance_", null);
@@ -55,7 +56,7 @@ static class BowlingScene
 	}
 
 	/// <summary>A new player: post_entry, then the game's own login, user data and stage start controllers.</summary>
-	public static void Login(int stageId)
+	public static void Login(int stageId, Action beforeStageStart = null)
 	{
 		UserData.Instance.platformId = "pid-test";
 		UserData.Instance.uuId = "uuid-test";
@@ -71,6 +72,7 @@ static class BowlingScene
 		userData.RequestGetUserData(() => done = true);
 		Assert.True(Engine.RunUntil(() => done, 10f), string.Join("\n", Engine.Logs));
 		done = false;
+		if (beforeStageStart != null) beforeStageStart();
 		// The StageSetting scene's header bars, which the stage start refreshes.
 		foreach (Type t in new[] { typeof(HeaderGem), typeof(HeaderCoin) })
 			Fill(go.AddComponent(t), go.transform);
@@ -306,7 +308,9 @@ static class BowlingScene
 		result.gameObject.SetActive(true);
 
 		BowlingTransition transition = Add<BowlingTransition>("/UI Root/Camera/Panel/BowlingTransition");
-		Fill(Child(transition.panel.transform, "stamp").gameObject.AddComponent<TransitionFootStamp>(), transition.panel.transform, 2);
+		TransitionFootStamp stamp = Child(transition.panel.transform, "stamp").gameObject.AddComponent<TransitionFootStamp>();
+		Fill(stamp, stamp.transform, 2);
+		stamp.RootFootStamp.AddComponent<Animation>();
 		transition.gameObject.SetActive(true);
 
 		// The level builder: the blocks and bricks the stage's level data names, and the area's asset list.
@@ -387,37 +391,72 @@ static class BowlingScene
 
 public class JobsBowlingTests
 {
+	static BowlingManager manager { get { return BowlingScene.manager; } }
+
+	/// <summary>
+	/// HomeMenu → StageSetting → Bowling (as LoadLevelHelper pushes them), a logged-in player with the
+	/// stage started, then the Bowling scene loaded with the stage placed, up to the cat selection.
+	/// </summary>
+	static void Start(int stageId = 1, Action<ServerStandIn.User> before = null, ServerFixture server = null)
+	{
+		BowlingScene.Reset();
+		Application.LoadLevel("HomeMenu");
+		Engine.Step();
+		LoadLevelHelper.PushLevel("StageSetting");
+		Engine.Step();
+		BowlingScene.LoadMaster();
+		BowlingScene.Login(stageId, before == null ? null : () => before(server.Host.Users.Values.Single()));
+		LoadLevelHelper.PushLevel("Bowling");
+		Engine.Step();
+		BowlingScene.Build();
+		BowlingScene.Load(stageId);
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Entry && CharacterSelector.Instance.contents.activeSelf, 5f), BowlingScene.Errors());
+	}
+
+	/// <summary>One throw from the pick of a cat: the flick, then every brick's trigger as the ball meets them.</summary>
+	static void Throw(TypeCharacter cat = TypeCharacter.Kihon, bool toTheGoal = true)
+	{
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Entry && CharacterSelector.Instance.contents.activeSelf, 5f), BowlingScene.Errors());
+		manager.SelectCharacter(cat);
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Launch, 2f));
+		BowlingScene.Flick(BowlingUI.Instance.flick);
+		Assert.Equal(BowlingSequence.Running, manager.sequence);
+		Engine.Step(2);
+		// Physics isn't simulated: the triggers are reported as the rolling ball would meet them, in lane order.
+		LevelBrick[] bricks = GameObject.Find("/3DRoot/LevelController").GetComponentsInChildren<LevelBrick>();
+		foreach (LevelBrick brick in bricks.OrderBy(b => b.transform.position.z))
+			if (toTheGoal || !(brick is LevelBrickSystem))
+				BowlingScene.Call(manager.ball, "OnTriggerEnter", brick.collider);
+		Engine.Step(2);
+	}
+
+	/// <summary>Both throws, the extra mission result tapped away, up to the final result.</summary>
+	static void PlayToResult()
+	{
+		Throw();
+		Throw();
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Extra && ExtraMissionResult.Instance.isActive, 5f), BowlingScene.Errors());
+		Engine.Step(30);
+		BowlingScene.Click(ExtraMissionResult.Instance.listener);
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Result && BowlingResult.Instance.root.activeSelf, 10f), manager.sequence + BowlingScene.Errors());
+	}
+
 	[Fact]
 	public void J43_PlayStage_HitsScoreAndTheSequenceReachesTheResult()
 	{
 		using ServerFixture server = new ServerFixture();
-		BowlingScene.Reset();
-		BowlingScene.LoadMaster();
-		BowlingScene.Login(1);
-		BowlingScene.Build();
-		BowlingScene.Load(1);
-		BowlingManager manager = BowlingScene.manager;
-		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Entry && CharacterSelector.Instance.contents.activeSelf, 5f), BowlingScene.Errors());
-
-		for (int throwIndex = 0; throwIndex < BowlingManager.playTimes; throwIndex++) {
-			Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Entry && CharacterSelector.Instance.contents.activeSelf, 5f), BowlingScene.Errors());
-			// The cat picked (J44 ends here), then the flick up the lane that launches the ball.
-			manager.SelectCharacter(TypeCharacter.Kihon);
-			foreach (BallController b in GameObject.Find("/3DRoot/BallRoot").GetComponentsInChildren<BallController>(true))
-			Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Launch, 2f));
-			BowlingScene.Flick(BowlingUI.Instance.flick);
-			Assert.Equal(BowlingSequence.Running, manager.sequence);
-			Engine.Step(2);
-			// What the physics reports as the ball rolls through the level: every brick's trigger, lane order.
-			LevelBrick[] bricks = GameObject.Find("/3DRoot/LevelController").GetComponentsInChildren<LevelBrick>();
-			foreach (LevelBrick brick in bricks.OrderBy(b => b.transform.position.z))
-				BowlingScene.Call(manager.ball, "OnTriggerEnter", brick.collider);
-			Engine.Step(2);
-			// Throw 1 takes the three pins (10 each) and the bonus pin (50); they stay down for throw 2 (the
-			// level's elements are disabled as they are taken), which finds none left.
-			Assert.Equal(80, BowlingScorer.Instance.displayScore);
-			Assert.Equal(4, BowlingScorer.Instance.numberOfPins);
-		}
+		Start();
+		Throw();
+		// Throw 1 takes the three pins (10 each) and the bonus pin (50), the box and the card, and the goal's
+		// end of field finishes it: a short result, then throw 2.
+		Assert.Equal(80, BowlingScorer.Instance.displayScore);
+		Assert.Equal(4, BowlingScorer.Instance.numberOfPins);
+		Assert.True(BowlingScorer.Instance.IsCardGet);
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Result && BowlingResult.Instance.root.activeSelf, 5f), BowlingScene.Errors());
+		Assert.Equal("", BowlingResult.Instance.second.count.text);
+		Throw();
+		// Taken pins stay down (their level elements are disabled), so throw 2 finds none left.
+		Assert.Equal(80, BowlingScorer.Instance.displayScore);
 		// After the second throw: the extra mission (one box) is done and shown, tapped away, then the final
 		// result, under the first star.
 		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Extra && ExtraMissionResult.Instance.isActive, 5f), BowlingScene.Errors());
@@ -428,8 +467,142 @@ public class JobsBowlingTests
 		Assert.True(BowlingScorer.Instance.MissionComplete());
 		Assert.Equal(0, BowlingScorer.Instance.GetStar());
 		Assert.Equal("すこあ：80", BowlingResult.Instance.score.total.text);
-		Assert.True(BowlingScorer.Instance.IsCardGet);
+		Assert.Equal("0ひき", BowlingResult.Instance.second.count.text);
+		BowlingScene.NoErrors();
+	}
+
+	static CharacterSelectorItem Item(TypeCharacter type)
+	{
+		return (CharacterSelectorItem)BowlingScene.Call(CharacterSelector.Instance, "FindItem", type);
+	}
+
+	static void ClickItemAndConfirm(TypeCharacter type)
+	{
+		BowlingScene.Click(Item(type).GetComponentInChildren<UIEventListener>());
+		CharacterSelectorDialog dialog = CharacterSelector.Instance.dialog;
+		Assert.True(dialog.isActive);
+		Engine.Step(20);
+		BowlingScene.Click(dialog.confirm.GetComponentInChildren<UIEventListener>());
+	}
+
+	[Fact]
+	public void J44_PickCat_ConsumesOneOnTheServerAndStartsTheThrow()
+	{
+		using ServerFixture server = new ServerFixture();
+		// A player who owns two Mike (a paid cat).
+		Start(1, u => u.Cats[(ulong)TypeCharacter.Mike] = 2, server);
+		Assert.Equal(2, UserData.Instance.ownership[TypeCharacter.Mike]);
+		ClickItemAndConfirm(TypeCharacter.Mike);
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Launch, 10f), BowlingScene.Errors());
+		Assert.Equal(1u, server.Host.Users.Values.Single().Cats[(ulong)TypeCharacter.Mike]);
+		Assert.Equal(1, UserData.Instance.ownership[TypeCharacter.Mike]);
+		Assert.Equal("1匹", Item(TypeCharacter.Mike).number.text);
+		Assert.Equal(TypeCharacter.Mike, manager.currentCharacter);
+		Assert.Equal(TypeCharacter.Mike, manager.ball.typeCharacter);
+		BowlingScene.NoErrors();
+	}
+
+	[Fact]
+	public void J45_BuyCatWithCoins_AndTheShortagePath()
+	{
+		using ServerFixture server = new ServerFixture();
+		Start();
+		ServerStandIn.User user = server.Host.Users.Values.Single();
+		CharacterSelectorSubDialog sub = CharacterSelector.Instance.subDialog;
+		// The server has less than the game thinks (spent elsewhere): 5102, the shortage message, nothing bought.
+		ulong coins = user.CatCoin;
+		user.CatCoin = 0;
+		ClickItemAndConfirm(TypeCharacter.Mike);   // 300 coins
+		Assert.True(Engine.RunUntil(() => sub.isActive, 10f), BowlingScene.Errors());
+		Assert.Equal(CharacterSelector.faildPaymentDesc, sub.description.text);
+		Assert.True(sub.coin.gameObject.activeSelf);
+		Assert.Equal(0, UserData.Instance.ownership[TypeCharacter.Mike]);
+		Engine.Step(20);
+		BowlingScene.Click(sub.listener);
+		Assert.True(Engine.RunUntil(() => !CharacterSelector.Instance.dialog.isActive && !sub.isActive, 5f), BowlingScene.Errors());
+
+		user.CatCoin = coins;
+		int money = UserData.Instance.money;
+		ClickItemAndConfirm(TypeCharacter.Mike);
+		Assert.True(Engine.RunUntil(() => sub.isActive, 10f), BowlingScene.Errors());
+		Assert.Equal("ミークをほじゅうしたにゃ", sub.description.text);
+		Assert.Equal(money - 300, UserData.Instance.money);
+		Assert.Equal((int)user.CatCoin, UserData.Instance.money);
+		Assert.Equal(1, UserData.Instance.ownership[TypeCharacter.Mike]);
+		Assert.Equal(1u, user.Cats[(ulong)TypeCharacter.Mike]);
+		Assert.Equal((money - 300).ToString(), CharacterSelector.Instance.coin.text);
+		BowlingScene.NoErrors();
+	}
+
+	[Fact]
+	public void J46_PauseMuteSoundAndResume_SavesTheOption()
+	{
+		using ServerFixture server = new ServerFixture();
+		Start();
+		Throw(TypeCharacter.Kihon, false);
+		BowlingScene.Click(BowlingUI.Instance.pauseButton);
+		Assert.True(manager.isPaused);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(PauseDialog.Instance.gameObject.activeSelf);
+		Assert.Equal("80", PauseDialog.Instance.score.text);
+		Assert.Equal("箱を1個以上\n壊すのにゃ！", PauseDialog.Instance.extraMissionTerms.text);
+		Assert.Equal("1/1", PauseDialog.Instance.extraMissionProgress.text);
+		BowlingScene.Click(PauseDialog.Instance.radioSE.items[0].GetComponent<UIEventListener>());
+		Assert.False(TinyAudio.GetEnable(TinyAudio.Type.SE));
+		BowlingScene.Click(PauseDialog.Instance.listenerResume);
+		Assert.False(manager.isPaused);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(PauseDialog.Instance.gameObject.activeSelf);
+		Assert.False(ZMonoSingleton<ZDatabase>.instance.ReadEncBool("OptionEnableSE", true));
+		BowlingScene.NoErrors();
+	}
+
+	[Fact]
+	public void J47_GiveUp_SendsRetireAndGoesHome()
+	{
+		using ServerFixture server = new ServerFixture();
+		Start();
+		Throw(TypeCharacter.Kihon, false);
+		BowlingScene.Click(BowlingUI.Instance.pauseButton);
+		BowlingScene.Click(PauseDialog.Instance.listenerBackToHome);
+		PauseConfirmDialog confirm = PauseDialog.Instance.confirmDialog;
+		Assert.True(confirm.isActive);
+		Engine.Step(20);
+		Assert.NotEmpty(server.Host.Users.Values.Single().Plays);
+		BowlingScene.Click(confirm.listenerYes);
+		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Last() == "HomeMenu" && Engine.LoadedLevels.Count > 2, 10f), BowlingScene.Errors());
+		// retire = 1: the play is closed, nothing recorded for the stage.
+		ServerStandIn.User user = server.Host.Users.Values.Single();
+		Assert.Empty(user.Plays);
+		Assert.Equal(0ul, user.Stages[1].Score);
+		Assert.Null(LevelDetailObject.Find());
+		Assert.Equal(1f, Time.timeScale);
+		BowlingScene.NoErrors();
+	}
+
+	[Fact]
+	public void J48_SubmitResult_RecordsItAndGoesHome()
+	{
+		using ServerFixture server = new ServerFixture();
+		Start();
+		PlayToResult();
+		Assert.True(Engine.RunUntil(() => BowlingResult.Instance.backToHome.gameObject.activeSelf, 10f), BowlingScene.Errors());
+		Engine.Step(2);
+		int money = UserData.Instance.money;
+		BowlingScene.Click(BowlingResult.Instance.backToHome.GetComponent<UIEventListener>());
+		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Last() == "HomeMenu" && Engine.LoadedLevels.Count > 2, 10f), BowlingScene.Errors());
+		ServerStandIn.User user = server.Host.Users.Values.Single();
+		Assert.Equal(80ul, user.Stages[1].Score);
+		Assert.Equal(4u, user.Stages[1].PinCount);
+		Assert.Equal(1, user.Stages[1].ExtraMissionClear);
+		Assert.Equal(80, UserData.Instance.stage[1].hiscore);
+		Assert.Equal(4, UserData.Instance.stage[1].pins);
+		Assert.True(UserData.Instance.stage[1].extraCleard);
+		// The card picked up on throw 1 and the extra mission's reward (5 coins).
+		Assert.True(UserData.Instance.cardList.IsExist(7));
+		Assert.Equal((int)user.CatCoin, UserData.Instance.money);
+		Assert.True(UserData.Instance.money > money);
+		Assert.Null(LevelDetailObject.Find());
 		BowlingScene.NoErrors();
 	}
 }
-
