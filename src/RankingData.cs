@@ -98,7 +98,7 @@ public class RankingData {
 
         }
 
-        int lasty = r - 1;
+        int lasty = r;
 
         //上限を超えた分は削除
         if (rankingList.Count > GameData.Instance.rankingMax) {
