@@ -12,11 +12,6 @@ namespace UnityEngine
 		ReachableViaLocalAreaNetwork = 2
 	}
 
-	public enum RuntimePlatform
-	{
-		Android = 11
-	}
-
 	public static class Application
 	{
 		static string loadedLevelName_ = "";
@@ -45,8 +40,6 @@ namespace UnityEngine
 		public static int targetFrameRate { get { return targetFrameRate_; } set { targetFrameRate_ = value; } }
 
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
 		public static string persistentDataPath
 		{

@@ -28,13 +28,11 @@ namespace UnityEngine
 	public sealed class Texture2D : Texture
 	{
 		Color[] pixels;
-		public TextureFormat format { get; private set; }
 
 		public Texture2D (int width, int height) : this (width, height, TextureFormat.RGBA32, true) { }
 
 		public Texture2D (int width, int height, TextureFormat format, bool mipmap)
 		{
-			this.format = format;
 			Init (width, height);
 		}
 
@@ -103,7 +101,7 @@ namespace UnityEngine
 			color = Color.white;
 		}
 
-		public Material (Material source)
+		internal Material (Material source)
 		{
 			shader = source.shader;
 			mainTexture = source.mainTexture;
@@ -112,17 +110,11 @@ namespace UnityEngine
 			name = source.name;
 		}
 
-		public Shader shader { get; set; }
+		internal Shader shader { get; set; }
 		public Texture mainTexture { get; set; }
 		public Color color { get; set; }
 
 		public void SetTextureOffset (string propertyName, Vector2 offset) { offsets [propertyName] = offset; }
-
-		public Vector2 GetTextureOffset (string propertyName)
-		{
-			Vector2 v;
-			return offsets.TryGetValue (propertyName, out v) ? v : Vector2.zero;
-		}
 	}
 
 	public sealed class Font : Object
@@ -146,7 +138,7 @@ namespace UnityEngine
 
 		public static T Load<T> (string path) where T : Object { return (T)Load (path, typeof (T)); }
 
-		public static Object Load (string path, Type type)
+		static Object Load (string path, Type type)
 		{
 			Object o;
 			if (type == typeof (Object) || type == typeof (Texture) || type == typeof (Texture2D)) o = new Texture2D (1, 1);

@@ -30,7 +30,6 @@ namespace UnityEngine
 		public Camera camera { get { return GetComponent<Camera> (); } }
 		public GUIText guiText { get { return GetComponent<GUIText> (); } }
 
-		public Component GetComponent (Type type) { return gameObjectValue.GetComponent (type); }
 		public T GetComponent<T> () where T : Component { return gameObjectValue.GetComponent<T> (); }
 		public T GetComponentInChildren<T> () where T : Component { return gameObjectValue.GetComponentInChildren<T> (); }
 		public T[] GetComponents<T> () where T : Component { return gameObjectValue.GetComponents<T> (); }
@@ -108,7 +107,7 @@ namespace UnityEngine
 				if (co.methodName == methodName) co.Stop ();
 		}
 
-		public void StopAllCoroutines ()
+		internal void StopAllCoroutines ()
 		{
 			foreach (Coroutine co in coroutines.ToArray ())
 				co.Stop ();

@@ -12,8 +12,6 @@ namespace UnityEngine
 
 	public sealed class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
-		public Vector3 size { get; set; } = Vector3.one;
 	}
 
 	public sealed class SphereCollider : Collider
@@ -23,14 +21,13 @@ namespace UnityEngine
 
 	public sealed class CapsuleCollider : Collider
 	{
-		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
 	}
 
 	public sealed class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }
-		public float mass { get; set; } = 1f;
+		const float mass = 1f;
 
 		public Vector3 position { get { return transform.position; } }
 
@@ -76,11 +73,9 @@ namespace UnityEngine
 	{
 		public bool enableEmission { get; set; } = true;
 		public float playbackSpeed { get; set; } = 1f;
-		public bool isPlaying { get; private set; }
-
-		public void Play () { isPlaying = true; }
-		public void Stop () { isPlaying = false; }
-		public void Pause () { isPlaying = false; }
+		public void Play () { }
+		public void Stop () { }
+		public void Pause () { }
 		public void Clear () { }
 
 		/// No particles are simulated, so none is ever alive.
@@ -93,7 +88,7 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 		public Color backgroundColor { get; set; }
 		public Rect rect { get; set; } = new Rect (0f, 0f, 1f, 1f);
-		public float nearClipPlane { get; set; } = 0.3f;
+		const float nearClipPlane = 0.3f;
 
 		public static Camera main
 		{
@@ -156,60 +151,32 @@ namespace UnityEngine
 
 	public sealed class AnimationState
 	{
-		public string name { get; internal set; }
 		public float speed { get; set; } = 1f;
 	}
 
 	public sealed class Animation : Behaviour
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState> ();
-		public bool isPlaying { get; private set; }
-
-		public bool Play () { isPlaying = true; return true; }
-		public bool Play (string animation) { isPlaying = true; return true; }
-		public void Stop () { isPlaying = false; }
+		public bool Play () { return true; }
+		public bool Play (string animation) { return true; }
+		public void Stop () { }
 		public void Rewind () { }
 
 		public AnimationState this [string name]
 		{
 			get {
 				AnimationState s;
-				if (!states.TryGetValue (name, out s)) states [name] = s = new AnimationState { name = name };
+				if (!states.TryGetValue (name, out s)) states [name] = s = new AnimationState ();
 				return s;
 			}
 		}
 	}
 
-	[Serializable]
-	public struct Keyframe
-	{
-		public float time, value, inTangent, outTangent;
-		public Keyframe (float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0f; }
-	}
-
-	/// Evaluates its keys (Hermite curves between them, clamped at the ends); no keys evaluate to 0.
+	/// Curves are set in the inspector, which is not here: a curve has no keys and evaluates to 0.
 	[Serializable]
 	public sealed class AnimationCurve
 	{
-		public Keyframe[] keys;
-
-		public AnimationCurve (params Keyframe[] keys) { this.keys = keys; }
-
-		public float Evaluate (float time)
-		{
-			if (keys == null || keys.Length == 0) return 0f;
-			if (time <= keys [0].time) return keys [0].value;
-			for (int i = 1; i < keys.Length; i++) {
-				Keyframe a = keys [i - 1], b = keys [i];
-				if (time > b.time) continue;
-				float dt = b.time - a.time;
-				if (dt <= 0f) return b.value;
-				float t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
-				return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * a.outTangent * dt
-					+ (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * b.inTangent * dt;
-			}
-			return keys [keys.Length - 1].value;
-		}
+		public float Evaluate (float time) { return 0f; }
 	}
 
 	public sealed class Projector : Behaviour
@@ -230,8 +197,8 @@ namespace UnityEngine
 
 	public struct Ray
 	{
-		public Vector3 origin { get; set; }
-		public Vector3 direction { get; set; }
+		internal Vector3 origin { get; set; }
+		internal Vector3 direction { get; set; }
 		public Ray (Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 	}
 

@@ -12,9 +12,8 @@ namespace UnityEngine
 		}
 
 		public static void Log (object message) { Write (message == null ? "Null" : message.ToString ()); }
-		public static void LogWarning (object message) { Write ("Warning: " + message); }
-		public static void LogError (object message) { Write ("Error: " + message); }
-		public static void LogException (Exception exception) { Write ("Exception: " + exception); }
+		internal static void LogError (object message) { Write ("Error: " + message); }
+		internal static void LogException (Exception exception) { Write ("Exception: " + exception); }
 	}
 
 	public static class GUI

@@ -37,7 +37,7 @@ namespace UnityEngine
 			pendingLevel = null;
 			fixedAccumulator = 0f;
 			Time.Reset ();
-			Random.seed = 0;
+			Random.Reset ();
 			Application.Reset ();
 			Screen.Reset ();
 			Logs.Clear ();

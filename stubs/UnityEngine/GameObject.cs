@@ -35,7 +35,7 @@ namespace UnityEngine
 
 		public bool activeSelf { get { return activeSelfValue; } }
 
-		public bool activeInHierarchy
+		internal bool activeInHierarchy
 		{
 			get {
 				for (Transform t = transform_; t != null; t = t.parent)
@@ -66,7 +66,7 @@ namespace UnityEngine
 			return (T)AddComponent (typeof (T));
 		}
 
-		public Component AddComponent (Type type)
+		internal Component AddComponent (Type type)
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes (typeof (RequireComponent), true))
 				if (r.m_Type0 != null && GetComponent (r.m_Type0) == null) AddComponent (r.m_Type0);
@@ -82,7 +82,7 @@ namespace UnityEngine
 			return c;
 		}
 
-		public Component GetComponent (Type type)
+		internal Component GetComponent (Type type)
 		{
 			foreach (Component c in components)
 				if (!c.destroyed && type.IsInstanceOfType (c)) return c;

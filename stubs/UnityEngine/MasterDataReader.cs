@@ -27,6 +27,31 @@ namespace UnityEngine
 
 		static Type FindType (string name)
 		{
+			return Search (name) ?? (LoadReferenced () ? Search (name) : null);
+		}
+
+		/// Loads the assemblies beside the program and those the loaded ones reference (the game's
+		/// assembly may not be loaded yet).
+		static bool LoadReferenced ()
+		{
+			HashSet<string> seen = new HashSet<string> ();
+			Queue<Assembly> todo = new Queue<Assembly> (AppDomain.CurrentDomain.GetAssemblies ());
+			foreach (string file in System.IO.Directory.GetFiles (AppContext.BaseDirectory, "*.dll")) {
+				try { todo.Enqueue (Assembly.Load (AssemblyName.GetAssemblyName (file))); } catch (Exception) { }
+			}
+			while (todo.Count > 0) {
+				Assembly a = todo.Dequeue ();
+				if (a.IsDynamic || !seen.Add (a.FullName)) continue;
+				foreach (AssemblyName r in a.GetReferencedAssemblies ()) {
+					if (seen.Contains (r.FullName)) continue;
+					try { todo.Enqueue (Assembly.Load (r)); } catch (Exception) { }
+				}
+			}
+			return true;
+		}
+
+		static Type Search (string name)
+		{
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies ()) {
 				Type t = a.GetType (name);
 				if (t != null) return t;

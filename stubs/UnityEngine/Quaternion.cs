@@ -12,7 +12,7 @@ namespace UnityEngine
 
 		public static Quaternion identity { get { return new Quaternion (0f, 0f, 0f, 1f); } }
 
-		public static Quaternion AngleAxis (float angle, Vector3 axis)
+		internal static Quaternion AngleAxis (float angle, Vector3 axis)
 		{
 			axis = axis.normalized;
 			double h = angle * Mathf.Deg2Rad * 0.5;
@@ -25,9 +25,9 @@ namespace UnityEngine
 			return AngleAxis (y, Vector3.up) * AngleAxis (x, Vector3.right) * AngleAxis (z, Vector3.forward);
 		}
 
-		public static Quaternion Euler (Vector3 euler) { return Euler (euler.x, euler.y, euler.z); }
+		internal static Quaternion Euler (Vector3 euler) { return Euler (euler.x, euler.y, euler.z); }
 
-		public Vector3 eulerAngles
+		internal Vector3 eulerAngles
 		{
 			get {
 				// Rotation matrix entries of this quaternion, then Z-X-Y decomposition.
@@ -44,7 +44,6 @@ namespace UnityEngine
 				}
 				return new Vector3 (Norm (ex * Mathf.Rad2Deg), Norm (ey * Mathf.Rad2Deg), Norm (ez * Mathf.Rad2Deg));
 			}
-			set { this = Euler (value); }
 		}
 
 		static float Norm (float a)
@@ -54,11 +53,11 @@ namespace UnityEngine
 			return a;
 		}
 
-		public static Quaternion Inverse (Quaternion q) { return new Quaternion (-q.x, -q.y, -q.z, q.w); }
+		internal static Quaternion Inverse (Quaternion q) { return new Quaternion (-q.x, -q.y, -q.z, q.w); }
 
-		public static float Dot (Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+		internal static float Dot (Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
-		public static Quaternion LookRotation (Vector3 forward, Vector3 upwards)
+		internal static Quaternion LookRotation (Vector3 forward, Vector3 upwards)
 		{
 			Vector3 f = forward.normalized;
 			Vector3 r = Vector3.Cross (upwards, f).normalized;
@@ -81,25 +80,6 @@ namespace UnityEngine
 				q = new Quaternion ((f.x + r.z) / s, (f.y + u.z) / s, 0.25f * s, (r.y - u.x) / s);
 			}
 			return q;
-		}
-
-		public static Quaternion LookRotation (Vector3 forward) { return LookRotation (forward, Vector3.up); }
-
-		public static Quaternion Slerp (Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01 (t);
-			float d = Dot (a, b);
-			if (d < 0f) { b = new Quaternion (-b.x, -b.y, -b.z, -b.w); d = -d; }
-			float wa, wb;
-			if (d > 0.9995f) { wa = 1f - t; wb = t; }
-			else {
-				double th = Math.Acos (d), sn = Math.Sin (th);
-				wa = (float)(Math.Sin ((1 - t) * th) / sn);
-				wb = (float)(Math.Sin (t * th) / sn);
-			}
-			Quaternion q = new Quaternion (a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-			float m = (float)Math.Sqrt (Dot (q, q));
-			return new Quaternion (q.x / m, q.y / m, q.z / m, q.w / m);
 		}
 
 		public static Quaternion operator * (Quaternion a, Quaternion b)

@@ -3,13 +3,11 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static float time_, unscaledTime_, deltaTime_, unscaledDeltaTime_, timeScale_ = 1f;
+		static float time_, unscaledTime_, deltaTime_, timeScale_ = 1f;
 		static int frameCount_;
 
 		public static float time { get { return time_; } }
 		public static float deltaTime { get { return deltaTime_; } }
-		public static float unscaledTime { get { return unscaledTime_; } }
-		public static float unscaledDeltaTime { get { return unscaledDeltaTime_; } }
 		public static float fixedDeltaTime { get { return 0.02f; } }
 		public static float realtimeSinceStartup { get { return unscaledTime_; } }
 		public static int frameCount { get { return frameCount_; } }
@@ -23,7 +21,6 @@ namespace UnityEngine
 		internal static void Advance (float frame)
 		{
 			frameCount_++;
-			unscaledDeltaTime_ = frame;
 			unscaledTime_ += frame;
 			deltaTime_ = frame * timeScale_;
 			time_ += deltaTime_;
@@ -31,7 +28,7 @@ namespace UnityEngine
 
 		internal static void Reset ()
 		{
-			time_ = unscaledTime_ = deltaTime_ = unscaledDeltaTime_ = 0f;
+			time_ = unscaledTime_ = deltaTime_ = 0f;
 			timeScale_ = 1f;
 			frameCount_ = 0;
 		}

@@ -25,24 +25,20 @@ namespace UnityEngine
 			set { localPositionValue = parentValue == null ? value : parentValue.InverseTransformPoint (value); }
 		}
 
-		public Quaternion rotation
+		internal Quaternion rotation
 		{
 			get { return parentValue == null ? localRotationValue : parentValue.rotation * localRotationValue; }
 			set { localRotationValue = parentValue == null ? value : Quaternion.Inverse (parentValue.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler (value); } }
-
-		public Vector3 lossyScale
+		internal Vector3 lossyScale
 		{
 			get { return parentValue == null ? localScaleValue : Vector3.Scale (parentValue.lossyScale, localScaleValue); }
 		}
 
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
+		internal Vector3 forward { get { return rotation * Vector3.forward; } }
 
-		public Transform root
+		internal Transform root
 		{
 			get {
 				Transform t = this;
@@ -55,10 +51,10 @@ namespace UnityEngine
 		public Transform parent
 		{
 			get { return parentValue; }
-			set { SetParent (value, true); }
+			set { SetParent (value); }
 		}
 
-		public void SetParent (Transform parent, bool worldPositionStays = true)
+		void SetParent (Transform parent)
 		{
 			if (parent == parentValue) return;
 			for (Transform p = parent; p != null; p = p.parentValue)
@@ -69,12 +65,10 @@ namespace UnityEngine
 			bool wasActive = gameObject.activeInHierarchy;
 			Detach ();
 			if (parent != null) AttachTo (parent);
-			if (worldPositionStays) {
-				position = pos;
-				rotation = rot;
-				Vector3 ps = parent == null ? Vector3.one : parent.lossyScale;
-				localScaleValue = new Vector3 (Div (scale.x, ps.x), Div (scale.y, ps.y), Div (scale.z, ps.z));
-			}
+			position = pos;
+			rotation = rot;
+			Vector3 ps = parent == null ? Vector3.one : parent.lossyScale;
+			localScaleValue = new Vector3 (Div (scale.x, ps.x), Div (scale.y, ps.y), Div (scale.z, ps.z));
 			bool isActive = gameObject.activeInHierarchy;
 			if (wasActive && !isActive) Engine.DeactivateTree (gameObject);
 			else if (!wasActive && isActive) Engine.ActivateTree (gameObject);
@@ -95,8 +89,6 @@ namespace UnityEngine
 		}
 
 		public int childCount { get { return children.Count; } }
-
-		public Transform GetChild (int index) { return children [index]; }
 
 		public void DetachChildren ()
 		{
@@ -123,7 +115,7 @@ namespace UnityEngine
 			return children.ToArray ().GetEnumerator ();
 		}
 
-		public Vector3 TransformPoint (Vector3 p)
+		internal Vector3 TransformPoint (Vector3 p)
 		{
 			for (Transform t = this; t != null; t = t.parentValue)
 				p = t.localRotationValue * Vector3.Scale (t.localScaleValue, p) + t.localPositionValue;
@@ -136,8 +128,6 @@ namespace UnityEngine
 			p = Quaternion.Inverse (localRotationValue) * (p - localPositionValue);
 			return new Vector3 (Div (p.x, localScaleValue.x), Div (p.y, localScaleValue.y), Div (p.z, localScaleValue.z));
 		}
-
-		public Vector3 TransformDirection (Vector3 d) { return rotation * d; }
 
 		public void LookAt (Transform target)
 		{
