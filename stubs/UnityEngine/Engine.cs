@@ -226,7 +226,13 @@ namespace UnityEngine
 				}
 				if (!moved) {
 					co.stack.Pop ();
-					if (co.stack.Count == 0) { co.Stop (); return; }
+					if (co.stack.Count == 0) {
+						co.Stop ();
+						// A coroutine waiting on this one goes on at once.
+						foreach (Coroutine parent in coroutines.ToArray ())
+							if (!parent.done && parent.waitingFor == co) Advance (parent);
+						return;
+					}
 					continue;
 				}
 				object cur = top.Current;

@@ -182,14 +182,21 @@ namespace UnityEngine
 		{
 			for (Type ty = type; ty != null && ty != typeof (Object) && ty != typeof (object); ty = ty.BaseType) {
 				if (ty == typeof (Component) || ty == typeof (Behaviour) || ty == typeof (MonoBehaviour)) continue;
-				foreach (FieldInfo f in ty.GetFields (All))
-					if (Serialized (f)) f.SetValue (to, CopyValue (f.GetValue (from), map, depth));
+				foreach (FieldInfo f in ty.GetFields (All)) {
+					if (!Serialized (f)) continue;
+					object v = CopyValue (f.GetValue (from), map, depth);
+					if (v != NotSerialized) f.SetValue (to, v);
+				}
 			}
 		}
 
+		static readonly object NotSerialized = new object ();
+
+		/// A deep copy of a serialized value; NotSerialized for values Unity does not serialize (the copy keeps its own).
 		static object CopyValue (object v, Dictionary<Object, Object> map, int depth)
 		{
-			if (v == null || v is string || v.GetType ().IsPrimitive || v.GetType ().IsEnum || v is Delegate) return v;
+			if (v is Delegate) return NotSerialized;
+			if (v == null || v is string || v.GetType ().IsPrimitive || v.GetType ().IsEnum) return v;
 			Object o = v as Object;
 			if (!ReferenceEquals (o, null)) {
 				Object to;
@@ -198,13 +205,19 @@ namespace UnityEngine
 			if (depth > 7) return v;
 			if (v is Array) {
 				Array a = (Array)((Array)v).Clone ();
-				for (int i = 0; i < a.Length; i++) a.SetValue (CopyValue (a.GetValue (i), map, depth + 1), i);
+				for (int i = 0; i < a.Length; i++) {
+					object e = CopyValue (a.GetValue (i), map, depth + 1);
+					if (e != NotSerialized) a.SetValue (e, i);
+				}
 				return a;
 			}
 			Type t = v.GetType ();
 			if (t.IsGenericType && t.GetGenericTypeDefinition () == typeof (List<>)) {
 				IList l = (IList)Activator.CreateInstance (t);
-				foreach (object e in (IList)v) l.Add (CopyValue (e, map, depth + 1));
+				foreach (object e in (IList)v) {
+					object c = CopyValue (e, map, depth + 1);
+					l.Add (c == NotSerialized ? e : c);
+				}
 				return l;
 			}
 			if (t.IsDefined (typeof (SerializableAttribute), false) && t.Namespace != "System" && !(t.Namespace ?? "").StartsWith ("System.")) {
@@ -214,7 +227,7 @@ namespace UnityEngine
 				CopyFields (v, copy, t, map, depth + 1);
 				return copy;
 			}
-			return v;
+			return t.IsValueType ? v : NotSerialized;
 		}
 	}
 }

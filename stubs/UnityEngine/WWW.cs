@@ -22,11 +22,11 @@ namespace UnityEngine
 		public WWW (string url)
 		{
 			this.url = url;
-			Task.Run (() => Fetch (Rewrite (url)));
+			Task.Run (() => Fetch (url));
 		}
 
 		/// With GAME_SERVER_URL set, the request goes to that base with the original URL's path and query.
-		internal static string Rewrite (string url)
+		static string Rewrite (string url)
 		{
 			string server = Environment.GetEnvironmentVariable ("GAME_SERVER_URL");
 			if (string.IsNullOrEmpty (server)) return url;
@@ -34,10 +34,10 @@ namespace UnityEngine
 			return new Uri (new Uri (server), original.PathAndQuery).ToString ();
 		}
 
-		async Task Fetch (string target)
+		async Task Fetch (string url)
 		{
 			try {
-				using (HttpResponseMessage response = await client.GetAsync (target, cancel.Token)) {
+				using (HttpResponseMessage response = await client.GetAsync (Rewrite (url), cancel.Token)) {
 					byte[] body = await response.Content.ReadAsByteArrayAsync ();
 					if (!response.IsSuccessStatusCode)
 						error_ = (int)response.StatusCode + " " + response.ReasonPhrase;
