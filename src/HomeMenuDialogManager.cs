@@ -276,9 +276,10 @@ public class HomeMenuDialogManager : SingletonMonoBehaviour<HomeMenuDialogManage
                 isOpen = active;
                 tweenAlpha_.PlayReverse();
             }
-            // This always removes the newest entry, so dialogs must close in reverse order of
-            // opening or the list and the count fall out of step.
-            dialogbaseList_.RemoveLast();
+            // This removes the newest entry, so dialogs must close in reverse order of opening. The
+            // shop, score table and tutorial have no entry, so none is removed when they close.
+            if (dialogbaseList_.Count > showDialogCount)
+                dialogbaseList_.RemoveLast();
         }
     }
 
@@ -409,8 +410,7 @@ public class HomeMenuDialogManager : SingletonMonoBehaviour<HomeMenuDialogManage
 	public void ShowShopDialog(System.Action OnComplete=null)
 	{
         // The shop, score table and tutorial are not instantiated, so nothing is added to
-        // dialogbaseList_. Their CloseDialog still calls RemoveLast, which removes another
-        // dialog's entry, or throws if the list is empty.
+        // dialogbaseList_, and their CloseDialog removes no entry.
         ShowDialog();
         StartCoroutine("OpenShopDialog", OnComplete);
 	}

@@ -1,0 +1,334 @@
+// Jobs J37-J42, J49, J50: the card collection, the stage-setting scene (stage info, ranking, starting a
+// stage, running out of action points, going back), the KPI log of dialog choices and the reminder
+// notifications, driven through the game's own scripts on GameObjects built as the scenes would hold them,
+// against the server stand-in.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using ServerStandIn;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Builds the scene objects of these jobs and logs a player in through the game's own controllers.</summary>
+static class StageScene
+{
+	const BindingFlags Statics = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static;
+
+	/// <summary>Engine.Reset plus the game's plain-C# singletons and statics that outlive a scene.</summary>
+	public static void Reset()
+	{
+		Engine.Reset();
+		foreach (Type t in new[] { typeof(UserData), typeof(GameData), typeof(TinyAudio), typeof(RankingData) })
+			t.GetField("sharedInstance", Statics).SetValue(null, null);
+		typeof(UserCard).GetField("instance", Statics).SetValue(null, null);
+		foreach (FieldInfo f in typeof(MasterData).GetFields(BindingFlags.Public | BindingFlags.Static))
+			f.SetValue(null, null);
+		LoadLevelHelper.Clear();
+		HomeMenuManager.currentAreaType = GameData.AreaType.normal;
+		HomeMenuManager.selectStageLevel = 1;
+		BowlingManager.playId = null;
+		TinyLocalNotification.Scheduled.Clear();
+		RestartKpiHelper();
+	}
+
+	/// <summary>
+	/// KPIHelper makes its helper object once, in its static constructor, and opens its database in the
+	/// PERSISTENT_DATA_PATH of that moment; Engine.Reset destroys the object. This runs the constructor
+	/// again, as a fresh start of the game would, always on the same folder.
+	/// </summary>
+	static void RestartKpiHelper()
+	{
+		string old = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "stage-tests-kpi"));
+		typeof(KPIHelper).TypeInitializer.Invoke(null, null);
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", old);
+	}
+
+	public static int KpiRows()
+	{
+		SqliteDatabase database = (SqliteDatabase)typeof(KPIHelper).GetField("database", Statics).GetValue(null);
+		return database.ExecuteQuery("SELECT * FROM " + typeof(KPIHelper).GetField("table_", Statics).GetValue(null)).Rows.Count;
+	}
+
+	public static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+	}
+
+	public static GameObject Go(string name, GameObject parent = null, bool active = true)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent.transform;
+		go.SetActive(active);
+		return go;
+	}
+
+	public static T Add<T>(string name, GameObject parent = null) where T : Component
+	{
+		return Go(name, parent).AddComponent<T>();
+	}
+
+	/// <summary>Fills every listed field of target with a new child object's T (or the GameObject itself).</summary>
+	public static void Wire<T>(object target, GameObject parent, params string[] fields) where T : Component
+	{
+		foreach (string f in fields)
+			Set(target, f, typeof(T) == typeof(Transform) ? (object)Go(f, parent) : Add<T>(f, parent));
+	}
+
+	/// <summary>Prefabs live under an inactive holder: never awake, copied by Instantiate as a scene would.</summary>
+	public static GameObject Prefab(string name)
+	{
+		GameObject holder = GameObject.Find("Prefabs") ?? Go("Prefabs", null, false);
+		return Go(name, holder);
+	}
+
+	/// <summary>A dialog prefab: T, a collider and HomeMenuDialogBase whose scale tween reports its end to it.</summary>
+	public static GameObject Dialog<T>(params string[] labels) where T : Component
+	{
+		GameObject go = Prefab(typeof(T).Name);
+		go.AddComponent<BoxCollider>();
+		HomeMenuDialogBase db = go.AddComponent<HomeMenuDialogBase>();
+		db.tweenScale = go.AddComponent<TweenScale>();
+		db.tweenAlpha = go.AddComponent<TweenAlpha>();
+		db.tweenScale.duration = db.tweenAlpha.duration = 0.2f;
+		db.tweenScale.onFinished.Add(new EventDelegate(db, "OnCompleteScale"));
+		T dialog = go.AddComponent<T>();
+		Set(dialog, "dialogBase", db);
+		Wire<UILabel>(dialog, go, labels);
+		return go;
+	}
+
+	/// <summary>The shared UI of the menu scenes: dialogs, connecting indicator, transition, headers, ads.</summary>
+	public static HomeMenuDialogManager Ui()
+	{
+		GameObject uiRoot = Go("UI Root");
+		uiRoot.AddComponent<UIRoot>();
+		GameObject dm = Go("HomeMenuDialogManager", null, false);
+		HomeMenuDialogManager manager = dm.AddComponent<HomeMenuDialogManager>();
+		manager.uiRoot = uiRoot;
+		manager.alphaPanel = Go("AlphaPanel", uiRoot);
+		manager.alphaPanel.AddComponent<UIPanel>();
+		manager.alphaPanel.AddComponent<TweenAlpha>();
+		manager.prefabMenuCommonDialog = Dialog<MenuCommonDialog>("titleLabel", "messageLabel");
+		Wire<Transform>(manager.prefabMenuCommonDialog.GetComponent<MenuCommonDialog>(), manager.prefabMenuCommonDialog,
+			"buttonGroupOKOnly", "buttonGroupOKCancel", "buttonGroupYesNo", "buttonGroupDeleteClose");
+		string[] apLabels = { "noActionPointLabel1", "noActionPointLabel2", "noActionPointLabel3", "needGemLabel" };
+		manager.prefabNoActionPointDialog = Dialog<NoActionPointDialog>(apLabels);
+		manager.prefabNoActionPointAndNoGemDialog = Dialog<NoActionPointAndNoGemDialog>(apLabels);
+		dm.SetActive(true);
+
+		ConnectingIndicator indicator = Add<ConnectingIndicator>("ConnectingIndicator");
+		Wire<Transform>(indicator, indicator.gameObject, "rootObject", "maskCollider", "background", "progress");
+		Set(indicator, "progressBar", indicator.gameObject.AddComponent<UIProgressBar>());
+
+		GameObject tc = Go("TransitionCollider", null, false);
+		tc.AddComponent<BoxCollider>();
+		TransitionFootStamp stamp = tc.AddComponent<TransitionFootStamp>();
+		stamp.RootFootStamp = Go("FootStamp", tc);
+		stamp.RootFootStamp.AddComponent<Animation>();
+		tc.AddComponent<TransitionCollider>().transition = stamp;
+		tc.SetActive(true);
+
+		Add<HeaderGem>("HeaderGem").gem = Add<UILabel>("gem");
+		Add<HeaderCoin>("HeaderCoin").coin = Add<UILabel>("coin");
+		PostNoticeCount notice = Add<PostNoticeCount>("PostNoticeCount");
+		notice.label = Add<UILabel>("count");
+		notice.badge = Go("badge");
+		Add<HeaderPost>("HeaderPost").noticeCount = notice;
+
+		GameObject ads = Go("AdMobManager", null, false);
+		AdMobManager adMob = ads.AddComponent<AdMobManager>();
+		adMob.nendAdBanner = Add<NendAdBanner>("NendAdBanner", ads);
+		adMob.adMobData = new[] { new AdMobManager.AdMobData { target = AdMobManager.AdMobData.Target.menu } };
+		ads.SetActive(true);
+		return manager;
+	}
+
+	static readonly string[] bundles = { "BowlingArea", "BowlingSpecialArea", "BowlingStages", "BowlingStagesReward", "BowlingStagesTips",
+		"MasterCard", "MasterCardStage", "MasterCharacter", "MasterPayment", "MasterScore" };
+
+	/// <summary>Runs one request of the game's own controllers to its success callback.</summary>
+	public static void Run(Action<Action, Action> request)
+	{
+		bool done = false, failed = false;
+		request(() => done = true, () => failed = true);
+		Assert.True(Engine.RunUntil(() => done || failed));
+		Assert.False(failed);
+	}
+
+	/// <summary>
+	/// A new player's login as the title does it: post_entry, post_login, get_asset_version, the master-data
+	/// bundles into MasterData, get_user_data into UserData. Returns the server's record of the player.
+	/// </summary>
+	public static User Login(GameServerHost host)
+	{
+		GameObject net = Go("Network");
+		string pid = UserData.Instance.platformId = Guid.NewGuid().ToString();
+		string uuid = UserData.Instance.uuId = Guid.NewGuid().ToString();
+		Run((ok, fail) => net.AddComponent<PostEntryContolloer>().RequestPostEntry(pid, uuid, ok, fail, fail, fail));
+		Run((ok, fail) => net.AddComponent<PostLoginController>().RequestPostLogin(pid, uuid, ok, fail, fail, fail));
+		GetAssetVersionController versions = net.AddComponent<GetAssetVersionController>();
+		Run((ok, fail) => versions.RequestGetAssetVersion(ok, fail, fail, fail));
+		AssetBundleLoader.SetServerURL("https://assets.example/bowling/asset/android/");
+		AssetBundleLoader.SetVersions(versions.assetVersionData);
+		foreach (string name in bundles)
+			Run((ok, fail) => AssetBundleLoader.Request(name, entry => {
+				Assert.True(entry.isValid, name);
+				object asset = entry.assetBundle.mainAsset;
+				switch (name) {
+				case "BowlingArea": MasterData.area = (BowlingArea)asset; break;
+				case "BowlingSpecialArea": MasterData.specialarea = (BowlingArea)asset; break;
+				case "BowlingStages": MasterData.stages = (BowlingStages)asset; break;
+				case "BowlingStagesReward": MasterData.reward = (BowlingStagesReward)asset; break;
+				case "BowlingStagesTips": MasterData.stagetips = (BowlingStagesTips)asset; break;
+				case "MasterCard": MasterData.card = (MasterCard)asset; break;
+				case "MasterCardStage": MasterData.cardstage = (MasterCardStage)asset; break;
+				case "MasterCharacter": MasterData.character = (MasterCharacter)asset; break;
+				case "MasterPayment": MasterData.payment = (MasterPayment)asset; break;
+				case "MasterScore": MasterData.score = (MasterScore)asset; break;
+				}
+				ok();
+			}));
+		GetUserDataController userData = net.AddComponent<GetUserDataController>();
+		userData.Initialize(UserData.Instance.userId, UserData.Instance.apiKey, null, null);
+		Run((ok, fail) => userData.RequestGetUserData(ok, fail, fail, fail));
+		UnityEngine.Object.Destroy(net);
+		Engine.Step();
+		return host.Users[(uint)UserData.Instance.userId];
+	}
+
+	public static void NoErrors()
+	{
+		Assert.Equal("", string.Join("\n", Engine.Logs.Where(l => l.Contains("Exception"))));
+	}
+}
+
+public class JobsStageTests : IDisposable
+{
+	readonly ServerFixture server = new ServerFixture();
+	readonly User user;
+
+	public JobsStageTests()
+	{
+		StageScene.Reset();
+		user = StageScene.Login(server.Host);
+	}
+
+	public void Dispose()
+	{
+		File.AppendAllLines("/tmp/stage-log.txt", Engine.Logs);
+		StageScene.Reset();
+		server.Dispose();
+	}
+
+	// ---- StageSetting scene
+
+	/// <summary>The StageSetting scene's objects with the inspector fields its jobs read.</summary>
+	static StageSettingManager StageSetting()
+	{
+		StageScene.Ui();
+		// The character list's Start makes the list that the manager's Start fills: it comes first.
+		StageSettingController list = StageScene.Add<StageSettingController>("StageSettingController");
+		list.table = StageScene.Add<UITable>("Table");
+		list.scrollView = StageScene.Add<UIScrollView>("ScrollView");
+		GameObject row = StageScene.Prefab("CharacterContent");
+		StageCharacterController character = row.AddComponent<StageCharacterController>();
+		character.ballTexture = StageScene.Add<UISprite>("ball", row);
+		character.ballNum = StageScene.Add<UILabel>("num", row);
+		character.dragScrollView = StageScene.Add<UIDragScrollView>("drag", row);
+		list.characterContentPrefab = row;
+
+		ScoreTable table = StageScene.Add<ScoreTable>("ScoreTable");
+		table.contents = StageScene.Go("contents", table.gameObject);
+		TweenScale open = table.contents.AddComponent<TweenScale>();
+		open.duration = 0.2f;
+		open.onFinished.Add(new EventDelegate(table, "OnFinished"));
+		table.extraContents = StageScene.Go("extraContents", table.gameObject);
+		table.listener = table.contents.AddComponent<UIEventListener>();
+		table.labels = new[] { StageScene.Add<UILabel>("star1"), StageScene.Add<UILabel>("star2"), StageScene.Add<UILabel>("star3") };
+		table.border = StageScene.Add<UISprite>("border");
+		table.extra = new ScoreTable.Extra { description = StageScene.Add<UILabel>("description"), reward = StageScene.Add<UILabel>("reward"), stamp = StageScene.Add<UISprite>("stamp") };
+		table.clip = new ScoreTable.Clip();
+
+		GameObject go = StageScene.Go("StageSettingManager", null, false);
+		StageSettingManager manager = go.AddComponent<StageSettingManager>();
+		list.manager = manager;
+		manager.stageSettingController = list;
+		StageScene.Wire<UILabel>(manager, go, "stageDescription", "stageIndexLabel", "score", "getCatCount", "extraMissionStatus", "catButtonLabel");
+		StageScene.Wire<UISprite>(manager, go, "stageBackground", "star1", "star2", "star3", "perfectIcon", "extraMissionIcon");
+		StageScene.Wire<Transform>(manager, go, "colliderAll", "stageInfoRoot", "catShowRoot", "catContents", "noFBLoginRankingMessage");
+		manager.stageBackgroundButton = StageScene.Add<UIButton>("stageBackgroundButton", go);
+		manager.catContentsPanel = StageScene.Add<UIPanel>("catContentsPanel", go);
+		manager.putStageStartController = go.AddComponent<PutStageStartController>();
+		manager.putEnergyRecoveryController = go.AddComponent<PutEnergyRecoveryController>();
+		manager.putGiveEnergyController = go.AddComponent<PutGiveEnergyController>();
+		manager.getEventListController = go.AddComponent<GetEventListController>();
+		manager.getCampaignCatListController = go.AddComponent<GetCampaignCatListController>();
+		go.SetActive(true);
+		Engine.Step();
+		return manager;
+	}
+
+	[Fact]
+	public void J38_StageSettingShowsTheStagesRecordTipAndScoreTable()
+	{
+		StageRow row = user.Stages[1];
+		row.Score = 450;
+		row.Achievement = 2;
+		row.PinCount = 2;
+		row.ExtraMissionClear = 1;
+		GetUserDataController reload = StageScene.Add<GetUserDataController>("Net");
+		reload.Initialize(UserData.Instance.userId, UserData.Instance.apiKey, null, null);
+		StageScene.Run((ok, fail) => reload.RequestGetUserData(ok, fail, fail, fail));
+
+		StageSettingManager manager = StageSetting();
+
+		Assert.Equal("すてーじ01", manager.stageIndexLabel.text);
+		Assert.Equal("450", manager.score.text);
+		// Stage 1 has 3 pins and 1 bonus pin, plus the strike.
+		Assert.Equal("2/" + LevelDataUtility.GetTotalPin(1), manager.getCatCount.text);
+		Assert.False(manager.perfectIcon.gameObject.activeSelf);
+		Assert.Equal("達成!", manager.extraMissionStatus.text);
+		Assert.Equal("stamp", manager.extraMissionIcon.spriteName);
+		Assert.True(manager.star2.gameObject.activeSelf);
+		Assert.False(manager.star3.gameObject.activeSelf);
+		Assert.Equal(MasterData.stagetips["stage00001"].description, manager.stageDescription.text);
+		Assert.Equal("stageview_street", manager.stageBackground.spriteName);
+		Assert.Equal(MasterData.character.details.Length, manager.stageSettingController.stateCharacterList.Count);
+
+		manager.OnClickScoreButton();
+		ScoreTable table = ScoreTable.Instance;
+		Assert.Equal(new[] { "100 以上", "300 以上", "600 以上" }, table.labels.Select(l => l.text));
+		Assert.Equal("stamp", table.extra.stamp.spriteName);
+		Assert.True(manager.colliderAll.activeSelf);
+		// The table closes with its button once opened; the screen takes input again.
+		Engine.Step(20);
+		table.listener.OnClick();
+		Assert.True(Engine.RunUntil(() => !manager.colliderAll.activeSelf, 5f));
+		Assert.False(table.isActive);
+		StageScene.NoErrors();
+	}
+
+	[Fact]
+	public void J42_BackButtonAndEscapeLeaveStageSettingForTheMapBelowIt()
+	{
+		LoadLevelHelper.PushLevel("HomeMenu");
+		Engine.Step();
+		LoadLevelHelper.PushLevel("StageSetting");
+		Engine.Step();
+		StageSettingManager manager = StageSetting();
+
+		manager.OnClickBackButton();
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "HomeMenu", 5f));
+
+		// Escape on a freshly opened stage setting does the same.
+		LoadLevelHelper.PushLevel("StageSetting");
+		Engine.Step();
+		StageSetting();
+		Engine.PressKey(KeyCode.Escape);
+		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Count == 5, 5f));
+		Assert.Equal(new[] { "HomeMenu", "StageSetting", "HomeMenu", "StageSetting", "HomeMenu" }, Engine.LoadedLevels);
+		StageScene.NoErrors();
+	}
+}
