@@ -33,22 +33,29 @@ static class StageScene
 	}
 
 	/// <summary>
-	/// KPIHelper makes its helper object once, in its static constructor, and opens its database in the
-	/// PERSISTENT_DATA_PATH of that moment; Engine.Reset destroys the object. This runs the constructor
-	/// again, as a fresh start of the game would, always on the same folder.
+	/// KPIHelper's static constructor opens its database in the PERSISTENT_DATA_PATH of that moment and makes
+	/// its helper object, which Engine.Reset destroys. This does the constructor's work again, as a fresh start
+	/// of the game would, always in the same folder (a test fixture deletes its own).
 	/// </summary>
 	static void RestartKpiHelper()
 	{
 		string old = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "stage-tests-kpi"));
-		typeof(KPIHelper).TypeInitializer.Invoke(null, null);
+		typeof(KPIHelper).GetField("database", Statics).SetValue(null, new SqliteDatabase((string)typeof(KPIHelper).GetField("db_", Statics).GetValue(null)));
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", old);
+		GameObject go = new GameObject("KPIHelperObject");
+		KPIHelperObject helper = go.AddComponent<KPIHelperObject>();
+		UnityEngine.Object.DontDestroyOnLoad(go);
+		helper.onFinish += (Action<KPIHelper.DialogData[]>)Delegate.CreateDelegate(typeof(Action<KPIHelper.DialogData[]>), typeof(KPIHelper).GetMethod("Sent", Statics));
+		typeof(KPIHelper).GetField("helperObject", Statics).SetValue(null, helper);
+		Kpi("DELETE FROM ");
 	}
 
-	public static int KpiRows()
+	/// <summary>Runs "<verb> <KPIHelper's table>" on KPIHelper's own database.</summary>
+	public static DataTable Kpi(string verb)
 	{
 		SqliteDatabase database = (SqliteDatabase)typeof(KPIHelper).GetField("database", Statics).GetValue(null);
-		return database.ExecuteQuery("SELECT * FROM " + typeof(KPIHelper).GetField("table_", Statics).GetValue(null)).Rows.Count;
+		return database.ExecuteQuery(verb + typeof(KPIHelper).GetField("table_", Statics).GetValue(null));
 	}
 
 	public static void Set(object target, string field, object value)
@@ -200,7 +207,8 @@ static class StageScene
 
 	public static void NoErrors()
 	{
-		Assert.Equal("", string.Join("\n", Engine.Logs.Where(l => l.Contains("Exception"))));
+		string errors = string.Join("\n", Engine.Logs.Where(l => l.Contains("Exception")));
+		Assert.True(errors.Length == 0, errors);
 	}
 }
 
@@ -217,7 +225,6 @@ public class JobsStageTests : IDisposable
 
 	public void Dispose()
 	{
-		File.AppendAllLines("/tmp/stage-log.txt", Engine.Logs);
 		StageScene.Reset();
 		server.Dispose();
 	}
@@ -251,6 +258,11 @@ public class JobsStageTests : IDisposable
 		table.extra = new ScoreTable.Extra { description = StageScene.Add<UILabel>("description"), reward = StageScene.Add<UILabel>("reward"), stamp = StageScene.Add<UISprite>("stamp") };
 		table.clip = new ScoreTable.Clip();
 
+		// The first stages' tutorial pages are handed on to the bowling scene in this dialog.
+		TutorialDialog tutorial = StageScene.Add<TutorialDialog>("TutorialDialog");
+		tutorial.contents = StageScene.Go("contents", tutorial.gameObject);
+		StageScene.Wire<UIEventListener>(tutorial, tutorial.gameObject, "prev", "next", "close");
+
 		GameObject go = StageScene.Go("StageSettingManager", null, false);
 		StageSettingManager manager = go.AddComponent<StageSettingManager>();
 		list.manager = manager;
@@ -265,6 +277,7 @@ public class JobsStageTests : IDisposable
 		manager.putGiveEnergyController = go.AddComponent<PutGiveEnergyController>();
 		manager.getEventListController = go.AddComponent<GetEventListController>();
 		manager.getCampaignCatListController = go.AddComponent<GetCampaignCatListController>();
+		manager.tutorialDataStage1 = new[] { ScriptableObject.CreateInstance<TutorialData>() };
 		go.SetActive(true);
 		Engine.Step();
 		return manager;
@@ -329,6 +342,83 @@ public class JobsStageTests : IDisposable
 		Engine.PressKey(KeyCode.Escape);
 		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Count == 5, 5f));
 		Assert.Equal(new[] { "HomeMenu", "StageSetting", "HomeMenu", "StageSetting", "HomeMenu" }, Engine.LoadedLevels);
+		StageScene.NoErrors();
+	}
+
+	[Fact]
+	public void J40_StartBowlingSpendsAnActionPointAndOpensTheBowlingScene()
+	{
+		StageSettingManager manager = StageSetting();
+		ulong energy = user.Energy;
+
+		manager.StartBowling();
+		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Contains("Bowling"), 10f));
+
+		Assert.Equal(energy - 1, user.Energy);
+		Assert.Equal((int)user.Energy, UserData.Instance.userActionPoint.Value);
+		Assert.True(user.Plays.ContainsKey(BowlingManager.playId));
+		LevelDetailObject level = LevelDetailObject.Find();
+		Assert.Equal(1, level.stageId);
+		Assert.Same(MasterData.stages.FindByLevel(1).levelData, level.levelData);
+		// The server offers the stage's first missing card.
+		Assert.Equal(1, level.cardId);
+		Assert.Equal(new[] { true, true }, level.cardAppear);
+		// A new player's first stage brings its tutorial along, once.
+		Assert.Same(manager.tutorialDataStage1, TutorialDialog.Instance.data);
+		Assert.True(UserData.Instance.gameTutorial[1].confirm);
+		StageScene.NoErrors();
+	}
+
+	/// <summary>A start with no action points left: the NoActionPointDialog opens; Yes is pressed once it is up.</summary>
+	NoActionPointDialog StartWithoutActionPoints(StageSettingManager manager)
+	{
+		user.Energy = 0;
+		user.EnergyChangeDate = DateTime.Now;
+		manager.StartBowling();
+		NoActionPointDialog dialog = null;
+		Assert.True(Engine.RunUntil(() => (dialog = (NoActionPointDialog)UnityEngine.Object.FindObjectOfType(typeof(NoActionPointDialog))) != null, 10f));
+		Engine.Step(30);
+		Assert.Equal("[FF8C00]3", dialog.needGemLabel.text);
+		dialog.OnClickOK();
+		return dialog;
+	}
+
+	[Fact]
+	public void J41_OutOfActionPointsYesRefillsThemWithGems()
+	{
+		StageSettingManager manager = StageSetting();
+		uint tuna = user.Tuna;
+		StartWithoutActionPoints(manager);
+
+		Assert.True(Engine.RunUntil(() => (MenuCommonDialog)UnityEngine.Object.FindObjectOfType(typeof(MenuCommonDialog)) != null, 10f));
+		Assert.Equal(user.EnergyMax, user.Energy);
+		Assert.Equal(tuna - 3, user.Tuna);
+		Assert.Equal(UserData.Instance.actionPointMax, UserData.Instance.userActionPoint.Value);
+		Assert.Equal((int)user.Tuna, UserData.Instance.gem);
+		Assert.False(Engine.LoadedLevels.Contains("Bowling"));
+		// The choice reached the server's KPI log.
+		Assert.True(Engine.RunUntil(() => user.KpiDialogs.Any(), 5f), string.Join("\n", Engine.Logs));
+		Assert.EndsWith("NoActionPointDialog StageDetail Yes", user.KpiDialogs.Last());
+		StageScene.NoErrors();
+	}
+
+	[Fact]
+	public void J41_OutOfActionPointsAndGemsOffersTheShopAndLogsTheAnswer()
+	{
+		user.GoldTunaFree = 0;
+		StageSettingManager manager = StageSetting();
+		StartWithoutActionPoints(manager);
+
+		NoActionPointAndNoGemDialog noGem = null;
+		Assert.True(Engine.RunUntil(() => (noGem = (NoActionPointAndNoGemDialog)UnityEngine.Object.FindObjectOfType(typeof(NoActionPointAndNoGemDialog))) != null, 10f));
+		Assert.Equal(0ul, user.Energy);
+		Engine.Step(30);
+		noGem.OnClickNG();
+		Assert.True(Engine.RunUntil(() => user.KpiDialogs.Count == 2, 5f));
+		Assert.EndsWith("NoActionPointDialog StageDetail Yes", user.KpiDialogs[0]);
+		Assert.EndsWith("NoActionPointAndNoGemDialog StageDetail No", user.KpiDialogs[1]);
+		// The screen takes input again.
+		Assert.True(Engine.RunUntil(() => !manager.colliderAll.activeSelf, 5f));
 		StageScene.NoErrors();
 	}
 }
