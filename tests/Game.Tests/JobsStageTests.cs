@@ -229,6 +229,14 @@ public class JobsStageTests : IDisposable
 		server.Dispose();
 	}
 
+	/// <summary>get_user_data again after the test changed the server's record.</summary>
+	static void Reload()
+	{
+		GetUserDataController reload = StageScene.Add<GetUserDataController>("Net");
+		reload.Initialize(UserData.Instance.userId, UserData.Instance.apiKey, null, null);
+		StageScene.Run((ok, fail) => reload.RequestGetUserData(ok, fail, fail, fail));
+	}
+
 	// ---- StageSetting scene
 
 	/// <summary>The StageSetting scene's objects with the inspector fields its jobs read.</summary>
@@ -291,9 +299,7 @@ public class JobsStageTests : IDisposable
 		row.Achievement = 2;
 		row.PinCount = 2;
 		row.ExtraMissionClear = 1;
-		GetUserDataController reload = StageScene.Add<GetUserDataController>("Net");
-		reload.Initialize(UserData.Instance.userId, UserData.Instance.apiKey, null, null);
-		StageScene.Run((ok, fail) => reload.RequestGetUserData(ok, fail, fail, fail));
+		Reload();
 
 		StageSettingManager manager = StageSetting();
 
@@ -420,5 +426,146 @@ public class JobsStageTests : IDisposable
 		// The screen takes input again.
 		Assert.True(Engine.RunUntil(() => !manager.colliderAll.activeSelf, 5f));
 		StageScene.NoErrors();
+	}
+
+	[Fact]
+	public void J39_WithoutFacebookLoginTheRankingIsNotAskedForAndItsNoticeShows()
+	{
+		user.Stages[1].Score = 720;
+		StageSettingManager manager = StageSetting();
+
+		Assert.True(manager.noFBLoginRankingMessage.activeSelf);
+		RankingData.Instance.Load(1);
+		Engine.Step(5);
+		Assert.False(RankingData.Instance.isLoading);
+		Assert.Empty(RankingData.Instance.rankingList);
+		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(StageRankingController)));
+
+		// The request Load makes once logged in: get_stage_ranking into RankingData.
+		StageScene.Run((ok, fail) => StageRankingController.Instance.RequestStageRanking(1, ok, fail, fail, fail));
+		RankingData.RankingDataDetail mine = RankingData.Instance.rankingList.Single();
+		Assert.Equal(720, mine.score);
+		Assert.Equal(1, mine.rank);
+		Assert.Same(mine, RankingData.Instance.GetRankingDataDetail(1));
+		StageScene.NoErrors();
+	}
+
+	// ---- Collection scene
+
+	[Fact]
+	public void J37_CollectionShowsOwnedCardsAndOpeningANewOneClearsItsBadge()
+	{
+		user.Cards[2] = 1;
+		user.Cards[3] = 1;
+		// Cards won in a stage are marked new.
+		UserCard.Instance.Add(2);
+		UserCard.Instance.Add(3);
+		StageScene.Ui();
+
+		GameObject go = StageScene.Go("CollectionManager", null, false);
+		CollectionManager manager = go.AddComponent<CollectionManager>();
+		go.AddComponent<GetCollectionListController>();
+		manager.tweenAlpha = go.AddComponent<TweenAlpha>();
+		BoxCollider lockCollider = go.AddComponent<BoxCollider>();
+		StageScene.Set(manager, "lockCollider", lockCollider);
+
+		CardController card = StageScene.Add<CardController>("CardController");
+		card.contents = StageScene.Go("contents", card.gameObject);
+		TweenScale open = card.contents.AddComponent<TweenScale>();
+		open.duration = 0.2f;
+		open.onFinished.Add(new EventDelegate(card, "OnFinishedTween"));
+		StageScene.Wire<UILabel>(card, card.gameObject, "characterName", "introduce", "location", "number");
+		StageScene.Wire<UITexture>(card, card.gameObject, "figure", "background");
+		card.listener = StageScene.Add<UIEventListener>("close", card.gameObject);
+		card.clip = new CardController.Clip();
+		StageScene.Set(manager, "cardController", card);
+
+		CollectionController collection = StageScene.Add<CollectionController>("CollectionController");
+		CollectionCardObject[] slots = new CollectionCardObject[3];
+		for (int i = 0; i < slots.Length; i++) {
+			GameObject slot = StageScene.Go("card" + (i + 1));
+			slot.AddComponent<UISprite>();
+			slot.AddComponent<UIButton>();
+			slot.AddComponent<BoxCollider>();
+			slots[i] = slot.AddComponent<CollectionCardObject>();
+			StageScene.Wire<UILabel>(slots[i], slot, "mNameLabel", "mNumberLabel");
+			StageScene.Wire<Transform>(slots[i], slot, "mNewObject", "mHatenaObject");
+			StageScene.Set(slots[i], "mBackgroundSprite", StageScene.Add<UISprite>("bg", slot));
+			StageScene.Set(slots[i], "mCharacterTexture", StageScene.Add<UITexture>("chara", slot));
+			StageScene.Set(slots[i], "collectionManager", manager);
+			StageScene.Set(slots[i], "collectionController", collection);
+			StageScene.Set(slots[i], "mCardAryOfsNo", i + 1);
+		}
+		StageScene.Set(collection, "mCardObject", slots);
+		StageScene.Wire<UILabel>(collection, collection.gameObject, "mPageView");
+		StageScene.Wire<Transform>(collection, collection.gameObject, "mPagePrevArrow", "mPageNextArrow");
+		StageScene.Set(manager, "collectionControler", collection);
+		go.SetActive(true);
+
+		Func<int, GameObject> badge = i => (GameObject)slots[i].GetType().GetField("mNewObject", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(slots[i]);
+		Engine.Step();
+		Assert.True(Engine.RunUntil(() => !go.GetComponent<GetCollectionListController>().isProcessing, 10f));
+		Engine.Step();
+		Assert.True(badge(1).activeSelf);
+		Assert.Equal(2, UserData.Instance.cardList[0].id);
+		Assert.Equal(3, UserData.Instance.cardList[1].id);
+		Assert.False(slots[0].GetComponent<BoxCollider>().enabled);
+		Assert.Equal("pictureBook_card_board0", slots[1].GetComponent<UISprite>().spriteName);
+		Assert.Equal("1/" + ((MasterData.card.details.Length + 8) / 9), collection.GetType().GetField("mPageView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(collection) is UILabel l ? l.text : null);
+
+		slots[1].OnClick_CardObject();
+		Assert.True(Engine.RunUntil(() => card.contents.activeSelf, 5f));
+		Assert.False(badge(1).activeSelf);
+		Assert.False(UserCard.Instance.IsNew(2));
+		Assert.Equal(MasterData.card[2].name, card.characterName.text);
+		Assert.Equal("No.0002", card.number.text);
+
+		manager.OnClickBackButton();
+		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Contains("HomeMenu"), 5f));
+		// Card 3, still unseen, stays new after a restart; card 2 does not.
+		typeof(UserCard).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		SaveData.LoadAll();
+		Assert.True(UserCard.Instance.IsNew(3));
+		Assert.False(UserCard.Instance.IsNew(2));
+		StageScene.NoErrors();
+	}
+
+	// ---- App-wide jobs
+
+	[Fact]
+	public void J49_DialogChoicesAreSentToTheServerAndThenDropped()
+	{
+		KPIHelper.AddDialog("ReviewDialog", "Yes", "Home");
+		KPIHelper.AddDialog("ReviewDialog", "No", "Home");
+		Assert.Equal(2, StageScene.Kpi("SELECT * FROM ").Rows.Count);
+
+		KPIHelper.Send();
+		Assert.True(Engine.RunUntil(() => StageScene.Kpi("SELECT * FROM ").Rows.Count == 0, 5f));
+		string today = DateTime.Now.ToString("yyyy-MM-dd");
+		Assert.Equal(new[] { today + " ReviewDialog Home Yes", today + " ReviewDialog Home No" }, user.KpiDialogs);
+		StageScene.NoErrors();
+	}
+
+	[Fact]
+	public void J50_GoingToTheBackgroundSchedulesTheRemindersOnlyWhenEnabled()
+	{
+		// An action point short of full: the "full again" reminder has a time.
+		user.Energy = user.EnergyMax - 1;
+		user.EnergyChangeDate = DateTime.Now;
+		Reload();
+		// (The header's action-point counter works out the time left each frame.)
+		UserData.Instance.userActionPoint.UpdateSpontaneousRecovery();
+		LocalNotificationManager notifications = StageScene.Add<LocalNotificationManager>("LocalNotificationManager");
+		MethodInfo pause = typeof(LocalNotificationManager).GetMethod("OnApplicationPause", BindingFlags.Instance | BindingFlags.NonPublic);
+
+		UserData.Instance.userOption.enableLocalNotification = false;
+		pause.Invoke(notifications, new object[] { true });
+		Assert.Empty(TinyLocalNotification.Scheduled);
+
+		UserData.Instance.userOption.enableLocalNotification = true;
+		pause.Invoke(notifications, new object[] { true });
+		Assert.Equal(new[] { 1, 2, 3 }, TinyLocalNotification.Scheduled.Select(n => n.id));
+		Assert.True(TinyLocalNotification.Scheduled[0].delaySeconds > 0);
+		Assert.Equal(3 * 24 * 3600, TinyLocalNotification.Scheduled[2].delaySeconds);
 	}
 }
