@@ -7,8 +7,6 @@ public static class Program
 {
 	public static int Main (string[] args)
 	{
-		Engine.Reset ();
-
 		// AdMobManager: named so for the i-mobile observer; its Awake shows the nend banner.
 		GameObject adMob = new GameObject ("AdMobManager");
 		adMob.SetActive (false);
