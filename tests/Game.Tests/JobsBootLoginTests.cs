@@ -62,6 +62,91 @@ public class JobsBootLoginTests : IDisposable
 		});
 	}
 
+	static GameObject Child (Transform parent, string name, bool withCollider = false)
+	{
+		GameObject go = new GameObject (name);
+		go.transform.parent = parent;
+		if (withCollider) go.AddComponent<BoxCollider> ();
+		return go;
+	}
+
+	/// The common dialog prefab: kept as an asset is (under an inactive holder, so it never wakes),
+	/// its open/close tweens reporting to HomeMenuDialogBase.OnCompleteScale as the prefab wires them.
+	static GameObject DialogPrefab ()
+	{
+		GameObject holder = new GameObject ("Assets");
+		holder.SetActive (false);
+		GameObject go = Child (holder.transform, "MenuCommonDialog", true);
+		MenuCommonDialog dialog = go.AddComponent<MenuCommonDialog> ();
+		dialog.titleLabel = Child (go.transform, "Title").AddComponent<UILabel> ();
+		dialog.messageLabel = Child (go.transform, "Message").AddComponent<UILabel> ();
+		dialog.buttonGroupOKOnly = Child (go.transform, "OKOnly");
+		dialog.buttonGroupOKCancel = Child (go.transform, "OKCancel");
+		dialog.buttonGroupYesNo = Child (go.transform, "YesNo");
+		dialog.buttonGroupDeleteClose = Child (go.transform, "DeleteClose");
+		HomeMenuDialogBase dialogBase = dialog.dialogBase = go.AddComponent<HomeMenuDialogBase> ();
+		dialogBase.tweenScale = go.AddComponent<TweenScale> ();
+		dialogBase.tweenAlpha = go.AddComponent<TweenAlpha> ();
+		dialogBase.tweenScale.duration = dialogBase.tweenAlpha.duration = 0.2f;
+		dialogBase.tweenScale.onFinished.Add (new EventDelegate (dialogBase, "OnCompleteScale"));
+		return go;
+	}
+
+	/// The Login scene: TitleManager with its controllers, buttons and panels, the ad manager kept from
+	/// the first scene, and the indicator and transitions the chain plays.
+	static TitleManager BuildTitle ()
+	{
+		PlaceAdMobManager ();
+		new GameObject ("Vault").AddComponent<Vault> ();
+		Place<ConnectingIndicator> ("ConnectingIndicator", c => {
+			Type t = typeof (ConnectingIndicator);
+			foreach (string name in new[] { "rootObject", "maskCollider", "background", "progress" })
+				t.GetField (name, Any).SetValue (c, Child (c.transform, name));
+			t.GetField ("progressBar", Any).SetValue (c, Child (c.transform, "bar").AddComponent<UIProgressBar> ());
+		});
+		Place<TransitionCollider> ("TransitionCollider", c => {
+			c.gameObject.AddComponent<BoxCollider> ();
+			c.gameObject.AddComponent<UIPanel> ();
+			c.transition = Place<TransitionFootStamp> ("FootStamp", f => {
+				f.RootFootStamp = Child (f.transform, "Root");
+				f.RootFootStamp.AddComponent<Animation> ();
+				f.MaskUISprite = Child (f.transform, "Mask").AddComponent<UISprite> ();
+			}, c.transform);
+		});
+		Place<TransitionTips> ("TransitionTips", c => {
+			c.tipsEffect = Child (c.transform, "Effect");
+			c.tipsTitle = Child (c.transform, "TipsTitle").AddComponent<UILabel> ();
+			c.tipsLabel = Child (c.transform, "TipsLabel").AddComponent<UILabel> ();
+		});
+		GameObject uiRoot = new GameObject ("UI Root");
+		uiRoot.AddComponent<UIRoot> ();
+		return Place<TitleManager> ("TitleManager", m => {
+			Transform t = m.transform;
+			m.postEntryController = t.gameObject.AddComponent<PostEntryContolloer> ();
+			m.loginCheckFacebookContoller = t.gameObject.AddComponent<LoginCheckFacebookContoller> ();
+			m.postLoginController = t.gameObject.AddComponent<PostLoginController> ();
+			m.postLoginFacebookController = t.gameObject.AddComponent<PostLoginFacebookController> ();
+			m.postReLoginFacebookController = t.gameObject.AddComponent<PostReLoginFacebookController> ();
+			m.getUserDataController = t.gameObject.AddComponent<GetUserDataController> ();
+			m.putLoginBonusController = t.gameObject.AddComponent<PutLoginBonusController> ();
+			m.getAssetVersionController = t.gameObject.AddComponent<GetAssetVersionController> ();
+			m.getStoreURLController = t.gameObject.AddComponent<GetStoreURLController> ();
+			m.getEventListController = t.gameObject.AddComponent<GetEventListController> ();
+			m.startButton = Child (uiRoot.transform, "Start", true);
+			m.vertion = Child (uiRoot.transform, "Version").AddComponent<UILabel> ();
+			GameObject panel = m.panelCollider = Child (uiRoot.transform, "AlphaPanel", true);
+			m.tweenAlpha = panel.AddComponent<TweenAlpha> ();
+			m.facebookButton = Child (uiRoot.transform, "Facebook", true);
+			m.facebookUIButton = m.facebookButton.AddComponent<UIButton> ();
+			m.facebookUISprite = m.facebookButton.AddComponent<UISprite> ();
+			m.googlePlayButton = Child (uiRoot.transform, "GooglePlay", true);
+			m.googlePlayUIButton = m.googlePlayButton.AddComponent<UIButton> ();
+			m.googlePlayUISprite = m.googlePlayButton.AddComponent<UISprite> ();
+			m.uiRoot = uiRoot;
+			m.menuCommonDialogPrefab = DialogPrefab ();
+		});
+	}
+
 	[Fact]
 	public void J1_StartLoadsTheSavedIdsAndGoesToLogin ()
 	{
@@ -90,5 +175,33 @@ public class JobsBootLoginTests : IDisposable
 		Assert.Equal ("ログインボーナスを受け取ったかにゃ？", TinyLocalNotification.Scheduled [0].message);
 		Assert.Equal (259200, TinyLocalNotification.Scheduled [1].delaySeconds);
 		Assert.Equal ("久しぶりに遊んで欲しいのにゃ！", TinyLocalNotification.Scheduled [1].message);
+	}
+	[Fact]
+	public void J2_StartAtTheTitleMakesAnAccountLoadsTheMasterDataAndOpensTheStory ()
+	{
+		TitleManager title = BuildTitle ();
+		TransitionTips tips = TransitionTips.Instance;
+		Engine.Step ();
+		title.OnClickStart ();
+		Assert.True (Engine.RunUntil (() => Engine.LoadedLevels.Count > 0, 30f), string.Join ("\n", Engine.Logs));
+
+		Assert.Equal (new[] { "StoryLine" }, Engine.LoadedLevels);
+		ServerStandIn.User user = Assert.Single (server.Host.Users.Values);
+		Assert.Equal (user.Pid, UserData.Instance.platformId);
+		Assert.Equal (user.Uuid, UserData.Instance.uuId);
+		Assert.Equal (user.UserId, (uint)UserData.Instance.userId);
+		Assert.Equal (user.ApiKey, UserData.Instance.apiKey);
+		Assert.Equal (user.CatCoin, (ulong)UserData.Instance.money);
+		Assert.NotNull (MasterData.stages);
+		Assert.NotNull (MasterData.score);
+		Assert.NotEmpty (MasterData.area.stages);
+		Assert.Equal (server.Host.StoreUrl, GameData.Instance.linkStoreURL);
+		// The way to the story showed a tip from the downloaded tips.
+		Assert.Contains (title.loadingTips.details, d => d.description == tips.tipsLabel.text);
+		// The new ids were saved for the next start.
+		Engine.Reset ();
+		ResetGameStatics ();
+		SaveData.LoadAll ();
+		Assert.Equal (user.Uuid, UserData.Instance.uuId);
 	}
 }
