@@ -204,4 +204,101 @@ public class JobsBootLoginTests : IDisposable
 		SaveData.LoadAll ();
 		Assert.Equal (user.Uuid, UserData.Instance.uuId);
 	}
+	[Fact]
+	public void J3_FacebookAtTheTitleCancelledLeavesTheButtonLoggedOut ()
+	{
+		TitleManager title = BuildTitle ();
+		Engine.Step ();
+		title.OnClickFacebook ();
+		Assert.False (title.startButton.collider.enabled);
+		Assert.True (title.panelCollider.collider.enabled);
+		Assert.True (Engine.RunUntil (() => title.facebookButton.collider.enabled, 5f));
+
+		Assert.False (FB.IsLoggedIn);
+		Assert.False (FacebookController.Instance.facebookLoginStatus);
+		Assert.True (title.startButton.collider.enabled);
+		Assert.False (title.panelCollider.collider.enabled);
+		Assert.True (title.facebookButton.activeSelf);
+		Assert.Equal ("btn_sns_facebook", title.facebookUISprite.spriteName);
+		Assert.Empty (server.Host.Users);
+	}
+
+	[Fact]
+	public void J4_GooglePlaySignInFailsAndTheButtonShowsSignIn ()
+	{
+		TitleManager title = BuildTitle ();
+		Engine.Step ();
+		title.googlePlayUISprite.spriteName = title.googlePlayUIButton.normalSprite = null;
+		title.OnClickGooglePlayLogin ();
+		Assert.True (Engine.RunUntil (() => !GooglePlayController.Instance.isProcessing, 5f));
+
+		Assert.False (GooglePlayController.Instance.googlePlayLoginStatus);
+		Assert.Equal ("google_in", title.googlePlayUISprite.spriteName);
+		Assert.Equal ("google_in", title.googlePlayUIButton.normalSprite);
+	}
+
+	[Fact]
+	public void J5_BackKeyAtTheTitleAsksAndYesQuits ()
+	{
+		TitleManager title = BuildTitle ();
+		Engine.Step ();
+		Engine.PressKey (KeyCode.Escape);
+		Engine.Step (30);
+		MenuCommonDialog dialog = title.uiRoot.GetComponentInChildren<MenuCommonDialog> ();
+		Assert.Equal ("[000000]ゲームを終了するかにゃ？", dialog.messageLabel.text);
+		Assert.True (dialog.buttonGroupYesNo.activeSelf);
+		Assert.True (title.panelCollider.collider.enabled);
+		Assert.DoesNotContain ("Application.Quit", Engine.Logs);
+
+		dialog.OnClickYes ();
+		Assert.True (Engine.RunUntil (() => !dialog, 5f));
+		Assert.Contains ("Application.Quit", Engine.Logs);
+		Assert.False (title.panelCollider.collider.enabled);
+	}
+
+	[Fact]
+	public void J6_TappingATitleCatPlaysItsTweenAndTheNextTapSendsItBack ()
+	{
+		TitleActionController cats = Place<TitleActionController> ("TitleAction", c => {
+			c.logoLast = Child (c.transform, "Logo");
+			foreach (FieldInfo f in typeof (TitleActionController).GetFields ().Where (f => typeof (UITweener).IsAssignableFrom (f.FieldType))) {
+				UITweener tween = (UITweener)Child (c.transform, f.Name).AddComponent (f.FieldType);
+				tween.enabled = false;
+				tween.duration = 0.5f;
+				f.SetValue (c, tween);
+			}
+			// The tapped cat's finished tween hands the title back to the random play.
+			c.positionCat1.onFinished.Add (new EventDelegate (c, "PlayRandom"));
+			c.positionCat1.to = new Vector3 (0f, 120f, 0f);
+		});
+		// A seeded pick: the random plays are cats 5 then 8, never cat 1.
+		typeof (TitleActionController).GetField ("random_", Any).SetValue (cats, new System.Random (SeedPicking (4, 7)));
+		Assert.False (cats.logoLast.activeSelf);
+		Engine.Step ();
+		Assert.True (cats.positionCat5.enabled);
+		Engine.RunUntil (() => !cats.positionCat5.enabled, 5f);
+
+		cats.OnClickCat1 ();
+		// A second tap waits until the first cat's play is over.
+		cats.OnClickCat2 ();
+		Assert.True (cats.positionCat1.enabled);
+		Assert.True (cats.rotationCat1.enabled);
+		Assert.False (cats.positionCat2.enabled);
+		Assert.True (Engine.RunUntil (() => !cats.positionCat1.enabled, 5f));
+		Assert.Equal (120f, cats.positionCat1.transform.localPosition.y, 3);
+		Engine.Step ();
+		Assert.True (cats.positionCat8.enabled);
+
+		cats.OnClickCat1 ();
+		Assert.True (Engine.RunUntil (() => !cats.positionCat1.enabled, 5f));
+		Assert.Equal (0f, cats.positionCat1.transform.localPosition.y, 3);
+	}
+
+	static int SeedPicking (int first, int second)
+	{
+		for (int seed = 0; ; seed++) {
+			System.Random r = new System.Random (seed);
+			if (r.Next (9) == first && r.Next (9) == second) return seed;
+		}
+	}
 }
