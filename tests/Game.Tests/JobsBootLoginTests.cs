@@ -301,4 +301,33 @@ public class JobsBootLoginTests : IDisposable
 			if (r.Next (9) == first && r.Next (9) == second) return seed;
 		}
 	}
+	[Fact]
+	public void J51_AnExpiredApiKeyLogsInAgainSilentlyAndTheRequestIsRetried ()
+	{
+		ServerStandIn.User user = new ServerStandIn.User { UserId = 7, Pid = "pf-7", Uuid = "uu-7", ApiKey = "current" };
+		server.Host.Users.Add (user.UserId, user);
+		server.Host.Events.Add (new ServerStandIn.GameEvent { EventId = 2, EventName = "Cat sale", StartDate = DateTime.Now.AddDays (-1), EndDate = DateTime.Now.AddDays (1) });
+		UserData.Instance.userId = 7;
+		UserData.Instance.platformId = "pf-7";
+		UserData.Instance.uuId = "uu-7";
+		UserData.Instance.apiKey = "expired";
+		// The HomeMenu scene's dialog manager (the re-login's error handlers) and re-login controller.
+		Place<HomeMenuDialogManager> ("HomeMenuDialogManager", m => {
+			m.alphaPanel = Child (m.transform, "AlphaPanel", true);
+			m.alphaPanel.AddComponent<UIPanel> ();
+			m.alphaPanel.AddComponent<TweenAlpha> ();
+		});
+		Place<ReLoginController> ("ReLoginController", r => r.postLoginController = r.gameObject.AddComponent<PostLoginController> ());
+		GetEventListController events = new GameObject ("GetEventListController").AddComponent<GetEventListController> ();
+		bool done = false, failed = false;
+		events.RequestGetEventList (() => done = true, () => failed = true, () => failed = true, () => failed = true);
+		Assert.True (Engine.RunUntil (() => done || failed, 10f));
+
+		Assert.True (done);
+		Assert.NotEqual ("current", user.ApiKey);
+		Assert.Equal (user.ApiKey, UserData.Instance.apiKey);
+		Assert.True (UserData.Instance.getLoginBonusFlag);
+		Assert.Equal ("Cat sale", Assert.Single (GameData.Instance.eventData.eventList).eventName);
+		Assert.DoesNotContain (Engine.Logs, l => l.StartsWith ("Exception"));
+	}
 }
