@@ -37,7 +37,7 @@ namespace UnityEngine
 			pendingLevel = null;
 			fixedAccumulator = 0f;
 			Time.Reset ();
-			Random.seed = 0;
+			Random.Reset ();
 			Application.Reset ();
 			Screen.Reset ();
 			Logs.Clear ();
@@ -197,11 +197,11 @@ namespace UnityEngine
 				if (co.done || co.owner.destroyed) { co.done = true; continue; }
 				object w = co.waitingFor;
 				bool ready;
-				if (w is WaitForEndOfFrame) ready = kind == 1 && co.waitFrame <= Time.frameCount;
+				if (w is Coroutine) ready = ((Coroutine)w).done;
+				else if (w is WaitForEndOfFrame) ready = kind == 1 && co.waitFrame <= Time.frameCount;
 				else if (w is WaitForFixedUpdate) ready = kind == 2;
 				else if (kind != 0) ready = false;
 				else if (w is WaitForSeconds) ready = Time.time >= co.resumeAt;
-				else if (w is Coroutine) ready = ((Coroutine)w).done && co.waitFrame < Time.frameCount;
 				else if (w is WWW) ready = ((WWW)w).isDone;
 				else if (w is AsyncOperation) ready = ((AsyncOperation)w).isDone;
 				else ready = co.waitFrame < Time.frameCount;
@@ -226,7 +226,13 @@ namespace UnityEngine
 				}
 				if (!moved) {
 					co.stack.Pop ();
-					if (co.stack.Count == 0) { co.Stop (); return; }
+					if (co.stack.Count == 0) {
+						co.Stop ();
+						// A coroutine waiting on this one goes on at once.
+						foreach (Coroutine parent in coroutines.ToArray ())
+							if (!parent.done && parent.waitingFor == co) Advance (parent);
+						return;
+					}
 					continue;
 				}
 				object cur = top.Current;

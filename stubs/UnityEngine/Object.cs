@@ -22,8 +22,6 @@ namespace UnityEngine
 
 		public HideFlags hideFlags { get; set; }
 
-		public int GetInstanceID () { return instanceId; }
-
 		public override string ToString () { return (name ?? "") + " (" + GetType ().FullName + ")"; }
 		public override bool Equals (object other) { return ReferenceEquals (this, other) || (other == null && destroyed); }
 		public override int GetHashCode () { return instanceId; }
@@ -147,6 +145,31 @@ namespace UnityEngine
 			return go;
 		}
 
+		/// Gives null serialized fields the values Unity's serializer gives objects of a scene or prefab:
+		/// "" for strings, empty arrays and lists, new instances of [Serializable] classes and AnimationCurve.
+		internal static void FillDefaults (object target, Type type, int depth)
+		{
+			if (depth > 7) return;
+			for (Type ty = type; ty != null && ty != typeof (Object) && ty != typeof (object); ty = ty.BaseType) {
+				if (ty == typeof (Component) || ty == typeof (Behaviour) || ty == typeof (MonoBehaviour) || ty.Assembly == typeof (Object).Assembly) continue;
+				foreach (FieldInfo f in ty.GetFields (All)) {
+					if (!Serialized (f) || f.GetValue (target) != null) continue;
+					Type ft = f.FieldType;
+					if (ft == typeof (string)) f.SetValue (target, "");
+					else if (ft.IsArray && ft.GetArrayRank () == 1) f.SetValue (target, Array.CreateInstance (ft.GetElementType (), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition () == typeof (List<>)) f.SetValue (target, Activator.CreateInstance (ft));
+					else if (ft == typeof (AnimationCurve)) f.SetValue (target, new AnimationCurve ());
+					else if (ft.IsClass && !ft.IsAbstract && !typeof (Object).IsAssignableFrom (ft) && !typeof (Delegate).IsAssignableFrom (ft)
+						&& ft.IsDefined (typeof (SerializableAttribute), false) && !(ft.Namespace ?? "").StartsWith ("System")
+						&& ft.GetConstructor (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) {
+						object o = Activator.CreateInstance (ft, true);
+						FillDefaults (o, ft, depth + 1);
+						f.SetValue (target, o);
+					}
+				}
+			}
+		}
+
 		static bool Serialized (FieldInfo f)
 		{
 			if (f.IsStatic || f.IsInitOnly || f.IsDefined (typeof (NonSerializedAttribute), false)) return false;
@@ -159,14 +182,21 @@ namespace UnityEngine
 		{
 			for (Type ty = type; ty != null && ty != typeof (Object) && ty != typeof (object); ty = ty.BaseType) {
 				if (ty == typeof (Component) || ty == typeof (Behaviour) || ty == typeof (MonoBehaviour)) continue;
-				foreach (FieldInfo f in ty.GetFields (All))
-					if (Serialized (f)) f.SetValue (to, CopyValue (f.GetValue (from), map, depth));
+				foreach (FieldInfo f in ty.GetFields (All)) {
+					if (!Serialized (f)) continue;
+					object v = CopyValue (f.GetValue (from), map, depth);
+					if (v != NotSerialized) f.SetValue (to, v);
+				}
 			}
 		}
 
+		static readonly object NotSerialized = new object ();
+
+		/// A deep copy of a serialized value; NotSerialized for values Unity does not serialize (the copy keeps its own).
 		static object CopyValue (object v, Dictionary<Object, Object> map, int depth)
 		{
-			if (v == null || v is string || v.GetType ().IsPrimitive || v.GetType ().IsEnum || v is Delegate) return v;
+			if (v is Delegate) return NotSerialized;
+			if (v == null || v is string || v.GetType ().IsPrimitive || v.GetType ().IsEnum) return v;
 			Object o = v as Object;
 			if (!ReferenceEquals (o, null)) {
 				Object to;
@@ -175,13 +205,19 @@ namespace UnityEngine
 			if (depth > 7) return v;
 			if (v is Array) {
 				Array a = (Array)((Array)v).Clone ();
-				for (int i = 0; i < a.Length; i++) a.SetValue (CopyValue (a.GetValue (i), map, depth + 1), i);
+				for (int i = 0; i < a.Length; i++) {
+					object e = CopyValue (a.GetValue (i), map, depth + 1);
+					if (e != NotSerialized) a.SetValue (e, i);
+				}
 				return a;
 			}
 			Type t = v.GetType ();
 			if (t.IsGenericType && t.GetGenericTypeDefinition () == typeof (List<>)) {
 				IList l = (IList)Activator.CreateInstance (t);
-				foreach (object e in (IList)v) l.Add (CopyValue (e, map, depth + 1));
+				foreach (object e in (IList)v) {
+					object c = CopyValue (e, map, depth + 1);
+					l.Add (c == NotSerialized ? e : c);
+				}
 				return l;
 			}
 			if (t.IsDefined (typeof (SerializableAttribute), false) && t.Namespace != "System" && !(t.Namespace ?? "").StartsWith ("System.")) {
@@ -191,7 +227,7 @@ namespace UnityEngine
 				CopyFields (v, copy, t, map, depth + 1);
 				return copy;
 			}
-			return v;
+			return t.IsValueType ? v : NotSerialized;
 		}
 	}
 }
