@@ -262,7 +262,7 @@ public class JobsBootLoginTests : IDisposable
 		TitleActionController cats = Place<TitleActionController> ("TitleAction", c => {
 			c.logoLast = Child (c.transform, "Logo");
 			foreach (FieldInfo f in typeof (TitleActionController).GetFields ().Where (f => typeof (UITweener).IsAssignableFrom (f.FieldType))) {
-				UITweener tween = (UITweener)Child (c.transform, f.Name).AddComponent (f.FieldType);
+				UITweener tween = (UITweener)typeof (GameObject).GetMethod ("AddComponent", Type.EmptyTypes).MakeGenericMethod (f.FieldType).Invoke (Child (c.transform, f.Name), null);
 				tween.enabled = false;
 				tween.duration = 0.5f;
 				f.SetValue (c, tween);
