@@ -198,11 +198,18 @@ public class JobsBootLoginTests : IDisposable
 		Assert.Equal (server.Host.StoreUrl, GameData.Instance.linkStoreURL);
 		// The way to the story showed a tip from the downloaded tips.
 		Assert.Contains (title.loadingTips.details, d => d.description == tips.tipsLabel.text);
-		// The new ids were saved for the next start.
+
+		// The next start logs in with the saved ids: no new account, on to the home menu.
 		Engine.Reset ();
 		ResetGameStatics ();
 		SaveData.LoadAll ();
-		Assert.Equal (user.Uuid, UserData.Instance.uuId);
+		title = BuildTitle ();
+		Engine.Step ();
+		title.OnClickStart ();
+		Assert.True (Engine.RunUntil (() => Engine.LoadedLevels.Count > 0, 30f));
+		Assert.Equal (new[] { "HomeMenu" }, Engine.LoadedLevels);
+		Assert.Single (server.Host.Users);
+		Assert.Equal (user.ApiKey, UserData.Instance.apiKey);
 	}
 	[Fact]
 	public void J3_FacebookAtTheTitleCancelledLeavesTheButtonLoggedOut ()
@@ -329,5 +336,22 @@ public class JobsBootLoginTests : IDisposable
 		Assert.True (UserData.Instance.getLoginBonusFlag);
 		Assert.Equal ("Cat sale", Assert.Single (GameData.Instance.eventData.eventList).eventName);
 		Assert.DoesNotContain (Engine.Logs, l => l.StartsWith ("Exception"));
+	}
+	[Fact]
+	public void J2_DuringMaintenanceTheTitleShowsTheNoticeAndOkGoesToMaintenance ()
+	{
+		server.Host.MaintenanceStatus = 1;
+		TitleManager title = BuildTitle ();
+		Engine.Step ();
+		title.OnClickStart ();
+		MenuCommonDialog dialog = null;
+		Assert.True (Engine.RunUntil (() => (dialog = title.uiRoot.GetComponentInChildren<MenuCommonDialog> ()) != null, 10f));
+		Assert.Equal ("[000000]メンテナンス中にゃ", dialog.messageLabel.text);
+		Assert.Empty (server.Host.Users);
+
+		Engine.Step (30);
+		dialog.OnClickOK ();
+		Assert.True (Engine.RunUntil (() => Engine.LoadedLevels.Count > 0, 5f));
+		Assert.Equal (new[] { "Maintenance" }, Engine.LoadedLevels);
 	}
 }
