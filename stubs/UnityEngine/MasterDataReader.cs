@@ -1,5 +1,6 @@
 // Part of the engine stand-in's AssetBundle: turns master-data JSON back into the ScriptableObject it describes
-// ("$type": the type's name; the other keys: its serialized fields, as Unity serializes them).
+// ("$type": the type's name; the other keys: its serialized fields, as Unity serializes them; a field holding
+// a ScriptableObject of the same bundle is an object in place, other references to assets are left null).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -91,7 +92,13 @@ namespace UnityEngine
 		static object Convert (JsonElement v, Type type)
 		{
 			if (v.ValueKind == JsonValueKind.Null) return type.IsValueType ? Activator.CreateInstance (type) : null;
-			if (typeof (Object).IsAssignableFrom (type)) return null;
+			if (typeof (Object).IsAssignableFrom (type)) {
+				// A ScriptableObject stored in the same bundle (BowlingStages' LevelData) is written in place.
+				if (v.ValueKind != JsonValueKind.Object || !typeof (ScriptableObject).IsAssignableFrom (type)) return null;
+				ScriptableObject inner = ScriptableObject.CreateInstance (type);
+				Fill (inner, type, v);
+				return inner;
+			}
 			if (type == typeof (string)) return v.ValueKind == JsonValueKind.String ? v.GetString () : v.GetRawText ();
 			if (type == typeof (bool)) return v.ValueKind == JsonValueKind.Number ? v.GetInt64 () != 0 : v.GetBoolean ();
 			if (type.IsEnum) {
