@@ -244,7 +244,7 @@ public class HomeMenuDialogManager : SingletonMonoBehaviour<HomeMenuDialogManage
     /// <summary>
     /// コライダー設定.
     /// </summary>
-    void OnCollider(bool active)
+    void OnCollider(bool active, bool removeEntry = true)
     {
         // The backdrop sits just under the top dialog. Each open dialog raises its depth by 50 and
         // moves it 50 nearer in z. Example: with 2 dialogs, depth is 525 and z is -225.
@@ -276,9 +276,10 @@ public class HomeMenuDialogManager : SingletonMonoBehaviour<HomeMenuDialogManage
                 isOpen = active;
                 tweenAlpha_.PlayReverse();
             }
-            // This always removes the newest entry, so dialogs must close in reverse order of
+            // This removes the newest entry, so dialogs must close in reverse order of
             // opening or the list and the count fall out of step.
-            dialogbaseList_.RemoveLast();
+            if (removeEntry)
+                dialogbaseList_.RemoveLast();
         }
     }
 
@@ -300,6 +301,15 @@ public class HomeMenuDialogManager : SingletonMonoBehaviour<HomeMenuDialogManage
     {
         showDialogCount--;
         OnCollider(false);
+    }
+
+    /// <summary>
+    /// ダイアログ非表示(スタックに積まれていないもの).
+    /// </summary>
+    private void CloseDialogWithoutEntry()
+    {
+        showDialogCount--;
+        OnCollider(false, false);
     }
 
     /// <summary>
@@ -409,8 +419,7 @@ public class HomeMenuDialogManager : SingletonMonoBehaviour<HomeMenuDialogManage
 	public void ShowShopDialog(System.Action OnComplete=null)
 	{
         // The shop, score table and tutorial are not instantiated, so nothing is added to
-        // dialogbaseList_. Their CloseDialog still calls RemoveLast, which removes another
-        // dialog's entry, or throws if the list is empty.
+        // dialogbaseList_, and their close leaves the list alone.
         ShowDialog();
         StartCoroutine("OpenShopDialog", OnComplete);
 	}
@@ -434,7 +443,7 @@ public class HomeMenuDialogManager : SingletonMonoBehaviour<HomeMenuDialogManage
         {
             yield return null;
         }
-        CloseDialog();
+        CloseDialogWithoutEntry();
 		if (OnComplete != null)
 		{
 			OnComplete();
@@ -461,7 +470,7 @@ public class HomeMenuDialogManager : SingletonMonoBehaviour<HomeMenuDialogManage
         {
             yield return null;
         }
-        CloseDialog();
+        CloseDialogWithoutEntry();
  		if (OnComplete != null)
 		{
             OnComplete();
@@ -621,7 +630,7 @@ public class HomeMenuDialogManager : SingletonMonoBehaviour<HomeMenuDialogManage
         {
             yield return null;
         }
-        CloseDialog();
+        CloseDialogWithoutEntry();
         if (OnComplete != null)
         {
             OnComplete();

@@ -1,6 +1,7 @@
-// Stand-in for OpenIAB (OnePF) billing: init succeeds and billing is supported, the inventory is
-// empty, and every purchase is answered unpaid (purchaseFailedEvent with the user-cancelled code
-// -1005); consuming fails. Answers come through OpenIABEventManager's events, at once.
+// Stand-in for OpenIAB (OnePF) billing: init succeeds and billing is supported, the inventory holds
+// no purchases (only details of the skus asked about), and every purchase is answered unpaid
+// (purchaseFailedEvent with the user-cancelled code -1005); consuming fails. Answers come through
+// OpenIABEventManager's events, at once.
 namespace OnePF
 {
 	public static class OpenIAB
@@ -22,7 +23,7 @@ namespace OnePF
 
 		public static void queryInventory(string[] skus)
 		{
-			OpenIABEventManager.RaiseQueryInventorySucceeded(new Inventory());
+			OpenIABEventManager.RaiseQueryInventorySucceeded(new Inventory(skus));
 		}
 
 		public static void purchaseProduct(string sku, string developerPayload)
