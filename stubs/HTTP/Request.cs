@@ -69,8 +69,7 @@ namespace HTTP
 			var setting = Environment.GetEnvironmentVariable ("GAME_SERVER_URL");
 			if (string.IsNullOrEmpty (setting))
 				return original;
-			var b = new Uri (setting);
-			return new UriBuilder (b.Scheme, b.Host, b.Port) { Path = original.AbsolutePath, Query = original.Query.TrimStart ('?') }.Uri;
+			return new Uri (new Uri (setting).GetLeftPart (UriPartial.Authority) + original.PathAndQuery);
 		}
 
 		public Task Send ()

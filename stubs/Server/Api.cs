@@ -6,7 +6,7 @@
 //   re-login (post_login again) gets a fresh key and its retry passes.
 // - Action points: Energy is the value at EnergyChangeDate, +1 each 1200 s up to EnergyMax (6), worked out
 //   on every request. put_stage_start spends 1 (1804 when none); put_energy_recovery fills to the max for
-//   MasterPayment.actionPoint.price tuna.
+//   MasterPayment.actionPoint.price tuna (free when already full; NoTuna when short).
 // - Tuna: GoldTuna (bought) and GoldTunaFree (given); spending takes the given ones first. Answers send the sum.
 // - Purchases: the server cannot check a store signature, so put_receipt_check refuses every receipt
 //   (ReceiptRefused) unless its purchase string is in AcceptedReceipts (empty; only a test adds one), and
@@ -462,10 +462,12 @@ namespace ServerStandIn
 		Map PutEnergyRecovery (User u, Args a)
 		{
 			var price = (uint)Master.ActionPointPrice;
+			Recover (u);
+			if (u.Energy >= u.EnergyMax)
+				price = 0;  // already full: nothing to buy
 			if (u.Tuna < price)
 				return Status (NoTuna);
 			u.SpendTuna (price);
-			Recover (u);
 			u.Energy = Math.Max (u.Energy, u.EnergyMax);
 			u.EnergyChangeDate = Now ();
 			var map = new Map { { "GoldTuna", u.Tuna } };
