@@ -664,9 +664,6 @@ public class TitleManager : MonoBehaviour
 
     void LoadingTipsLoadComplete(AssetBundleEntry entry)
     {
-        // Initialised with the inspector value before the downloaded tips replace the field.
-        LoadingTipsUtility.Instance.Initialize(loadingTips);
-
         if (!entry.isValid)
         {
             AssetBundleError();
@@ -674,6 +671,7 @@ public class TitleManager : MonoBehaviour
         }
 
         loadingTips = entry.assetBundle.mainAsset as LoadingTips;
+        LoadingTipsUtility.Instance.Initialize(loadingTips);
         AssetBundleLoader.Request("MasterCard", MasterCardLoadComplete);
     }
 

@@ -78,6 +78,7 @@ namespace UnityEngine
 			copy.instanceId = nextId++;
 			copy.destroyed = false;
 			copy.name = original.name + "(Clone)";
+			Cloner.CopySerialized (original, copy);
 			return copy;
 		}
 	}
@@ -99,6 +100,12 @@ namespace UnityEngine
 		internal static GameObject CloneTree (GameObject original)
 		{
 			return Clone (original, new Dictionary<Object, Object> (ReferenceEqualityComparer.Instance));
+		}
+
+		/// A ScriptableObject's copy gets deep copies of its serialized fields, as Unity's serializer gives.
+		internal static void CopySerialized (Object original, Object copy)
+		{
+			CopyFields (original, copy, original.GetType (), new Dictionary<Object, Object> (ReferenceEqualityComparer.Instance), 0);
 		}
 
 		static GameObject Clone (GameObject original, Dictionary<Object, Object> map)
