@@ -309,34 +309,39 @@ public class JobsBootLoginTests : IDisposable
 		}
 	}
 	[Fact]
-	public void J51_AnExpiredApiKeyLogsInAgainSilentlyAndTheRequestIsRetried ()
+	public void J51_AReLoginTheServerRefusesShowsTheHomeErrorAndTheRequestWaits ()
 	{
-		ServerStandIn.User user = new ServerStandIn.User { UserId = 7, Pid = "pf-7", Uuid = "uu-7", ApiKey = "current" };
-		server.Host.Users.Add (user.UserId, user);
-		server.Host.Events.Add (new ServerStandIn.GameEvent { EventId = 2, EventName = "Cat sale", StartDate = DateTime.Now.AddDays (-1), EndDate = DateTime.Now.AddDays (1) });
+		// (The re-login that succeeds and retries: NetworkTests.ExpiredApiKeyLogsInAgainAndRetries.)
 		UserData.Instance.userId = 7;
-		UserData.Instance.platformId = "pf-7";
-		UserData.Instance.uuId = "uu-7";
+		UserData.Instance.platformId = "pf-unknown";
+		UserData.Instance.uuId = "uu-unknown";
 		UserData.Instance.apiKey = "expired";
 		// The HomeMenu scene's dialog manager (the re-login's error handlers) and re-login controller.
-		Place<HomeMenuDialogManager> ("HomeMenuDialogManager", m => {
+		GameObject uiRoot = new GameObject ("UI Root");
+		HomeMenuDialogManager dialogs = Place<HomeMenuDialogManager> ("HomeMenuDialogManager", m => {
+			m.uiRoot = uiRoot;
+			m.prefabMenuCommonDialog = DialogPrefab ();
 			m.alphaPanel = Child (m.transform, "AlphaPanel", true);
 			m.alphaPanel.AddComponent<UIPanel> ();
 			m.alphaPanel.AddComponent<TweenAlpha> ();
 		});
 		Place<ReLoginController> ("ReLoginController", r => r.postLoginController = r.gameObject.AddComponent<PostLoginController> ());
 		GetEventListController events = new GameObject ("GetEventListController").AddComponent<GetEventListController> ();
-		bool done = false, failed = false;
-		events.RequestGetEventList (() => done = true, () => failed = true, () => failed = true, () => failed = true);
-		Assert.True (Engine.RunUntil (() => done || failed, 10f));
+		bool answered = false;
+		Engine.Step ();
+		events.RequestGetEventList (() => answered = true, () => answered = true, () => answered = true, () => answered = true);
+		MenuCommonDialog dialog = null;
+		Assert.True (Engine.RunUntil (() => (dialog = uiRoot.GetComponentInChildren<MenuCommonDialog> ()) != null, 10f));
 
-		Assert.True (done);
-		Assert.NotEqual ("current", user.ApiKey);
-		Assert.Equal (user.ApiKey, UserData.Instance.apiKey);
-		Assert.True (UserData.Instance.getLoginBonusFlag);
-		Assert.Equal ("Cat sale", Assert.Single (GameData.Instance.eventData.eventList).eventName);
-		Assert.DoesNotContain (Engine.Logs, l => l.StartsWith ("Exception"));
+		Assert.StartsWith ("[000000]通信接続に失敗したのにゃ", dialog.messageLabel.text);
+		Assert.True (dialogs.isOpen);
+		Assert.Equal ("expired", UserData.Instance.apiKey);
+		Assert.False (UserData.Instance.getLoginBonusFlag);
+		Engine.Step (30);
+		Assert.False (answered);
+		Assert.True (events.isProcessing);
 	}
+
 	[Fact]
 	public void J2_DuringMaintenanceTheTitleShowsTheNoticeAndOkGoesToMaintenance ()
 	{
