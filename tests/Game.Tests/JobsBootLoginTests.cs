@@ -1,7 +1,6 @@
 // Jobs of the first scene and the title (jobs.md J1-J6) and the silent re-login (J51), driven through the
 // game's own entries on objects built as the scenes would hold them.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
