@@ -1,0 +1,305 @@
+// Jobs J7-J15: the maintenance scene, the story comic and the home map, driven through the game's own
+// scene scripts on GameObjects built as the scenes would hold them, against the server stand-in.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using ServerStandIn;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Builds scene objects and logs a player in through the game's own controllers.</summary>
+public static class HomeScene
+{
+	/// <summary>Engine.Reset plus the game's plain-C# singletons and statics that outlive a scene.</summary>
+	public static void Reset()
+	{
+		Engine.Reset();
+		typeof(UserData).GetField("sharedInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(GameData).GetField("sharedInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(TinyAudio).GetField("sharedInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		foreach (FieldInfo f in typeof(MasterData).GetFields(BindingFlags.Public | BindingFlags.Static))
+			f.SetValue(null, null);
+		LoadLevelHelper.Clear();
+		HomeMenuManager.currentAreaType = GameData.AreaType.normal;
+		HomeMenuManager.selectStageLevel = 0;
+		HomeMenuManager.specialClear = false;
+	}
+
+	public static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+	}
+
+	public static GameObject Go(string name, GameObject parent = null, bool active = true)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent.transform;
+		go.SetActive(active);
+		return go;
+	}
+
+	public static T Add<T>(string name, GameObject parent = null) where T : Component
+	{
+		return Go(name, parent).AddComponent<T>();
+	}
+
+	/// <summary>Prefabs live under an inactive holder: never awake, copied by Instantiate as a scene would.</summary>
+	static GameObject prefabs;
+	public static GameObject Prefab(string name)
+	{
+		if (prefabs == null) prefabs = Go("Prefabs", null, false);
+		return Go(name, prefabs);
+	}
+
+	/// <summary>A dialog prefab: T, a collider and HomeMenuDialogBase whose scale tween reports its end to it.</summary>
+	public static GameObject Dialog<T>(out T dialog) where T : Component
+	{
+		GameObject go = Prefab(typeof(T).Name);
+		go.AddComponent<BoxCollider>();
+		HomeMenuDialogBase db = go.AddComponent<HomeMenuDialogBase>();
+		db.tweenScale = go.AddComponent<TweenScale>();
+		db.tweenAlpha = go.AddComponent<TweenAlpha>();
+		db.tweenScale.duration = db.tweenAlpha.duration = 0.2f;
+		db.tweenScale.onFinished.Add(new EventDelegate(db, "OnCompleteScale"));
+		dialog = go.AddComponent<T>();
+		Set(dialog, "dialogBase", db);
+		return go;
+	}
+
+	/// <summary>The shared UI of the menu scenes: dialog manager, connecting indicator, transition.</summary>
+	public static HomeMenuDialogManager Ui()
+	{
+		GameObject uiRoot = Go("UI Root");
+		uiRoot.AddComponent<UIRoot>();
+		GameObject dm = Go("HomeMenuDialogManager", null, false);
+		HomeMenuDialogManager manager = dm.AddComponent<HomeMenuDialogManager>();
+		manager.uiRoot = uiRoot;
+		manager.alphaPanel = Go("AlphaPanel", uiRoot);
+		manager.alphaPanel.AddComponent<UIPanel>();
+		manager.alphaPanel.AddComponent<TweenAlpha>();
+		MenuCommonDialog common;
+		manager.prefabMenuCommonDialog = Dialog(out common);
+		InformationDialog info;
+		manager.prefabInformationDialog = Dialog(out info);
+		foreach (string anchor in new[] { "topObject", "bottomObject", "leftObject", "rightObject" })
+			Set(info, anchor, Go(anchor, info.gameObject));
+		info.banner = Go("banner", info.gameObject);
+		info.view = info.gameObject.AddComponent<WebViewObject>();
+		dm.SetActive(true);
+
+		ConnectingIndicator indicator = Add<ConnectingIndicator>("ConnectingIndicator");
+		foreach (string part in new[] { "rootObject", "maskCollider", "background", "progress" })
+			Set(indicator, part, Go(part, indicator.gameObject));
+		Set(indicator, "progressBar", indicator.gameObject.AddComponent<UIProgressBar>());
+
+		GameObject tc = Go("TransitionCollider", null, false);
+		tc.AddComponent<BoxCollider>();
+		TransitionFootStamp stamp = tc.AddComponent<TransitionFootStamp>();
+		stamp.RootFootStamp = Go("FootStamp", tc);
+		stamp.RootFootStamp.AddComponent<Animation>();
+		tc.AddComponent<TransitionCollider>().transition = stamp;
+		tc.SetActive(true);
+		return manager;
+	}
+
+	static readonly string[] bundles = { "BowlingArea", "BowlingSpecialArea", "BowlingStages", "BowlingStagesReward", "BowlingStagesTips",
+		"MasterCard", "MasterCardStage", "MasterCharacter", "MasterPayment", "MasterScore" };
+
+	/// <summary>
+	/// A new player's login as the title does it: post_entry, post_login, get_asset_version, the master-data
+	/// bundles into MasterData, get_user_data into UserData. Returns the server's record of the player.
+	/// </summary>
+	public static User Login(GameServerHost host)
+	{
+		GameObject net = Go("Network");
+		UserData.Instance.platformId = Guid.NewGuid().ToString();
+		UserData.Instance.uuId = Guid.NewGuid().ToString();
+		bool done = false, failed = false;
+		Action ok = () => done = true, fail = () => failed = true;
+		Action<Action<Action>> run = request => {
+			done = false;
+			request(ok);
+			Assert.True(Engine.RunUntil(() => done || failed));
+			Assert.False(failed);
+		};
+
+		run(k => net.AddComponent<PostEntryContolloer>().RequestPostEntry(UserData.Instance.platformId, UserData.Instance.uuId, k, fail, fail, fail));
+		run(k => net.AddComponent<PostLoginController>().RequestPostLogin(UserData.Instance.platformId, UserData.Instance.uuId, k, fail, fail, fail));
+		GetAssetVersionController versions = net.AddComponent<GetAssetVersionController>();
+		run(k => versions.RequestGetAssetVersion(k, fail, fail, fail));
+		AssetBundleLoader.SetServerURL("https://assets.example/bowling/asset/android/");
+		AssetBundleLoader.SetVersions(versions.assetVersionData);
+		foreach (string name in bundles)
+			run(k => AssetBundleLoader.Request(name, entry => {
+				Assert.True(entry.isValid, name);
+				object asset = entry.assetBundle.mainAsset;
+				switch (name) {
+				case "BowlingArea": MasterData.area = (BowlingArea)asset; break;
+				case "BowlingSpecialArea": MasterData.specialarea = (BowlingArea)asset; break;
+				case "BowlingStages": MasterData.stages = (BowlingStages)asset; break;
+				case "BowlingStagesReward": MasterData.reward = (BowlingStagesReward)asset; break;
+				case "BowlingStagesTips": MasterData.stagetips = (BowlingStagesTips)asset; break;
+				case "MasterCard": MasterData.card = (MasterCard)asset; break;
+				case "MasterCardStage": MasterData.cardstage = (MasterCardStage)asset; break;
+				case "MasterCharacter": MasterData.character = (MasterCharacter)asset; break;
+				case "MasterPayment": MasterData.payment = (MasterPayment)asset; break;
+				case "MasterScore": MasterData.score = (MasterScore)asset; break;
+				}
+				k();
+			}));
+		GetUserDataController userData = net.AddComponent<GetUserDataController>();
+		userData.Initialize(UserData.Instance.userId, UserData.Instance.apiKey, null, null);
+		run(k => userData.RequestGetUserData(k, fail, fail, fail));
+		UnityEngine.Object.Destroy(net);
+		Engine.Step();
+		return host.Users[(uint)UserData.Instance.userId];
+	}
+
+	public static void NoErrors()
+	{
+		Assert.DoesNotContain(Engine.Logs, l => l.Contains("Exception"));
+	}
+}
+
+public class JobsHomeTests : IDisposable
+{
+	readonly ServerFixture server = new ServerFixture();
+
+	public JobsHomeTests() { HomeScene.Reset(); }
+
+	public void Dispose()
+	{
+		HomeScene.Reset();
+		server.Dispose();
+	}
+
+	// ---- Maintenance scene
+
+	MaintenanceManager Maintenance()
+	{
+		HomeScene.Ui();
+		GameObject go = HomeScene.Go("MaintenanceManager", null, false);
+		MaintenanceManager manager = go.AddComponent<MaintenanceManager>();
+		manager.message = HomeScene.Add<UILabel>("message");
+		manager.maintenanceController = HomeScene.Add<MaintenanceController>("MaintenanceController");
+		go.SetActive(true);
+		return manager;
+	}
+
+	[Fact]
+	public void J7_MaintenanceNoticeShowsTheServersTextAndRefreshes()
+	{
+		server.Host.MaintenanceStatus = 1;
+		server.Host.MaintenanceBody = "10:00まで";
+		MaintenanceManager manager = Maintenance();
+
+		Assert.True(Engine.RunUntil(() => manager.message.text == "10:00まで"));
+		Assert.True(manager.maintenanceController.maintenanceStatus);
+		Assert.True(HomeMenuDialogManager.Instance.isEscape);
+
+		server.Host.MaintenanceBody = "12:00まで";
+		manager.OnClickUpdate();
+		Assert.True(Engine.RunUntil(() => manager.message.text == "12:00まで"));
+		HomeScene.NoErrors();
+	}
+
+	[Fact]
+	public void J8_NewsFromMaintenanceOpensTheNoticePage()
+	{
+		MaintenanceManager manager = Maintenance();
+		Engine.Step(2);
+
+		manager.OnClickOpenInfomation();
+		WebViewObject view = null;
+		Assert.True(Engine.RunUntil(() => (view = (WebViewObject)UnityEngine.Object.FindObjectOfType(typeof(WebViewObject))) != null && view.url != null, 5f));
+		Assert.Equal("http://notice.example/bowling/api/get_page_notice_list.php", view.url);
+		Assert.True(HomeMenuDialogManager.Instance.isOpen);
+
+		view.GetComponent<InformationDialog>().OnClickClose();
+		Assert.True(Engine.RunUntil(() => !HomeMenuDialogManager.Instance.isOpen, 5f));
+		HomeScene.NoErrors();
+	}
+
+	[Fact]
+	public void J9_BackToTheTitleAfterTheTransition()
+	{
+		MaintenanceManager manager = Maintenance();
+		Engine.Step(2);
+
+		manager.OnClickGoLogin();
+		Assert.True(TransitionCollider.Instance.isPlaying_);
+		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Count > 0, 5f));
+		Assert.Equal(new[] { "Login" }, Engine.LoadedLevels);
+		HomeScene.NoErrors();
+	}
+
+	// ---- StoryLine scene
+
+	StoryLineManager Story(int area)
+	{
+		HomeScene.Ui();
+		UserData.Instance.currentArea = area;
+		GameObject go = HomeScene.Go("StoryLineManager", null, false);
+		StoryLineManager story = go.AddComponent<StoryLineManager>();
+		story.storyLine = HomeScene.Add<UITexture>("storyLine");
+		story.window = HomeScene.Go("window");
+		story.page = HomeScene.Add<UILabel>("page");
+		story.omakeLabel = HomeScene.Add<UILabel>("omakeLabel");
+		story.typewriter = HomeScene.Prefab("typewriter");
+		story.typewriter.AddComponent<UILabel>();
+		story.typewriter.AddComponent<TypewriterEffect>();
+		go.SetActive(true);
+		Engine.Step();
+		return story;
+	}
+
+	[Fact]
+	public void J10_OpeningComicTypesEachPageThenGoesHome()
+	{
+		StoryLineManager story = Story(0);
+		Assert.Equal("opening_01", story.storyLine.mainTexture.name);
+		Assert.Equal("1/5", story.page.text);
+		UILabel first = story.window.transform.Find("story0").GetComponent<UILabel>();
+		Assert.True(first.gameObject.activeSelf);
+
+		// First tap completes the typing, the second turns the page.
+		story.OnClickNext();
+		Engine.Step();
+		Assert.StartsWith("みっちりする事が大好きな", first.text);
+		story.OnClickNext();
+		Engine.Step(10);
+		Assert.Equal("2/5", story.page.text);
+		Assert.Equal("opening_02", story.storyLine.mainTexture.name);
+		Assert.False(first.gameObject.activeSelf);
+		Assert.True(story.window.transform.Find("story1").gameObject.activeSelf);
+
+		for (int page = 2; page <= 5; page++) {
+			story.OnClickMessageWindow();
+			Engine.Step();
+			story.OnClickNext();
+			Engine.Step(10);
+		}
+		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Count > 0, 5f));
+		Assert.Equal(new[] { "HomeMenu" }, Engine.LoadedLevels);
+		HomeScene.NoErrors();
+	}
+
+	[Fact]
+	public void J10_AreaComicHasFourPagesAndSkipGoesHome()
+	{
+		StoryLineManager story = Story(3);
+		Assert.Equal("factory_01", story.storyLine.mainTexture.name);
+		Assert.Equal("1/4", story.page.text);
+		Assert.True(story.omakeLabel.enabled);
+		Assert.Contains("お菓子工場", story.omakeLabel.text);
+
+		story.OnClickNext();
+		Assert.Equal("2/4", story.page.text);
+		Assert.Equal("factory_02", story.storyLine.mainTexture.name);
+		story.OnClickSkip();
+		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Count > 0, 5f));
+		Assert.Equal(new[] { "HomeMenu" }, Engine.LoadedLevels);
+		HomeScene.NoErrors();
+	}
+}
