@@ -1,5 +1,6 @@
 // Part of the engine stand-in's AssetBundle: turns master-data JSON back into the ScriptableObject it describes
-// ("$type": the type's name; the other keys: its serialized fields, as Unity serializes them).
+// ("$type": the type's name; the other keys: its serialized fields, as Unity serializes them; a ScriptableObject
+// of the same bundle that a field references is written in place, with its own "$type").
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -66,7 +67,16 @@ namespace UnityEngine
 		static object Convert (JsonElement v, Type type)
 		{
 			if (v.ValueKind == JsonValueKind.Null) return type.IsValueType ? Activator.CreateInstance (type) : null;
-			if (typeof (Object).IsAssignableFrom (type)) return null;
+			if (typeof (Object).IsAssignableFrom (type)) {
+				// A ScriptableObject of the same bundle (e.g. a stage's LevelData) is written in place with its "$type".
+				JsonElement t;
+				if (v.ValueKind != JsonValueKind.Object || !v.TryGetProperty ("$type", out t)) return null;
+				Type st = FindType (t.GetString ());
+				if (st == null || !type.IsAssignableFrom (st) || !typeof (ScriptableObject).IsAssignableFrom (st)) return null;
+				ScriptableObject nested = ScriptableObject.CreateInstance (st);
+				Fill (nested, st, v);
+				return nested;
+			}
 			if (type == typeof (string)) return v.ValueKind == JsonValueKind.String ? v.GetString () : v.GetRawText ();
 			if (type == typeof (bool)) return v.ValueKind == JsonValueKind.Number ? v.GetInt64 () != 0 : v.GetBoolean ();
 			if (type.IsEnum) {

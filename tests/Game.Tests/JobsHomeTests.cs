@@ -156,6 +156,91 @@ public static class HomeScene
 		return host.Users[(uint)UserData.Instance.userId];
 	}
 
+	/// <summary>A stage icon prefab with the parts StageDetailController and its icon controllers set.</summary>
+	static GameObject StagePrefab()
+	{
+		GameObject go = Prefab("StageDetail");
+		go.AddComponent<BoxCollider>();
+		StageDetailController stage = go.AddComponent<StageDetailController>();
+		stage.tweenScale = go.AddComponent<TweenScale>();
+		stage.tweenScale.enabled = false;
+		stage.scrollView = go.AddComponent<UIDragScrollView>();
+		stage.stageTitle = Add<StageTitleController>("Title", go);
+		stage.stageTitle.boardSprite = Add<UISprite>("board", stage.stageTitle.gameObject);
+		stage.stageTitle.label = Add<UILabel>("label", stage.stageTitle.gameObject);
+		AreaIconController icon = stage.areaIconController = Add<AreaIconController>("AreaIcon", go);
+		icon.scaleObject = Go("scale", icon.gameObject);
+		icon.spriteStage = Add<UISprite>("stage", icon.gameObject);
+		icon.spriteBackground = Add<UISprite>("background", icon.gameObject);
+		icon.unlockSpecialBoard = Go("unlockSpecialBoard", icon.gameObject);
+		icon.cardAmount = Add<UILabel>("cardAmount", icon.unlockSpecialBoard);
+		icon.unlockNormalBoard = Go("unlockNormalBoard", icon.gameObject);
+		icon.needStar = Add<UILabel>("needStar", icon.unlockNormalBoard);
+		stage.stageStar = new AchievementStar[3];
+		for (int i = 0; i < 3; i++) {
+			stage.stageStar[i] = Add<AchievementStar>("star" + i, go);
+			stage.stageStar[i].sprite = stage.stageStar[i].gameObject.AddComponent<UISprite>();
+		}
+		stage.Road = Go("Road", go);
+		stage.RoadSprite = stage.Road.AddComponent<UISprite>();
+		stage.UserIconPosition = Go("UserIconPosition", Go("UserIcons", go));
+		FriendIconController friend = stage.friendIconController = Add<FriendIconController>("FriendIcon", go);
+		friend.userIcon = Add<UISprite>("icon", friend.gameObject);
+		friend.framesprite = Add<UISprite>("frame", friend.gameObject);
+		friend.framebutton = friend.framesprite.gameObject.AddComponent<UIButton>();
+		return go;
+	}
+
+	/// <summary>
+	/// The HomeMenu scene: HomeMenuManager with its map (Area / Grid / StageController), header, arrows and
+	/// the two request controllers, plus the menu UI. Inactive until the caller activates it (Awake, then Start).
+	/// </summary>
+	public static HomeMenuManager Home(HomeMenuDialogManager ui)
+	{
+		GameObject go = Go("HomeMenuManager", null, false);
+		HomeMenuManager home = go.AddComponent<HomeMenuManager>();
+		home.UIRoot = ui.uiRoot;
+		home.Area = Go("Area");
+		home.Area.AddComponent<UIPanel>();
+		home.AreaScrollView = home.Area.AddComponent<UIScrollView>();
+		StageController stages = Add<StageController>("Stages", Go("Grid", home.Area));
+		stages.Area = home.Area;
+		stages.ScrollView = stages.gameObject.AddComponent<UIDragScrollView>();
+		stages.Camera = Add<Camera>("MapCamera").gameObject;
+		stages.moveTopObject = Go("MoveTop", home.Area);
+		stages.StageDetailPrefab = StagePrefab();
+		stages.UserIconPrefab = Prefab("UserIcon");
+		stages.UserIconPrefab.AddComponent<UserIconController>().icon = stages.UserIconPrefab.AddComponent<UISprite>();
+		stages.StoryLinePrefab = Prefab("StoryLine");
+		stages.StoryLinePrefab.AddComponent<StoryLineContents>().sprite = stages.StoryLinePrefab.AddComponent<UISprite>();
+		home.homeAccessory = Go("homeAccessory");
+		home.homeCollider = Go("homeCollider");
+		home.headerAreaIndex = Add<UILabel>("headerAreaIndex");
+		home.cameraBackGround = Add<Camera>("BackGroundCamera");
+		home.NextButton = Go("Next");
+		home.NextButton.AddComponent<BoxCollider>();
+		home.PrevButton = Go("Prev");
+		home.PrevButton.AddComponent<BoxCollider>();
+		home.areaTypeChangeButtonSprite = Add<UISprite>("ChangeAreaType");
+		home.areaTypeChangeButton = home.areaTypeChangeButtonSprite.gameObject.AddComponent<UIButton>();
+		EventBannerManager banner = Add<EventBannerManager>("EventBanner");
+		Set(banner, "BannerTop", Go("BannerTop", banner.gameObject));
+		Set(banner, "BannerBottom", Go("BannerBottom", banner.gameObject));
+		Set(home, "eventBannerManager", banner);
+		home.normalAreaBG = Go("normalAreaBG");
+		home.specialAreaBG = Go("specialAreaBG");
+		home.putCheckEnergyController = Add<PutCheckEnergyController>("PutCheckEnergyController");
+		home.putLoginBonusController = Add<PutLoginBonusController>("PutLoginBonusController");
+		home.debugUserIDLabel = Add<UILabel>("debugUserID");
+		return home;
+	}
+
+	/// <summary>Names of the stage icons on the map, in order.</summary>
+	public static string[] StageNames()
+	{
+		return GameObject.Find("Stages/Contents").transform.Cast<Transform>().Select(t => t.name).Where(n => n.StartsWith("Stage")).ToArray();
+	}
+
 	public static void NoErrors()
 	{
 		Assert.DoesNotContain(Engine.Logs, l => l.Contains("Exception"));
@@ -300,6 +385,48 @@ public class JobsHomeTests : IDisposable
 		story.OnClickSkip();
 		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Count > 0, 5f));
 		Assert.Equal(new[] { "HomeMenu" }, Engine.LoadedLevels);
+		HomeScene.NoErrors();
+	}
+
+	// ---- HomeMenu scene
+
+	HomeMenuManager Home(bool start = true)
+	{
+		HomeScene.Login(server.Host);
+		HomeMenuManager home = HomeScene.Home(HomeScene.Ui());
+		if (start) home.gameObject.SetActive(true);
+		return home;
+	}
+
+	static StageDetailController Stage(int level)
+	{
+		return GameObject.Find("Stage" + level).GetComponent<StageDetailController>();
+	}
+
+	[Fact]
+	public void J11_ArrivingHomeChecksEnergyAndBuildsTheFirstArea()
+	{
+		User user = HomeScene.Login(server.Host);
+		// The tutorial already seen; 2 action points left on the server since the login.
+		UserData.Instance.tutorialHomeMenuFirstPlay = false;
+		user.Energy = 2;
+		user.EnergyChangeDate = DateTime.Now;
+		HomeMenuManager home = HomeScene.Home(HomeScene.Ui());
+		home.gameObject.SetActive(true);
+
+		Assert.True(Engine.RunUntil(() => !home.homeCollider.activeSelf && UserData.Instance.userActionPoint.Value == 2, 10f));
+		Assert.Equal(new[] { "Stage1", "Stage2", "Stage3", "Stage4" }, HomeScene.StageNames());
+		Assert.Equal("えりあ1", home.headerAreaIndex.text);
+		Assert.Equal(1, UserData.Instance.currentArea);
+		Assert.True(Stage(1).collider.enabled);
+		Assert.Equal("home_stage_street", Stage(1).areaIconController.spriteStage.spriteName);
+		Assert.False(Stage(2).collider.enabled);
+		Assert.True(Stage(4).isBlock);
+		Assert.Equal("[FF0000]6", Stage(4).areaIconController.needStar.text);
+		Assert.NotNull(GameObject.Find("Stage1/UserIcons/UserIconPosition/UserIcon"));
+		Assert.True(home.NextButton.activeSelf);
+		Assert.False(home.PrevButton.activeSelf);
+		Assert.False(TransitionCollider.Instance.isPlaying_);
 		HomeScene.NoErrors();
 	}
 }
