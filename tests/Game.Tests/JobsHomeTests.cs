@@ -429,4 +429,61 @@ public class JobsHomeTests : IDisposable
 		Assert.False(TransitionCollider.Instance.isPlaying_);
 		HomeScene.NoErrors();
 	}
+
+	[Fact]
+	public void J12_DailyLoginBonusIsGrantedShownAndClosed()
+	{
+		User user = HomeScene.Login(server.Host);
+		UserData.Instance.tutorialHomeMenuFirstPlay = false;
+		UserData.Instance.getLoginBonusFlag = true;
+		HomeMenuDialogManager ui = HomeScene.Ui();
+		LoginBonusDialog bonus;
+		ui.prefabLoginBonusDialog = HomeScene.Dialog(out bonus);
+		bonus.bonusTable = HomeScene.Add<UITable>("table", bonus.gameObject);
+		bonus.bonusLabel = HomeScene.Add<UILabel>("label", bonus.gameObject);
+		bonus.loginBonusContentPrefab = HomeScene.Prefab("LoginBonusContent");
+		LoginBonusContent cell = bonus.loginBonusContentPrefab.AddComponent<LoginBonusContent>();
+		cell.spriteRewardIcon = bonus.loginBonusContentPrefab.AddComponent<UISprite>();
+		cell.spriteReceived = HomeScene.Go("received", bonus.loginBonusContentPrefab, false);
+		cell.scale = bonus.loginBonusContentPrefab.AddComponent<TweenScale>();
+		cell.scale.enabled = false;
+		cell.scale.onFinished.Add(new EventDelegate(cell, "PlayScaleFinish"));
+		LoginBonusResultDialog result;
+		ui.prefabLoginBonusResultDialog = HomeScene.Dialog(out result);
+		result.icon = HomeScene.Add<UISprite>("icon", result.gameObject);
+		result.catName = HomeScene.Add<UILabel>("catName", result.gameObject);
+		result.valueLabel = HomeScene.Add<UILabel>("value", result.gameObject);
+		HeaderCoin header = HomeScene.Add<HeaderCoin>("HeaderCoin");
+		header.coin = header.gameObject.AddComponent<UILabel>();
+		int money = UserData.Instance.money;
+		HomeMenuManager home = HomeScene.Home(ui);
+		home.gameObject.SetActive(true);
+
+		// put_login_bonus (day 1: 100 coins) then, at the end of the arrival chain, the stamp and the result.
+		Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(LoginBonusResultDialog)) != null, 10f));
+		Engine.Step();
+		Assert.Equal(money + 100, UserData.Instance.money);
+		Assert.Equal((ulong)(money + 100), user.CatCoin);
+		Assert.Equal(7, GameData.Instance.loginBonusList.Length);
+		Assert.False(UserData.Instance.getLoginBonusFlag);
+		Assert.True(UserData.Instance.openLoginBonusDialogFlag);
+		LoginBonusDialog shown = (LoginBonusDialog)UnityEngine.Object.FindObjectOfType(typeof(LoginBonusDialog));
+		Assert.Equal("[000000]ログインボーナス 1回目！", shown.bonusLabel.text);
+		Assert.Equal(7, shown.bonusTable.transform.childCount);
+		Assert.True(shown.bonusTable.transform.Cast<Transform>().First().Find("received").gameObject.activeSelf);
+		LoginBonusResultDialog shownResult = (LoginBonusResultDialog)UnityEngine.Object.FindObjectOfType(typeof(LoginBonusResultDialog));
+		Assert.Equal("home_coin", shownResult.icon.spriteName);
+		Assert.Equal("100", shownResult.valueLabel.text);
+
+		Engine.Step(20);
+		shownResult.OnClickOK();
+		Assert.Equal((money + 100).ToString(), header.coin.text);
+		Assert.True(Engine.RunUntil(() => shownResult == null, 5f));
+		shown.OnClickOK();
+		Assert.True(Engine.RunUntil(() => shown == null, 5f));
+		Assert.False(UserData.Instance.openLoginBonusDialogFlag);
+		// The news follows the bonus.
+		Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(InformationDialog)) != null, 5f));
+		HomeScene.NoErrors();
+	}
 }
