@@ -232,6 +232,12 @@ public static class HomeScene
 		home.putCheckEnergyController = Add<PutCheckEnergyController>("PutCheckEnergyController");
 		home.putLoginBonusController = Add<PutLoginBonusController>("PutLoginBonusController");
 		home.debugUserIDLabel = Add<UILabel>("debugUserID");
+		// Placed by the boot scene and kept across scenes.
+		GameObject ad = Go("AdMobManager", null, false);
+		AdMobManager adMob = ad.AddComponent<AdMobManager>();
+		adMob.nendAdBanner = Add<NendAdBanner>("NendAdBanner", ad);
+		adMob.adMobData = new AdMobManager.AdMobData[0];
+		ad.SetActive(true);
 		return home;
 	}
 
@@ -390,11 +396,14 @@ public class JobsHomeTests : IDisposable
 
 	// ---- HomeMenu scene
 
-	HomeMenuManager Home(bool start = true)
+	/// <summary>A logged-in player (tutorial seen) arrived on the home map, its start-up chain finished.</summary>
+	HomeMenuManager Arrived(HomeMenuDialogManager ui = null)
 	{
 		HomeScene.Login(server.Host);
-		HomeMenuManager home = HomeScene.Home(HomeScene.Ui());
-		if (start) home.gameObject.SetActive(true);
+		UserData.Instance.tutorialHomeMenuFirstPlay = false;
+		HomeMenuManager home = HomeScene.Home(ui ?? HomeScene.Ui());
+		home.gameObject.SetActive(true);
+		Assert.True(Engine.RunUntil(() => !home.homeCollider.activeSelf, 10f));
 		return home;
 	}
 
@@ -484,6 +493,103 @@ public class JobsHomeTests : IDisposable
 		Assert.False(UserData.Instance.openLoginBonusDialogFlag);
 		// The news follows the bonus.
 		Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(InformationDialog)) != null, 5f));
+		HomeScene.NoErrors();
+	}
+
+	[Fact]
+	public void J13_NextAndPrevPageBetweenAreas()
+	{
+		HomeMenuManager home = Arrived();
+
+		home.OnClickNext();
+		Assert.Equal(2, UserData.Instance.currentArea);
+		Assert.True(Engine.RunUntil(() => !home.IsMoveTween, 5f));
+		Assert.Equal(new[] { "Stage5", "Stage6", "Stage7", "Stage8" }, HomeScene.StageNames());
+		Assert.Equal("えりあ2", home.headerAreaIndex.text);
+		Assert.False(home.NextButton.activeSelf);
+		Assert.True(home.PrevButton.activeSelf);
+		Assert.False(Stage(5).collider.enabled);
+		Assert.Equal("home_stage_unlock", Stage(5).areaIconController.spriteStage.spriteName);
+		Assert.Equal(0f, home.Area.transform.localPosition.x);
+
+		home.OnClickPrev();
+		Assert.True(Engine.RunUntil(() => !home.IsMoveTween, 5f));
+		Assert.Equal(1, UserData.Instance.currentArea);
+		Assert.Equal(new[] { "Stage1", "Stage2", "Stage3", "Stage4" }, HomeScene.StageNames());
+		Assert.Equal("えりあ1", home.headerAreaIndex.text);
+		Assert.True(Stage(1).collider.enabled);
+		HomeScene.NoErrors();
+	}
+
+	[Fact]
+	public void J14_ChangeAreaTypeSwitchesToTheSpecialMapAndBack()
+	{
+		HomeMenuManager home = Arrived();
+
+		home.OnClickChangeAreaType();
+		Assert.True(Engine.RunUntil(() => HomeMenuManager.currentAreaType == GameData.AreaType.special && !home.homeCollider.activeSelf, 10f));
+		Assert.Equal(new[] { "Stage10001", "Stage10002" }, HomeScene.StageNames());
+		Assert.Equal("すぺしゃる1", home.headerAreaIndex.text);
+		Assert.Equal("home_menu_normalStage", home.areaTypeChangeButtonSprite.spriteName);
+		Assert.True(home.specialAreaBG.activeSelf);
+		Assert.False(home.normalAreaBG.activeSelf);
+		// The first special stage waits for 1 card; the player has none.
+		Assert.True(Stage(10001).areaIconController.unlockSpecialBoard.activeSelf);
+		Assert.Equal("[FF0000]1", Stage(10001).areaIconController.cardAmount.text);
+		Assert.Equal("すてーじ 02", Stage(10002).stageTitle.label.text);
+
+		home.OnClickChangeAreaType();
+		Assert.True(Engine.RunUntil(() => HomeMenuManager.currentAreaType == GameData.AreaType.normal && !home.homeCollider.activeSelf, 10f));
+		Engine.Step();
+		Assert.Equal(new[] { "Stage1", "Stage2", "Stage3", "Stage4" }, HomeScene.StageNames());
+		Assert.Equal("えりあ1", home.headerAreaIndex.text);
+		Assert.Equal("home_menu_specialStage", home.areaTypeChangeButtonSprite.spriteName);
+		HomeScene.NoErrors();
+	}
+
+	[Fact]
+	public void J15_UnlockedStageGoesToStageSetting()
+	{
+		HomeMenuManager home = Arrived();
+
+		Stage(1).OnStageClick();
+		Assert.Equal(1, HomeMenuManager.selectStageLevel);
+		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Count > 0, 5f));
+		Assert.Equal(new[] { "StageSetting" }, Engine.LoadedLevels);
+		// The stack remembers the scene it left (this test's scene has no name).
+		LoadLevelHelper.PopLevel();
+		Engine.Step();
+		Assert.Equal(new[] { "StageSetting", "" }, Engine.LoadedLevels);
+		HomeScene.NoErrors();
+	}
+
+	[Fact]
+	public void J15_BarricadedStageOpensTheUnlockDialog()
+	{
+		HomeMenuDialogManager ui = HomeScene.Ui();
+		StageUnlockDialog unlock;
+		ui.prefabStageUnlockDialog = HomeScene.Dialog(out unlock);
+		unlock.moneyButton = HomeScene.Go("money", unlock.gameObject);
+		unlock.maneyUnlockMessage = HomeScene.Add<UILabel>("moneyMessage", unlock.gameObject);
+		unlock.starButton = HomeScene.Go("star", unlock.gameObject);
+		unlock.starUnlockMessage = HomeScene.Add<UILabel>("starMessage", unlock.gameObject);
+		unlock.UnlockCharacter = HomeScene.Go("character", unlock.gameObject);
+		HomeMenuManager home = Arrived(ui);
+
+		Stage(4).OnStageClick();
+		Assert.Equal(4, HomeMenuManager.selectStageLevel);
+		Engine.Step();
+		StageUnlockDialog shown = (StageUnlockDialog)UnityEngine.Object.FindObjectOfType(typeof(StageUnlockDialog));
+		Assert.NotNull(shown);
+		Assert.True(ui.isOpen);
+		Assert.Equal(string.Format("{0:G}でアンロックする", MasterData.payment.barricade.price), shown.maneyUnlockMessage.text);
+		Assert.True(shown.moneyButton.activeSelf);
+		Assert.False(shown.UnlockCharacter.activeSelf);
+
+		Engine.Step(20);
+		shown.dialogBase.OnClickClose();
+		Assert.True(Engine.RunUntil(() => !ui.isOpen && shown == null, 5f));
+		Assert.Empty(Engine.LoadedLevels);
 		HomeScene.NoErrors();
 	}
 }
