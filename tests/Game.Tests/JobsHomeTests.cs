@@ -564,6 +564,31 @@ public class JobsHomeTests : IDisposable
 	}
 
 	[Fact]
+	public void J36_BackKeyAtHomeAsksAndYesGoesToTheTitle()
+	{
+		HomeMenuDialogManager ui = HomeScene.Ui();
+		MenuCommonDialog common = ui.prefabMenuCommonDialog.GetComponent<MenuCommonDialog>();
+		common.titleLabel = HomeScene.Add<UILabel>("Title", common.gameObject);
+		common.messageLabel = HomeScene.Add<UILabel>("Message", common.gameObject);
+		common.buttonGroupOKOnly = HomeScene.Go("OKOnly", common.gameObject);
+		common.buttonGroupOKCancel = HomeScene.Go("OKCancel", common.gameObject);
+		common.buttonGroupYesNo = HomeScene.Go("YesNo", common.gameObject);
+		common.buttonGroupDeleteClose = HomeScene.Go("DeleteClose", common.gameObject);
+		HomeMenuManager home = Arrived(ui);
+
+		Engine.PressKey(KeyCode.Escape);
+		Engine.Step(30);
+		MenuCommonDialog dialog = UnityEngine.Object.FindObjectOfType(typeof(MenuCommonDialog)) as MenuCommonDialog;
+		Assert.Equal("[000000]タイトルに戻るかにゃ？", dialog.messageLabel.text);
+		Assert.Empty(Engine.LoadedLevels);
+
+		dialog.OnClickYes();
+		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Count > 0, 10f));
+		Assert.Equal(new[] { "Login" }, Engine.LoadedLevels);
+		HomeScene.NoErrors();
+	}
+
+	[Fact]
 	public void J15_BarricadedStageOpensTheUnlockDialog()
 	{
 		HomeMenuDialogManager ui = HomeScene.Ui();
