@@ -1,6 +1,6 @@
 // Part of the engine stand-in's AssetBundle: turns master-data JSON back into the ScriptableObject it describes
-// ("$type": the type's name; the other keys: its serialized fields, as Unity serializes them; a ScriptableObject
-// of the same bundle that a field references is written in place, with its own "$type").
+// ("$type": the type's name; the other keys: its serialized fields, as Unity serializes them; a field holding
+// a ScriptableObject of the same bundle is an object in place, other references to assets are left null).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,6 +27,31 @@ namespace UnityEngine
 		}
 
 		static Type FindType (string name)
+		{
+			return Search (name) ?? (LoadReferenced () ? Search (name) : null);
+		}
+
+		/// Loads the assemblies beside the program and those the loaded ones reference (the game's
+		/// assembly may not be loaded yet).
+		static bool LoadReferenced ()
+		{
+			HashSet<string> seen = new HashSet<string> ();
+			Queue<Assembly> todo = new Queue<Assembly> (AppDomain.CurrentDomain.GetAssemblies ());
+			foreach (string file in System.IO.Directory.GetFiles (AppContext.BaseDirectory, "*.dll")) {
+				try { todo.Enqueue (Assembly.Load (AssemblyName.GetAssemblyName (file))); } catch (Exception) { }
+			}
+			while (todo.Count > 0) {
+				Assembly a = todo.Dequeue ();
+				if (a.IsDynamic || !seen.Add (a.FullName)) continue;
+				foreach (AssemblyName r in a.GetReferencedAssemblies ()) {
+					if (seen.Contains (r.FullName)) continue;
+					try { todo.Enqueue (Assembly.Load (r)); } catch (Exception) { }
+				}
+			}
+			return true;
+		}
+
+		static Type Search (string name)
 		{
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies ()) {
 				Type t = a.GetType (name);
@@ -68,14 +93,11 @@ namespace UnityEngine
 		{
 			if (v.ValueKind == JsonValueKind.Null) return type.IsValueType ? Activator.CreateInstance (type) : null;
 			if (typeof (Object).IsAssignableFrom (type)) {
-				// A ScriptableObject of the same bundle (e.g. a stage's LevelData) is written in place with its "$type".
-				JsonElement t;
-				if (v.ValueKind != JsonValueKind.Object || !v.TryGetProperty ("$type", out t)) return null;
-				Type st = FindType (t.GetString ());
-				if (st == null || !type.IsAssignableFrom (st) || !typeof (ScriptableObject).IsAssignableFrom (st)) return null;
-				ScriptableObject nested = ScriptableObject.CreateInstance (st);
-				Fill (nested, st, v);
-				return nested;
+				// A ScriptableObject stored in the same bundle (BowlingStages' LevelData) is written in place.
+				if (v.ValueKind != JsonValueKind.Object || !typeof (ScriptableObject).IsAssignableFrom (type)) return null;
+				ScriptableObject inner = ScriptableObject.CreateInstance (type);
+				Fill (inner, type, v);
+				return inner;
 			}
 			if (type == typeof (string)) return v.ValueKind == JsonValueKind.String ? v.GetString () : v.GetRawText ();
 			if (type == typeof (bool)) return v.ValueKind == JsonValueKind.Number ? v.GetInt64 () != 0 : v.GetBoolean ();

@@ -1,0 +1,361 @@
+// Jobs of the first scene and the title (jobs.md J1-J6) and the silent re-login (J51), driven through the
+// game's own entries on objects built as the scenes would hold them.
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class JobsBootLoginTests : IDisposable
+{
+	const BindingFlags Any = BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+	readonly ServerFixture server = new ServerFixture ();
+
+	public JobsBootLoginTests ()
+	{
+		Engine.Reset ();
+		ResetGameStatics ();
+	}
+
+	public void Dispose ()
+	{
+		Engine.Reset ();
+		ResetGameStatics ();
+		server.Dispose ();
+	}
+
+	/// The game's plain-C# singletons and static caches keep state across tests: back to their first use.
+	static void ResetGameStatics ()
+	{
+		foreach (Type t in new[] { typeof (UserData), typeof (GameData), typeof (UserCard), typeof (LoadingTipsUtility), typeof (TinyAudio), typeof (RankingData), typeof (TextureCache) })
+			foreach (FieldInfo f in t.GetFields (BindingFlags.Static | BindingFlags.NonPublic))
+				if (f.FieldType == t) f.SetValue (null, null);
+		foreach (FieldInfo f in typeof (MasterData).GetFields (BindingFlags.Static | BindingFlags.Public))
+			f.SetValue (null, null);
+		TinyLocalNotification.Scheduled.Clear ();
+	}
+
+	/// A message the player sends (as Unity calls it by name on the behaviour).
+	static void Message (Component target, string name, params object[] args)
+	{
+		target.GetType ().GetMethod (name, Any).Invoke (target, args);
+	}
+
+	/// A scene object whose fields are wired before its Awake runs, as a scene file would hold it.
+	static T Place<T> (string name, Action<T> wire = null, Transform parent = null) where T : Component
+	{
+		GameObject go = new GameObject (name);
+		if (parent != null) go.transform.parent = parent;
+		go.SetActive (false);
+		T c = go.AddComponent<T> ();
+		if (wire != null) wire (c);
+		go.SetActive (true);
+		return c;
+	}
+
+	static AdMobManager PlaceAdMobManager ()
+	{
+		return Place<AdMobManager> ("AdMobManager", m => {
+			m.nendAdBanner = Place<NendAdBanner> ("NendAdBanner", null, m.transform);
+			m.adMobData = new AdMobManager.AdMobData[0];
+		});
+	}
+
+	static GameObject Child (Transform parent, string name, bool withCollider = false)
+	{
+		GameObject go = new GameObject (name);
+		go.transform.parent = parent;
+		if (withCollider) go.AddComponent<BoxCollider> ();
+		return go;
+	}
+
+	/// The common dialog prefab: kept as an asset is (under an inactive holder, so it never wakes),
+	/// its open/close tweens reporting to HomeMenuDialogBase.OnCompleteScale as the prefab wires them.
+	static GameObject DialogPrefab ()
+	{
+		GameObject holder = new GameObject ("Assets");
+		holder.SetActive (false);
+		GameObject go = Child (holder.transform, "MenuCommonDialog", true);
+		MenuCommonDialog dialog = go.AddComponent<MenuCommonDialog> ();
+		dialog.titleLabel = Child (go.transform, "Title").AddComponent<UILabel> ();
+		dialog.messageLabel = Child (go.transform, "Message").AddComponent<UILabel> ();
+		dialog.buttonGroupOKOnly = Child (go.transform, "OKOnly");
+		dialog.buttonGroupOKCancel = Child (go.transform, "OKCancel");
+		dialog.buttonGroupYesNo = Child (go.transform, "YesNo");
+		dialog.buttonGroupDeleteClose = Child (go.transform, "DeleteClose");
+		HomeMenuDialogBase dialogBase = dialog.dialogBase = go.AddComponent<HomeMenuDialogBase> ();
+		dialogBase.tweenScale = go.AddComponent<TweenScale> ();
+		dialogBase.tweenAlpha = go.AddComponent<TweenAlpha> ();
+		dialogBase.tweenScale.duration = dialogBase.tweenAlpha.duration = 0.2f;
+		dialogBase.tweenScale.onFinished.Add (new EventDelegate (dialogBase, "OnCompleteScale"));
+		return go;
+	}
+
+	/// The Login scene: TitleManager with its controllers, buttons and panels, the ad manager kept from
+	/// the first scene, and the indicator and transitions the chain plays.
+	static TitleManager BuildTitle ()
+	{
+		PlaceAdMobManager ();
+		new GameObject ("Vault").AddComponent<Vault> ();
+		Place<ConnectingIndicator> ("ConnectingIndicator", c => {
+			Type t = typeof (ConnectingIndicator);
+			foreach (string name in new[] { "rootObject", "maskCollider", "background", "progress" })
+				t.GetField (name, Any).SetValue (c, Child (c.transform, name));
+			t.GetField ("progressBar", Any).SetValue (c, Child (c.transform, "bar").AddComponent<UIProgressBar> ());
+		});
+		Place<TransitionCollider> ("TransitionCollider", c => {
+			c.gameObject.AddComponent<BoxCollider> ();
+			c.gameObject.AddComponent<UIPanel> ();
+			c.transition = Place<TransitionFootStamp> ("FootStamp", f => {
+				f.RootFootStamp = Child (f.transform, "Root");
+				f.RootFootStamp.AddComponent<Animation> ();
+				f.MaskUISprite = Child (f.transform, "Mask").AddComponent<UISprite> ();
+			}, c.transform);
+		});
+		Place<TransitionTips> ("TransitionTips", c => {
+			c.tipsEffect = Child (c.transform, "Effect");
+			c.tipsTitle = Child (c.transform, "TipsTitle").AddComponent<UILabel> ();
+			c.tipsLabel = Child (c.transform, "TipsLabel").AddComponent<UILabel> ();
+		});
+		GameObject uiRoot = new GameObject ("UI Root");
+		uiRoot.AddComponent<UIRoot> ();
+		return Place<TitleManager> ("TitleManager", m => {
+			Transform t = m.transform;
+			m.postEntryController = t.gameObject.AddComponent<PostEntryContolloer> ();
+			m.loginCheckFacebookContoller = t.gameObject.AddComponent<LoginCheckFacebookContoller> ();
+			m.postLoginController = t.gameObject.AddComponent<PostLoginController> ();
+			m.postLoginFacebookController = t.gameObject.AddComponent<PostLoginFacebookController> ();
+			m.postReLoginFacebookController = t.gameObject.AddComponent<PostReLoginFacebookController> ();
+			m.getUserDataController = t.gameObject.AddComponent<GetUserDataController> ();
+			m.putLoginBonusController = t.gameObject.AddComponent<PutLoginBonusController> ();
+			m.getAssetVersionController = t.gameObject.AddComponent<GetAssetVersionController> ();
+			m.getStoreURLController = t.gameObject.AddComponent<GetStoreURLController> ();
+			m.getEventListController = t.gameObject.AddComponent<GetEventListController> ();
+			m.startButton = Child (uiRoot.transform, "Start", true);
+			m.vertion = Child (uiRoot.transform, "Version").AddComponent<UILabel> ();
+			GameObject panel = m.panelCollider = Child (uiRoot.transform, "AlphaPanel", true);
+			m.tweenAlpha = panel.AddComponent<TweenAlpha> ();
+			m.facebookButton = Child (uiRoot.transform, "Facebook", true);
+			m.facebookUIButton = m.facebookButton.AddComponent<UIButton> ();
+			m.facebookUISprite = m.facebookButton.AddComponent<UISprite> ();
+			m.googlePlayButton = Child (uiRoot.transform, "GooglePlay", true);
+			m.googlePlayUIButton = m.googlePlayButton.AddComponent<UIButton> ();
+			m.googlePlayUISprite = m.googlePlayButton.AddComponent<UISprite> ();
+			m.uiRoot = uiRoot;
+			m.menuCommonDialogPrefab = DialogPrefab ();
+		});
+	}
+
+	[Fact]
+	public void J1_StartLoadsTheSavedIdsAndGoesToLogin ()
+	{
+		UserData.Instance.uuId = "uu-1";
+		UserData.Instance.platformId = "pf-1";
+		SaveData.SaveId ();
+		Engine.Reset ();
+		ResetGameStatics ();
+
+		AdMobManager adMob = PlaceAdMobManager ();
+		Place<PreLoginManager> ("PreLoginManager", m => m.flurryManager = new GameObject ("FlurryManager").AddComponent<FlurryManager> ());
+		Assert.True (Engine.RunUntil (() => Engine.LoadedLevels.Count > 0, 5f));
+
+		Assert.Equal (new[] { "Login" }, Engine.LoadedLevels);
+		Assert.Equal ("uu-1", UserData.Instance.uuId);
+		Assert.Equal ("pf-1", UserData.Instance.platformId);
+		Assert.True (UserData.Instance.userOption.enableLocalNotification);
+		// The ad manager outlives the first scene for the title to use.
+		Assert.Same (adMob, AdMobManager.Instance);
+		Assert.True (adMob.nendAdBanner.gameObject.activeSelf);
+
+		// Later, going to the background schedules the reminders under the ids the start gave their texts.
+		LocalNotificationManager notifications = new GameObject ("LocalNotificationManager").AddComponent<LocalNotificationManager> ();
+		Message (notifications, "OnApplicationPause", true);
+		Assert.Equal (new[] { 2, 3 }, TinyLocalNotification.Scheduled.Select (n => n.id));
+		Assert.Equal ("ログインボーナスを受け取ったかにゃ？", TinyLocalNotification.Scheduled [0].message);
+		Assert.Equal (259200, TinyLocalNotification.Scheduled [1].delaySeconds);
+		Assert.Equal ("久しぶりに遊んで欲しいのにゃ！", TinyLocalNotification.Scheduled [1].message);
+	}
+	[Fact]
+	public void J2_StartAtTheTitleMakesAnAccountLoadsTheMasterDataAndOpensTheStory ()
+	{
+		TitleManager title = BuildTitle ();
+		TransitionTips tips = TransitionTips.Instance;
+		Engine.Step ();
+		title.OnClickStart ();
+		Assert.True (Engine.RunUntil (() => Engine.LoadedLevels.Count > 0, 30f), string.Join ("\n", Engine.Logs));
+
+		Assert.Equal (new[] { "StoryLine" }, Engine.LoadedLevels);
+		ServerStandIn.User user = Assert.Single (server.Host.Users.Values);
+		Assert.Equal (user.Pid, UserData.Instance.platformId);
+		Assert.Equal (user.Uuid, UserData.Instance.uuId);
+		Assert.Equal (user.UserId, (uint)UserData.Instance.userId);
+		Assert.Equal (user.ApiKey, UserData.Instance.apiKey);
+		Assert.Equal (user.CatCoin, (ulong)UserData.Instance.money);
+		Assert.NotNull (MasterData.stages);
+		Assert.NotNull (MasterData.score);
+		Assert.NotEmpty (MasterData.area.stages);
+		Assert.Equal (server.Host.StoreUrl, GameData.Instance.linkStoreURL);
+		// The way to the story showed a tip from the downloaded tips.
+		Assert.Contains (title.loadingTips.details, d => d.description == tips.tipsLabel.text);
+
+		// The next start logs in with the saved ids: no new account, on to the home menu.
+		Engine.Reset ();
+		ResetGameStatics ();
+		SaveData.LoadAll ();
+		title = BuildTitle ();
+		Engine.Step ();
+		title.OnClickStart ();
+		Assert.True (Engine.RunUntil (() => Engine.LoadedLevels.Count > 0, 30f));
+		Assert.Equal (new[] { "HomeMenu" }, Engine.LoadedLevels);
+		Assert.Single (server.Host.Users);
+		Assert.Equal (user.ApiKey, UserData.Instance.apiKey);
+	}
+	[Fact]
+	public void J3_FacebookAtTheTitleCancelledLeavesTheButtonLoggedOut ()
+	{
+		TitleManager title = BuildTitle ();
+		Engine.Step ();
+		title.OnClickFacebook ();
+		Assert.False (title.startButton.collider.enabled);
+		Assert.True (title.panelCollider.collider.enabled);
+		Assert.True (Engine.RunUntil (() => title.facebookButton.collider.enabled, 5f));
+
+		Assert.False (FB.IsLoggedIn);
+		Assert.False (FacebookController.Instance.facebookLoginStatus);
+		Assert.True (title.startButton.collider.enabled);
+		Assert.False (title.panelCollider.collider.enabled);
+		Assert.True (title.facebookButton.activeSelf);
+		Assert.Equal ("btn_sns_facebook", title.facebookUISprite.spriteName);
+		Assert.Empty (server.Host.Users);
+	}
+
+	[Fact]
+	public void J4_GooglePlaySignInFailsAndTheButtonShowsSignIn ()
+	{
+		TitleManager title = BuildTitle ();
+		Engine.Step ();
+		title.googlePlayUISprite.spriteName = title.googlePlayUIButton.normalSprite = null;
+		title.OnClickGooglePlayLogin ();
+		Assert.True (Engine.RunUntil (() => !GooglePlayController.Instance.isProcessing, 5f));
+
+		Assert.False (GooglePlayController.Instance.googlePlayLoginStatus);
+		Assert.Equal ("google_in", title.googlePlayUISprite.spriteName);
+		Assert.Equal ("google_in", title.googlePlayUIButton.normalSprite);
+	}
+
+	[Fact]
+	public void J5_BackKeyAtTheTitleAsksAndYesQuits ()
+	{
+		TitleManager title = BuildTitle ();
+		Engine.Step ();
+		Engine.PressKey (KeyCode.Escape);
+		Engine.Step (30);
+		MenuCommonDialog dialog = title.uiRoot.GetComponentInChildren<MenuCommonDialog> ();
+		Assert.Equal ("[000000]ゲームを終了するかにゃ？", dialog.messageLabel.text);
+		Assert.True (dialog.buttonGroupYesNo.activeSelf);
+		Assert.True (title.panelCollider.collider.enabled);
+		Assert.DoesNotContain ("Application.Quit", Engine.Logs);
+
+		dialog.OnClickYes ();
+		Assert.True (Engine.RunUntil (() => !dialog, 5f));
+		Assert.Contains ("Application.Quit", Engine.Logs);
+		Assert.False (title.panelCollider.collider.enabled);
+	}
+
+	[Fact]
+	public void J6_TappingATitleCatPlaysItsTweenAndTheNextTapSendsItBack ()
+	{
+		TitleActionController cats = Place<TitleActionController> ("TitleAction", c => {
+			c.logoLast = Child (c.transform, "Logo");
+			foreach (FieldInfo f in typeof (TitleActionController).GetFields ().Where (f => typeof (UITweener).IsAssignableFrom (f.FieldType))) {
+				UITweener tween = (UITweener)typeof (GameObject).GetMethod ("AddComponent", Type.EmptyTypes).MakeGenericMethod (f.FieldType).Invoke (Child (c.transform, f.Name), null);
+				tween.enabled = false;
+				tween.duration = 0.5f;
+				f.SetValue (c, tween);
+			}
+			// The tapped cat's finished tween hands the title back to the random play.
+			c.positionCat1.onFinished.Add (new EventDelegate (c, "PlayRandom"));
+			c.positionCat1.to = new Vector3 (0f, 120f, 0f);
+		});
+		// A seeded pick: the random plays are cats 5 then 8, never cat 1.
+		typeof (TitleActionController).GetField ("random_", Any).SetValue (cats, new System.Random (SeedPicking (4, 7)));
+		Assert.False (cats.logoLast.activeSelf);
+		Engine.Step ();
+		Assert.True (cats.positionCat5.enabled);
+		Engine.RunUntil (() => !cats.positionCat5.enabled, 5f);
+
+		cats.OnClickCat1 ();
+		// A second tap waits until the first cat's play is over.
+		cats.OnClickCat2 ();
+		Assert.True (cats.positionCat1.enabled);
+		Assert.True (cats.rotationCat1.enabled);
+		Assert.False (cats.positionCat2.enabled);
+		Assert.True (Engine.RunUntil (() => !cats.positionCat1.enabled, 5f));
+		Assert.Equal (120f, cats.positionCat1.transform.localPosition.y, 3);
+		Engine.Step ();
+		Assert.True (cats.positionCat8.enabled);
+
+		cats.OnClickCat1 ();
+		Assert.True (Engine.RunUntil (() => !cats.positionCat1.enabled, 5f));
+		Assert.Equal (0f, cats.positionCat1.transform.localPosition.y, 3);
+	}
+
+	static int SeedPicking (int first, int second)
+	{
+		for (int seed = 0; ; seed++) {
+			System.Random r = new System.Random (seed);
+			if (r.Next (9) == first && r.Next (9) == second) return seed;
+		}
+	}
+	[Fact]
+	public void J51_AReLoginTheServerRefusesShowsTheHomeErrorAndTheRequestWaits ()
+	{
+		// (The re-login that succeeds and retries: NetworkTests.ExpiredApiKeyLogsInAgainAndRetries.)
+		UserData.Instance.userId = 7;
+		UserData.Instance.platformId = "pf-unknown";
+		UserData.Instance.uuId = "uu-unknown";
+		UserData.Instance.apiKey = "expired";
+		// The HomeMenu scene's dialog manager (the re-login's error handlers) and re-login controller.
+		GameObject uiRoot = new GameObject ("UI Root");
+		HomeMenuDialogManager dialogs = Place<HomeMenuDialogManager> ("HomeMenuDialogManager", m => {
+			m.uiRoot = uiRoot;
+			m.prefabMenuCommonDialog = DialogPrefab ();
+			m.alphaPanel = Child (m.transform, "AlphaPanel", true);
+			m.alphaPanel.AddComponent<UIPanel> ();
+			m.alphaPanel.AddComponent<TweenAlpha> ();
+		});
+		Place<ReLoginController> ("ReLoginController", r => r.postLoginController = r.gameObject.AddComponent<PostLoginController> ());
+		GetEventListController events = new GameObject ("GetEventListController").AddComponent<GetEventListController> ();
+		bool answered = false;
+		Engine.Step ();
+		events.RequestGetEventList (() => answered = true, () => answered = true, () => answered = true, () => answered = true);
+		MenuCommonDialog dialog = null;
+		Assert.True (Engine.RunUntil (() => (dialog = uiRoot.GetComponentInChildren<MenuCommonDialog> ()) != null, 10f));
+
+		Assert.StartsWith ("[000000]通信接続に失敗したのにゃ", dialog.messageLabel.text);
+		Assert.True (dialogs.isOpen);
+		Assert.Equal ("expired", UserData.Instance.apiKey);
+		Assert.False (UserData.Instance.getLoginBonusFlag);
+		Engine.Step (30);
+		Assert.False (answered);
+		Assert.True (events.isProcessing);
+	}
+
+	[Fact]
+	public void J2_DuringMaintenanceTheTitleShowsTheNoticeAndOkGoesToMaintenance ()
+	{
+		server.Host.MaintenanceStatus = 1;
+		TitleManager title = BuildTitle ();
+		Engine.Step ();
+		title.OnClickStart ();
+		MenuCommonDialog dialog = null;
+		Assert.True (Engine.RunUntil (() => (dialog = title.uiRoot.GetComponentInChildren<MenuCommonDialog> ()) != null, 10f));
+		Assert.Equal ("[000000]メンテナンス中にゃ", dialog.messageLabel.text);
+		Assert.Empty (server.Host.Users);
+
+		Engine.Step (30);
+		dialog.OnClickOK ();
+		Assert.True (Engine.RunUntil (() => Engine.LoadedLevels.Count > 0, 5f));
+		Assert.Equal (new[] { "Maintenance" }, Engine.LoadedLevels);
+	}
+}
