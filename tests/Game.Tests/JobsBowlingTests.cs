@@ -23,6 +23,12 @@ static class BowlingScene
 		type.GetField(field, Any).SetValue(null, value);
 	}
 
+	/// <summary>AddComponent of a type known at run time (the engine's AddComponent&lt;T&gt;).</summary>
+	public static Component Add(GameObject go, Type type)
+	{
+		return (Component)typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(type).Invoke(go, null);
+	}
+
 	public static object Call(object target, string method, params object[] args)
 	{
 		return target.GetType().GetMethod(method, Any).Invoke(target, args);
@@ -75,7 +81,7 @@ static class BowlingScene
 		if (beforeStageStart != null) beforeStageStart();
 		// The StageSetting scene's header bars, which the stage start refreshes.
 		foreach (Type t in new[] { typeof(HeaderGem), typeof(HeaderCoin) })
-			Fill(go.AddComponent(t), go.transform);
+			Fill(Add(go, t), go.transform);
 		go.AddComponent<PutStageStartController>().RequestStageStart(stageId, () => done = true);
 		Assert.True(Engine.RunUntil(() => done, 10f), string.Join("\n", Engine.Logs));
 		UnityEngine.Object.Destroy(go);
@@ -105,7 +111,7 @@ static class BowlingScene
 			} else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && (UnityEngine.Object)value == null
 				&& t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour)) {
 				Transform child = Child(parent, f.Name);
-				Component c = child.gameObject.AddComponent(t);
+				Component c = Add(child.gameObject, t);
 				f.SetValue(target, c);
 				Fill(c, child, depth - 1);
 			} else if (t.IsArray && value != null && ((Array)value).Length == 0 && (t.GetElementType() == typeof(GameObject)
@@ -119,7 +125,7 @@ static class BowlingScene
 					} else if (t.GetElementType() == typeof(Transform)) {
 						a.SetValue(child, i);
 					} else {
-						Component c = child.gameObject.AddComponent(t.GetElementType());
+						Component c = Add(child.gameObject, t.GetElementType());
 						Fill(c, child, depth - 1);
 						a.SetValue(c, i);
 					}
@@ -250,13 +256,13 @@ static class BowlingScene
 			typeof(ConnectingIndicator), typeof(CommunicationErrorDialog), typeof(BowlingConfetti), typeof(ExtraMissionResult) }) {
 			GameObject go = new GameObject(t.Name);
 			go.SetActive(false);
-			Component single = go.AddComponent(t);
+			Component single = Add(go, t);
 			Fill(single, go.transform);
 			if (t == typeof(BowlingSubtitle))
 				foreach (Type telop in new[] { typeof(GameTelopControl), typeof(GameTelop_ThrowEndControl), typeof(GameTelop_ThrowStartControl),
 					typeof(GameTelop_StrikeController), typeof(GameTelop_AcclaimController) }) {
 					Transform child = Child(go.transform, telop.Name);
-					Fill(child.gameObject.AddComponent(telop), child);
+					Fill(Add(child.gameObject, telop), child);
 					Child(child, "TelopRoot");
 				}
 			go.SetActive(true);
