@@ -357,11 +357,6 @@ static class BowlingScene
 	public static LevelController Load(int stageId, bool[] cardAppear = null)
 	{
 		BowlingStages.Detail stage = MasterData.stages.FindByLevel(stageId);
-		// The goal block's system bricks (goal line, flag, end of field), which the master data's small levels
-		// leave out; placed as elements so that each throw respawns them.
-		LevelData.Detail goal = stage.levelData.details[stage.levelData.details.Length - 1];
-		goal.elements = goal.elements.Concat(new[] { "Goal", "GoalFlag", "EndOfField" }.Select((id, i) =>
-			new LevelDataElement { id = id, position = new Vector3(0f, 0f, 10f * (i + 1)) })).ToArray();
 		LevelDetailObject.Place(stageId, stage.levelData, stage.scoreTable, cardAppear ?? new[] { true, false }, 7,
 			ExtraMission.State.Unlocked, false, false);
 		GameObject go = GameObject.Find("/3DRoot");
