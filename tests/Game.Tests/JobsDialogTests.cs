@@ -1,0 +1,236 @@
+// Jobs J16-J26 (the HomeMenu dialogs), each from its entry through the game's own dialogs and request
+// controllers against the server stand-in, with a user logged in and the master data loaded by the
+// game's controllers. Prefabs are GameObjects kept under an inactive holder (as a prefab asset is
+// outside the scene); their inspector fields are wired by Wire() below.
+using System;
+using System.Linq;
+using System.Reflection;
+using ServerStandIn;
+using UnityEngine;
+using Xunit;
+
+public class JobsDialogTests : IDisposable
+{
+	const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+	readonly ServerFixture server;
+	readonly GameObject prefabs;
+	readonly HomeMenuDialogManager dialogs;
+	User user;
+
+	public JobsDialogTests()
+	{
+		Engine.Reset();
+		typeof(UserData).GetField("sharedInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(GameData).GetField("sharedInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(TinyAudio).GetField("sharedInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(PostDialog).GetField("getTime_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, default(DateTime));
+		server = new ServerFixture();
+		prefabs = new GameObject("Prefabs");
+		prefabs.SetActive(false);
+
+		// The HomeMenu scene's shared parts: dialog manager, header, ad manager, connecting indicator.
+		GameObject uiRoot = new GameObject("UI Root");
+		uiRoot.AddComponent<UIRoot>();
+		GameObject managerObject = new GameObject("HomeMenuDialogManager");
+		managerObject.SetActive(false);
+		dialogs = managerObject.AddComponent<HomeMenuDialogManager>();
+		dialogs.uiRoot = uiRoot;
+		dialogs.alphaPanel = new GameObject("AlphaPanel");
+		dialogs.alphaPanel.AddComponent<UIPanel>();
+		dialogs.alphaPanel.AddComponent<TweenAlpha>();
+		dialogs.prefabMenuCommonDialog = Prefab<MenuCommonDialog>();
+		dialogs.prefabNoActionPointAndNoGemDialog = Prefab<NoActionPointAndNoGemDialog>();
+		dialogs.prefabNoGemDialog = Prefab<NoGemDialog>();
+		managerObject.SetActive(true);
+		Wire(new GameObject("HeaderGem").AddComponent<HeaderGem>());
+		Wire(new GameObject("HeaderCoin").AddComponent<HeaderCoin>());
+		Wire(new GameObject("HeaderPost").AddComponent<HeaderPost>());
+		GameObject ad = new GameObject("AdMobManager");
+		ad.SetActive(false);
+		ad.AddComponent<AdMobManager>().nendAdBanner = new GameObject("NendAdBanner").AddComponent<NendAdBanner>();
+		ad.SetActive(true);
+		Wire(new GameObject("ConnectingIndicator").AddComponent<ConnectingIndicator>());
+		Login();
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		server.Dispose();
+	}
+
+	/// The title's login chain through its own controllers: post_entry, post_login, get_asset_version,
+	/// the 11 bundles into MasterData (as TitleManager assigns them), get_user_data.
+	void Login()
+	{
+		GameObject go = new GameObject("TitleControllers");
+		UserData.Instance.platformId = Guid.NewGuid().ToString();
+		UserData.Instance.uuId = Guid.NewGuid().ToString();
+		Await(done => go.AddComponent<PostEntryContolloer>().RequestPostEntry(UserData.Instance.platformId, UserData.Instance.uuId, done));
+		Await(done => go.AddComponent<PostLoginController>().RequestPostLogin(UserData.Instance.platformId, UserData.Instance.uuId, done));
+		GetAssetVersionController version = go.AddComponent<GetAssetVersionController>();
+		Await(done => version.RequestGetAssetVersion(done));
+		AssetBundleLoader.SetServerURL("https://assets.example/bowling/asset/android/");
+		AssetBundleLoader.SetVersions(version.assetVersionData);
+		string[] fields = { "area", "specialarea", "stages", "reward", "stagetips", null, "card", "cardstage", "character", "payment", "score" };
+		for (int i = 0; i < Master.BundleNames.Length; i++)
+		{
+			string field = fields[i];
+			Await(done => AssetBundleLoader.Request(Master.BundleNames[i], entry => {
+				if (field != null) typeof(MasterData).GetField(field).SetValue(null, entry.assetBundle.mainAsset);
+				done();
+			}));
+		}
+		GetUserDataController userData = go.AddComponent<GetUserDataController>();
+		userData.Initialize(UserData.Instance.userId, UserData.Instance.apiKey, FB.UserId, FB.AccessToken);
+		Await(done => userData.RequestGetUserData(done));
+		user = server.Host.Users[(uint)UserData.Instance.userId];
+		Assert.NotNull(MasterData.score);
+	}
+
+	static void Await(Action<Action> start)
+	{
+		bool done = false;
+		start(() => done = true);
+		Assert.True(Engine.RunUntil(() => done, 10f), "no answer");
+	}
+
+	/// A prefab: an object outside the scene with T (and its collider), fields wired.
+	T PrefabOf<T>(out GameObject go) where T : Component
+	{
+		go = new GameObject(typeof(T).Name);
+		go.transform.parent = prefabs.transform;
+		go.AddComponent<BoxCollider>();
+		T c = go.AddComponent<T>();
+		Wire(c);
+		return c;
+	}
+
+	GameObject Prefab<T>() where T : Component
+	{
+		GameObject go;
+		PrefabOf<T>(out go);
+		return go;
+	}
+
+	/// Wires a component's empty inspector fields as its prefab holds them: GameObject fields get a
+	/// child object, NGUI widgets and the game's request controllers a child with that component,
+	/// the dialog base sits on the dialog itself with its open/close tweens calling OnCompleteScale.
+	static void Wire(Component c, int depth = 0)
+	{
+		for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(All))
+			{
+				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || !ReferenceEquals(f.GetValue(c), null)) continue;
+				Type ft = f.FieldType;
+				object value = null;
+				if (ft == typeof(GameObject))
+					value = Child(c, f.Name);
+				else if (ft == typeof(HomeMenuDialogBase))
+					value = c.gameObject.GetComponent<HomeMenuDialogBase>() ?? c.gameObject.AddComponent<HomeMenuDialogBase>();
+				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract
+					&& ((ft.Assembly == typeof(UILabel).Assembly && ft.Namespace == null) || (ft.Name.EndsWith("Controller") && ft.Assembly == typeof(UserData).Assembly) || ft == typeof(PostNoticeCount) || ft == typeof(PlayerRecord)))
+					value = Child(c, f.Name).AddComponent(ft);
+				if (value == null) continue;
+				f.SetValue(c, value);
+				if (value is HomeMenuDialogBase && depth == 0)
+				{
+					HomeMenuDialogBase dialogBase = (HomeMenuDialogBase)value;
+					Wire(dialogBase, depth + 1);
+					dialogBase.tweenScale.duration = dialogBase.tweenAlpha.duration = 0.1f;
+					dialogBase.tweenScale.onFinished.Add(new EventDelegate(dialogBase, "OnCompleteScale"));
+				}
+				else if (value is Component && depth == 0)
+					Wire((Component)value, depth + 1);
+			}
+	}
+
+	static GameObject Child(Component parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		go.AddComponent<BoxCollider>();
+		return go;
+	}
+
+	/// The open dialog of type T in the scene, or null.
+	static T Open<T>() where T : Component
+	{
+		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+	}
+
+	static bool Step(Func<bool> done)
+	{
+		bool ok = Engine.RunUntil(done, 10f);
+		Assert.True(ok, "timed out; log:\n" + string.Join("\n", Engine.Logs));
+		return ok;
+	}
+
+	/// Runs until the one open MenuCommonDialog shows, returns its message.
+	static MenuCommonDialog Common()
+	{
+		Assert.True(Step(() => Open<MenuCommonDialog>() != null), "no common dialog");
+		Engine.Step(10);
+		return Open<MenuCommonDialog>();
+	}
+
+	static void NoErrors()
+	{
+		Assert.True(!Engine.Logs.Any(l => l.Contains("Exception")), string.Join("\n", Engine.Logs));
+	}
+
+	// ---- J16 unlock a barricaded stage with gems
+
+	HomeMenuManager home;
+
+	StageUnlockDialog OpenStageUnlock(int stage)
+	{
+		GameObject go = new GameObject("HomeMenuManager");
+		go.SetActive(false);
+		home = go.AddComponent<HomeMenuManager>();
+		Wire(home);
+		home.enabled = false;    // its Start is the home map's start-up chain (J11)
+		home.homeCollider.SetActive(false);
+		go.SetActive(true);
+		dialogs.prefabStageUnlockDialog = Prefab<StageUnlockDialog>();
+		HomeMenuManager.selectStageLevel = stage;
+		dialogs.ShowStageUnlockDialog();
+		Engine.Step(10);
+		return Open<StageUnlockDialog>();
+	}
+
+	[Fact]
+	public void J16_UnlockingABarricadeWithGemsSpendsThemOnTheServer()
+	{
+		BowlingArea.StageLock stageLock = MasterData.area.stageLocks[0];
+		StageUnlockDialog dialog = OpenStageUnlock(stageLock.stageId);
+		Assert.False(UserData.Instance.barricade[stageLock.id].unlockStatus);
+
+		dialog.OnClickUnlockMoney();
+		// Success closes the dialog, whose close starts the map's unlock effect (DoUnlockBarricade);
+		// that effect needs the stage map the home start-up builds (J11), not built here.
+		Step(() => home.homeCollider.activeSelf);
+
+		Assert.True(UserData.Instance.barricade[stageLock.id].unlockStatus);
+		Assert.Equal(1u, user.Barricades[(uint)stageLock.id]);
+		Assert.Equal(5 - MasterData.payment.barricade.price, UserData.Instance.gem);
+		Assert.Equal((uint)UserData.Instance.gem, user.Tuna);
+		Assert.Equal(UserData.Instance.gem.ToString(), HeaderGem.Instance.gem.text);
+	}
+
+	[Fact]
+	public void J16_UnlockingWithoutGemsOpensTheNoGemDialogAndKeepsTheBarricade()
+	{
+		user.GoldTunaFree = 0;
+		BowlingArea.StageLock stageLock = MasterData.area.stageLocks[0];
+		StageUnlockDialog dialog = OpenStageUnlock(stageLock.stageId);
+
+		dialog.OnClickUnlockMoney();
+		Assert.True(Step(() => Open<NoActionPointAndNoGemDialog>() != null));
+
+		Assert.True(dialog != null);
+		Assert.False(UserData.Instance.barricade[stageLock.id].unlockStatus);
+		Assert.Equal(0u, user.Barricades[(uint)stageLock.id]);
+		NoErrors();
+	}
+}
