@@ -25,6 +25,14 @@ public class JobsDialogTests : IDisposable
 		typeof(TinyAudio).GetField("sharedInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(PostDialog).GetField("getTime_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, default(DateTime));
 		server = new ServerFixture();
+		// KPIHelper opens its database and makes its sender object once per process (static
+		// constructor): again here, in this test's data folder and world.
+		const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Static;
+		Type kpi = typeof(KPIHelper);
+		kpi.GetField("database", Static).SetValue(null, new SqliteDatabase((string)kpi.GetField("db_", Static).GetValue(null)));
+		KPIHelperObject sender = new GameObject("KPIHelperObject").AddComponent<KPIHelperObject>();
+		sender.onFinish += (Action<KPIHelper.DialogData[]>)Delegate.CreateDelegate(typeof(Action<KPIHelper.DialogData[]>), kpi.GetMethod("Sent", Static));
+		kpi.GetField("helperObject", Static).SetValue(null, sender);
 		prefabs = new GameObject("Prefabs");
 		prefabs.SetActive(false);
 
@@ -174,6 +182,15 @@ public class JobsDialogTests : IDisposable
 		return Open<MenuCommonDialog>();
 	}
 
+	/// Runs until a MenuCommonDialog showing `text` is open, returns it.
+	static MenuCommonDialog Common(string text)
+	{
+		MenuCommonDialog found = null;
+		Step(() => (found = Open<MenuCommonDialog>()) != null && found.messageLabel.text.Contains(text));
+		Engine.Step(10);
+		return found;
+	}
+
 	static void NoErrors()
 	{
 		Assert.True(!Engine.Logs.Any(l => l.Contains("Exception")), string.Join("\n", Engine.Logs));
@@ -231,6 +248,81 @@ public class JobsDialogTests : IDisposable
 		Assert.True(dialog != null);
 		Assert.False(UserData.Instance.barricade[stageLock.id].unlockStatus);
 		Assert.Equal(0u, user.Barricades[(uint)stageLock.id]);
+		NoErrors();
+	}
+
+	// ---- J17 refill action points with gems; J18 share for action points
+
+	ActionPointDialog OpenActionPoint()
+	{
+		dialogs.prefabActionPointDialog = Prefab<ActionPointDialog>();
+		dialogs.ShowActionPointDialog();
+		Engine.Step(10);
+		return Open<ActionPointDialog>();
+	}
+
+	void SpendActionPoints(ulong left)
+	{
+		user.Energy = left;
+		user.EnergyChangeDate = DateTime.Now;
+		UserData.Instance.userActionPoint.Value = (int)left;
+	}
+
+	[Fact]
+	public void J17_RefillingActionPointsSpendsGemsAndFillsToTheMax()
+	{
+		SpendActionPoints(1);
+		ActionPointDialog dialog = OpenActionPoint();
+
+		dialog.OnClickMaxRecoveryButton();
+		Common("回復するかにゃ").OnClickYes();
+		Common("に回復したにゃ");
+
+		Assert.Equal(UserData.Instance.actionPointMax, UserData.Instance.userActionPoint.Value);
+		Assert.Equal(GameServerHost.ActionPointMax, user.Energy);
+		Assert.Equal(5 - MasterData.payment.actionPoint.price, UserData.Instance.gem);
+		Assert.Equal((uint)UserData.Instance.gem, user.Tuna);
+		Assert.True(Step(() => user.KpiDialogs.Any(k => k.Contains("StaminaMaxRecoveryDialog") && k.EndsWith("Yes"))));
+		NoErrors();
+	}
+
+	[Fact]
+	public void J17_RefillingWithoutGemsOpensTheNoGemDialog()
+	{
+		SpendActionPoints(1);
+		user.GoldTunaFree = 0;
+		ActionPointDialog dialog = OpenActionPoint();
+
+		dialog.OnClickMaxRecoveryButton();
+		Common("回復するかにゃ").OnClickYes();
+		Step(() => Open<NoActionPointAndNoGemDialog>() != null);
+
+		Assert.Equal(1, UserData.Instance.userActionPoint.Value);
+		Assert.Equal(1ul, user.Energy);
+		Assert.Equal(0u, user.Tuna);
+		NoErrors();
+	}
+
+	[Fact]
+	public void J18_SharingGivesActionPointsOnceADayAndOpensTheIntentUrl()
+	{
+		ActionPointDialog dialog = OpenActionPoint();
+
+		dialog.OnClickShareLINE();
+		Common("シェアしてくれて").OnClickOK();
+		Assert.Contains("OpenURL: " + GameData.Instance.LINEURL + WWW.EscapeURL("みっちり"), string.Join("\n", Engine.Logs));
+		Assert.Equal(2, user.Posts.Count);
+		Assert.Equal(3u, user.Posts[1].ItemQunantity);
+		Assert.Equal(2, UserData.Instance.message.allCount);
+		Assert.Equal(2, HeaderPost.Instance.noticeCount.value);
+		Assert.True(HeaderPost.Instance.isGet);
+
+		Step(() => Open<MenuCommonDialog>() == null);
+		dialog.OnClickShareTwitter();
+		Common("シェアしてくれて");
+		Assert.Contains(Engine.Logs, l => l.StartsWith("OpenURL: " + GameData.Instance.TwitterURL));
+		Assert.Equal(2, user.Posts.Count);
+		Assert.Equal(2, UserData.Instance.message.allCount);
 		NoErrors();
 	}
 }
