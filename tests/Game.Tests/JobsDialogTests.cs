@@ -325,4 +325,112 @@ public class JobsDialogTests : IDisposable
 		Assert.Equal(2, UserData.Instance.message.allCount);
 		NoErrors();
 	}
+
+	// ---- J19-J22 the post box
+
+	/// The server's welcome present (made at post_entry) and a news post added here.
+	void AddNews()
+	{
+		uint id = user.NextPostId++;
+		user.Posts.Add(new Post { Id = id, PostId = id, PostType = 2, Title = "おしらせ", Message = "メンテナンスのおしらせ" });
+	}
+
+	PostDialog OpenPostBox()
+	{
+		GameObject go;
+		PostDialog prefab = PrefabOf<PostDialog>(out go);
+		prefab.allReceiveButton.gameObject.AddComponent<UISprite>();
+		prefab.postContentPrefab = Prefab<PostContent>();
+		dialogs.prefabPostDialog = go;
+		dialogs.prefabPostInviteCodeDialog = Prefab<PostInviteCodeDialog>();
+		// The header's counts come from get_user_data, made before the news post: refresh them.
+		UserData.Instance.message.SetCount((int)user.PostCount);
+		HeaderPost.Instance.ShowPostDialog();
+		PostDialog dialog = null;
+		Step(() => (dialog = Open<PostDialog>()) != null && Rows(dialog).Length == UserData.Instance.message.details.Count && Rows(dialog).Length > 0);
+		Engine.Step(5);
+		return dialog;
+	}
+
+	static PostContent[] Rows(PostDialog dialog)
+	{
+		return dialog.uiGrid.GetComponentsInChildren<PostContent>();
+	}
+
+	static PostContent Row(PostDialog dialog, int postType)
+	{
+		return Rows(dialog).Single(r => r.message_.postType == postType);
+	}
+
+	[Fact]
+	public void J19_OpeningThePostBoxListsThePostsFromTheServer()
+	{
+		AddNews();
+		PostDialog dialog = OpenPostBox();
+
+		Assert.Equal(new[] { "ようこそ", "おしらせ" }, UserData.Instance.message.details.Select(d => d.title));
+		Assert.Equal(2, UserData.Instance.message.unreadCount);
+		Assert.Equal(2, HeaderPost.Instance.noticeCount.value);
+		Assert.Equal("2", HeaderPost.Instance.noticeCount.label.text);
+		Assert.Equal(new[] { "ようこそ", "おしらせ" }, Rows(dialog).Select(r => r.messageLabel.text));
+		Assert.Equal(new[] { "もらう", "ひらく" }, Rows(dialog).Select(r => r.buttonLabel.text));
+		NoErrors();
+	}
+
+	[Fact]
+	public void J20_ClaimingAPresentCreditsItsItemAndRemovesIt()
+	{
+		PostDialog dialog = OpenPostBox();
+		PostContent present = Row(dialog, 1);
+		int actionPoints = UserData.Instance.userActionPoint.Value;
+
+		present.OnClickContents();
+		Common("はじめてのプレゼント").OnClickOK();
+		Step(() => present == null);
+
+		Assert.Equal(actionPoints + 1, UserData.Instance.userActionPoint.Value);
+		Assert.Equal((ulong)actionPoints + 1, user.Energy);
+		Assert.Equal(1, user.Posts[0].PostRead);
+		Assert.True(UserData.Instance.message.details[0].postRead);
+		Assert.Equal(0, HeaderPost.Instance.noticeCount.value);
+		Assert.Empty(Rows(dialog));
+		NoErrors();
+	}
+
+	[Fact]
+	public void J21_DeletingAPostRemovesItOnTheServerAndInTheList()
+	{
+		AddNews();
+		PostDialog dialog = OpenPostBox();
+		PostContent news = Row(dialog, 2);
+
+		news.OnClickContents();
+		Common("メンテナンスのおしらせ").OnClickDelete();
+		Common("削除したにゃ").OnClickOK();
+		Step(() => news == null);
+
+		Assert.DoesNotContain(user.Posts, p => p.PostType == 2);
+		Assert.Equal(new[] { "ようこそ" }, UserData.Instance.message.details.Select(d => d.title));
+		Assert.Equal(1, HeaderPost.Instance.noticeCount.value);
+		Assert.Single(Rows(dialog));
+		NoErrors();
+	}
+
+	[Fact]
+	public void J22_ReceivingAllGiftsCreditsThemAndRemovesTheirRows()
+	{
+		AddNews();
+		PostDialog dialog = OpenPostBox();
+		int actionPoints = UserData.Instance.userActionPoint.Value;
+
+		dialog.OnClickAllReceive();
+		Common("全て受け取るかにゃ").OnClickYes();
+		Common("受け取ったにゃ");
+
+		Assert.Equal(actionPoints + 1, UserData.Instance.userActionPoint.Value);
+		Assert.Equal(new ushort[] { 2 }, user.Posts.Select(p => p.PostType));
+		Assert.Equal(new[] { "おしらせ" }, UserData.Instance.message.details.Select(d => d.title));
+		Assert.Equal(new[] { 2 }, Rows(dialog).Select(r => r.message_.postType));
+		NoErrors();
+	}
 }
