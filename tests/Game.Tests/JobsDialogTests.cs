@@ -433,4 +433,99 @@ public class JobsDialogTests : IDisposable
 		Assert.Equal(new[] { 2 }, Rows(dialog).Select(r => r.message_.postType));
 		NoErrors();
 	}
+
+	// ---- J23-J25 Facebook friends (Facebook stays logged out with the SDK stand-in)
+
+	[Fact]
+	public void J23_TheFriendButtonWithoutFacebookOnlyShowsTheNotice()
+	{
+		HomeFooter footer = new GameObject("HomeFooter").AddComponent<HomeFooter>();
+		Wire(footer);
+		dialogs.prefabFriendListDialog = Prefab<FriendListDialog>();
+
+		footer.OnClickFriendButton();
+		Common("Facebookにログインするにゃ").OnClickOK();
+		Step(() => Open<MenuCommonDialog>() == null);
+
+		Assert.Null(Open<FriendListDialog>());
+		NoErrors();
+	}
+
+	[Fact]
+	public void J24_GivingAFriendAnActionPointSendsItAndMarksThePresent()
+	{
+		User friend = new User { UserId = 99, FacebookId = "100200300" };
+		server.Host.Users[friend.UserId] = friend;
+		FriendData.FriendDataDetail detail = new FriendData.FriendDataDetail { facebookFriendId = friend.FacebookId, facebookFriendName = "ともだち", StagePosition = 1 };
+		UserData.Instance.friendData.Add(detail);
+		GameObject row = new GameObject("FriendListContent");
+		row.SetActive(false);
+		FriendListContent content = row.AddComponent<FriendListContent>();
+		Wire(content);
+		content.button.gameObject.AddComponent<UISprite>();
+		row.SetActive(true);
+		content.Initialize(detail);
+		Assert.True(content.button.gameObject.collider.enabled);
+
+		content.OnClickRequestActionPoint();
+		Common("プレゼントしたにゃ").OnClickOK();
+		Step(() => detail.presentFlag);
+
+		Assert.Equal(2, friend.Posts.Single().ItemType);
+		Assert.Equal(1u, friend.Posts.Single().ItemQunantity);
+		Assert.False(content.button.gameObject.collider.enabled);
+		NoErrors();
+	}
+
+	[Fact]
+	public void J25_InvitingFacebookFriendsWhileLoggedOutSendsNoInvite()
+	{
+		dialogs.prefabInviteInputDialog = Prefab<InviteInputDialog>();
+		dialogs.ShowInviteInputDialog();
+		Engine.Step(10);
+		bool answered = false;
+		FacebookController.Instance.FacebookFriendInvite("title", "message", () => answered = true, () => answered = true);
+
+		Open<InviteInputDialog>().OnClickFB();
+		Common("Facebookにログインするにゃ");
+		Engine.Step(30);
+
+		Assert.False(answered);
+		Assert.False(FacebookController.Instance.facebookInviteStatus);
+		Assert.Equal(1u, user.PostCount);
+		NoErrors();
+	}
+
+	// ---- J26 a score record
+
+	[Fact]
+	public void J26_TheOwnScoreRecordShowsTheReportCardFromTheServer()
+	{
+		user.Stages[1].Score = 1234;
+		user.Stages[1].Achievement = 2;
+		GameObject go;
+		ScoreRecordDialog prefab = PrefabOf<ScoreRecordDialog>(out go);
+		go.AddComponent<GetReportCardController>();
+		GameObject rowObject = (GameObject)typeof(ScoreRecordDialog).GetField("mEriaRecordObject", All).GetValue(prefab);
+		rowObject.SetActive(false);
+		Wire(rowObject.AddComponent<StageRecord>());
+		dialogs.prefabScoreRecordDialog = go;
+		UserIconController icon = new GameObject("UserIcon").AddComponent<UserIconController>();
+		Wire(icon);
+		Engine.Step();
+
+		icon.OnClickIcon();
+		ScoreRecordDialog dialog = null;
+		Step(() => (dialog = Open<ScoreRecordDialog>()) != null && dialog.GetComponentsInChildren<StageRecord>().Length == GameData.Instance.RecordPageMaxNum);
+
+		PlayerRecordData record = dialog.playerRecordData;
+		Assert.True(record.isPlayerMine);
+		Assert.Equal(1234, record.stage[1].hiscore);
+		Assert.Equal(2, record.stage[1].stars);
+		Assert.True(record.stage[1].unlock);
+		Assert.False(record.stage[2].unlock);
+		PlayerRecord player = (PlayerRecord)typeof(ScoreRecordDialog).GetField("mPlayerRecord", All).GetValue(dialog);
+		Assert.Equal("あなた", ((UILabel)typeof(PlayerRecord).GetField("mPlayerName", All).GetValue(player)).text);
+		NoErrors();
+	}
 }
