@@ -1,5 +1,6 @@
 // Part of the engine stand-in's AssetBundle: turns master-data JSON back into the ScriptableObject it describes
-// ("$type": the type's name; the other keys: its serialized fields, as Unity serializes them).
+// ("$type": the type's name; the other keys: its serialized fields, as Unity serializes them; a field holding
+// a ScriptableObject of the same bundle is an object in place, other references to assets are left null).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,6 +27,31 @@ namespace UnityEngine
 		}
 
 		static Type FindType (string name)
+		{
+			return Search (name) ?? (LoadReferenced () ? Search (name) : null);
+		}
+
+		/// Loads the assemblies beside the program and those the loaded ones reference (the game's
+		/// assembly may not be loaded yet).
+		static bool LoadReferenced ()
+		{
+			HashSet<string> seen = new HashSet<string> ();
+			Queue<Assembly> todo = new Queue<Assembly> (AppDomain.CurrentDomain.GetAssemblies ());
+			foreach (string file in System.IO.Directory.GetFiles (AppContext.BaseDirectory, "*.dll")) {
+				try { todo.Enqueue (Assembly.Load (AssemblyName.GetAssemblyName (file))); } catch (Exception) { }
+			}
+			while (todo.Count > 0) {
+				Assembly a = todo.Dequeue ();
+				if (a.IsDynamic || !seen.Add (a.FullName)) continue;
+				foreach (AssemblyName r in a.GetReferencedAssemblies ()) {
+					if (seen.Contains (r.FullName)) continue;
+					try { todo.Enqueue (Assembly.Load (r)); } catch (Exception) { }
+				}
+			}
+			return true;
+		}
+
+		static Type Search (string name)
 		{
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies ()) {
 				Type t = a.GetType (name);
@@ -66,7 +92,13 @@ namespace UnityEngine
 		static object Convert (JsonElement v, Type type)
 		{
 			if (v.ValueKind == JsonValueKind.Null) return type.IsValueType ? Activator.CreateInstance (type) : null;
-			if (typeof (Object).IsAssignableFrom (type)) return null;
+			if (typeof (Object).IsAssignableFrom (type)) {
+				// A ScriptableObject stored in the same bundle (BowlingStages' LevelData) is written in place.
+				if (v.ValueKind != JsonValueKind.Object || !typeof (ScriptableObject).IsAssignableFrom (type)) return null;
+				ScriptableObject inner = ScriptableObject.CreateInstance (type);
+				Fill (inner, type, v);
+				return inner;
+			}
 			if (type == typeof (string)) return v.ValueKind == JsonValueKind.String ? v.GetString () : v.GetRawText ();
 			if (type == typeof (bool)) return v.ValueKind == JsonValueKind.Number ? v.GetInt64 () != 0 : v.GetBoolean ();
 			if (type.IsEnum) {
