@@ -1,6 +1,6 @@
 // Jobs J16-J26 (the HomeMenu dialogs), each from its entry through the game's own dialogs and request
 // controllers against the server stand-in, with a user logged in and the master data loaded by the
-// game's controllers. Prefabs are GameObjects kept under an inactive holder (as a prefab asset is
+// game's controllers (HomeScene.Login of JobsHomeTests). Prefabs are GameObjects kept under an inactive holder (as a prefab asset is
 // outside the scene); their inspector fields are wired by Wire() below.
 using System;
 using System.Linq;
@@ -19,20 +19,10 @@ public class JobsDialogTests : IDisposable
 
 	public JobsDialogTests()
 	{
-		Engine.Reset();
-		typeof(UserData).GetField("sharedInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(GameData).GetField("sharedInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(TinyAudio).GetField("sharedInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		// The game's statics and KPIHelper's database, as JobsStageTests resets them.
+		StageScene.Reset();
 		typeof(PostDialog).GetField("getTime_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, default(DateTime));
 		server = new ServerFixture();
-		// KPIHelper opens its database and makes its sender object once per process (static
-		// constructor): again here, in this test's data folder and world.
-		const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Static;
-		Type kpi = typeof(KPIHelper);
-		kpi.GetField("database", Static).SetValue(null, new SqliteDatabase((string)kpi.GetField("db_", Static).GetValue(null)));
-		KPIHelperObject sender = new GameObject("KPIHelperObject").AddComponent<KPIHelperObject>();
-		sender.onFinish += (Action<KPIHelper.DialogData[]>)Delegate.CreateDelegate(typeof(Action<KPIHelper.DialogData[]>), kpi.GetMethod("Sent", Static));
-		kpi.GetField("helperObject", Static).SetValue(null, sender);
 		prefabs = new GameObject("Prefabs");
 		prefabs.SetActive(false);
 
@@ -58,49 +48,13 @@ public class JobsDialogTests : IDisposable
 		ad.AddComponent<AdMobManager>().nendAdBanner = new GameObject("NendAdBanner").AddComponent<NendAdBanner>();
 		ad.SetActive(true);
 		Wire(new GameObject("ConnectingIndicator").AddComponent<ConnectingIndicator>());
-		Login();
+		user = HomeScene.Login(server.Host);
 	}
 
 	public void Dispose()
 	{
 		Engine.Reset();
 		server.Dispose();
-	}
-
-	/// The title's login chain through its own controllers: post_entry, post_login, get_asset_version,
-	/// the 11 bundles into MasterData (as TitleManager assigns them), get_user_data.
-	void Login()
-	{
-		GameObject go = new GameObject("TitleControllers");
-		UserData.Instance.platformId = Guid.NewGuid().ToString();
-		UserData.Instance.uuId = Guid.NewGuid().ToString();
-		Await(done => go.AddComponent<PostEntryContolloer>().RequestPostEntry(UserData.Instance.platformId, UserData.Instance.uuId, done));
-		Await(done => go.AddComponent<PostLoginController>().RequestPostLogin(UserData.Instance.platformId, UserData.Instance.uuId, done));
-		GetAssetVersionController version = go.AddComponent<GetAssetVersionController>();
-		Await(done => version.RequestGetAssetVersion(done));
-		AssetBundleLoader.SetServerURL("https://assets.example/bowling/asset/android/");
-		AssetBundleLoader.SetVersions(version.assetVersionData);
-		string[] fields = { "area", "specialarea", "stages", "reward", "stagetips", null, "card", "cardstage", "character", "payment", "score" };
-		for (int i = 0; i < Master.BundleNames.Length; i++)
-		{
-			string field = fields[i];
-			Await(done => AssetBundleLoader.Request(Master.BundleNames[i], entry => {
-				if (field != null) typeof(MasterData).GetField(field).SetValue(null, entry.assetBundle.mainAsset);
-				done();
-			}));
-		}
-		GetUserDataController userData = go.AddComponent<GetUserDataController>();
-		userData.Initialize(UserData.Instance.userId, UserData.Instance.apiKey, FB.UserId, FB.AccessToken);
-		Await(done => userData.RequestGetUserData(done));
-		user = server.Host.Users[(uint)UserData.Instance.userId];
-		Assert.NotNull(MasterData.score);
-	}
-
-	static void Await(Action<Action> start)
-	{
-		bool done = false;
-		start(() => done = true);
-		Assert.True(Engine.RunUntil(() => done, 10f), "no answer");
 	}
 
 	/// A prefab: an object outside the scene with T (and its collider), fields wired.
@@ -138,7 +92,7 @@ public class JobsDialogTests : IDisposable
 					value = c.gameObject.GetComponent<HomeMenuDialogBase>() ?? c.gameObject.AddComponent<HomeMenuDialogBase>();
 				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract
 					&& ((ft.Assembly == typeof(UILabel).Assembly && ft.Namespace == null) || (ft.Name.EndsWith("Controller") && ft.Assembly == typeof(UserData).Assembly) || ft == typeof(PostNoticeCount) || ft == typeof(PlayerRecord)))
-					value = Child(c, f.Name).AddComponent(ft);
+					value = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(ft).Invoke(Child(c, f.Name), null);
 				if (value == null) continue;
 				f.SetValue(c, value);
 				if (value is HomeMenuDialogBase && depth == 0)
@@ -378,6 +332,22 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
+	public void J19_AnEmptyPostBoxOnlySaysThereAreNoMessages()
+	{
+		user.Posts.Clear();
+		UserData.Instance.message.Import(new NetworkHelper.MessageDetail[0]);
+		dialogs.prefabPostDialog = Prefab<PostDialog>();
+
+		HeaderPost.Instance.ShowPostDialog();
+		Common("メッセージはないにゃ").OnClickOK();
+		Step(() => Open<MenuCommonDialog>() == null);
+
+		Assert.Null(Open<PostDialog>());
+		Assert.False(HeaderPost.Instance.isPlaying_);
+		NoErrors();
+	}
+
+	[Fact]
 	public void J20_ClaimingAPresentCreditsItsItemAndRemovesIt()
 	{
 		PostDialog dialog = OpenPostBox();
@@ -508,7 +478,10 @@ public class JobsDialogTests : IDisposable
 		go.AddComponent<GetReportCardController>();
 		GameObject rowObject = (GameObject)typeof(ScoreRecordDialog).GetField("mEriaRecordObject", All).GetValue(prefab);
 		rowObject.SetActive(false);
-		Wire(rowObject.AddComponent<StageRecord>());
+		rowObject.AddComponent<UISprite>();
+		StageRecord stageRecord = rowObject.AddComponent<StageRecord>();
+		Wire(stageRecord);
+		typeof(StageRecord).GetField("mStageStar", All).SetValue(stageRecord, new[] { 1, 2, 3 }.Select(i => new GameObject("star" + i).AddComponent<UISprite>()).ToArray());
 		dialogs.prefabScoreRecordDialog = go;
 		UserIconController icon = new GameObject("UserIcon").AddComponent<UserIconController>();
 		Wire(icon);
@@ -516,7 +489,7 @@ public class JobsDialogTests : IDisposable
 
 		icon.OnClickIcon();
 		ScoreRecordDialog dialog = null;
-		Step(() => (dialog = Open<ScoreRecordDialog>()) != null && dialog.GetComponentsInChildren<StageRecord>().Length == GameData.Instance.RecordPageMaxNum);
+		Step(() => (dialog = Open<ScoreRecordDialog>()) != null && dialog.GetComponentsInChildren<StageRecord>(true).Length == GameData.Instance.RecordPageMaxNum);
 
 		PlayerRecordData record = dialog.playerRecordData;
 		Assert.True(record.isPlayerMine);
@@ -524,6 +497,8 @@ public class JobsDialogTests : IDisposable
 		Assert.Equal(2, record.stage[1].stars);
 		Assert.True(record.stage[1].unlock);
 		Assert.False(record.stage[2].unlock);
+		StageRecord first = dialog.GetComponentsInChildren<StageRecord>(true).Single(r => r.CheckRecordNo(1));
+		Assert.Equal("1234", ((UILabel)typeof(StageRecord).GetField("mStageScore", All).GetValue(first)).text);
 		PlayerRecord player = (PlayerRecord)typeof(ScoreRecordDialog).GetField("mPlayerRecord", All).GetValue(dialog);
 		Assert.Equal("あなた", ((UILabel)typeof(PlayerRecord).GetField("mPlayerName", All).GetValue(player)).text);
 		NoErrors();
