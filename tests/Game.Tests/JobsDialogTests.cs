@@ -1,0 +1,506 @@
+// Jobs J16-J26 (the HomeMenu dialogs), each from its entry through the game's own dialogs and request
+// controllers against the server stand-in, with a user logged in and the master data loaded by the
+// game's controllers (HomeScene.Login of JobsHomeTests). Prefabs are GameObjects kept under an inactive holder (as a prefab asset is
+// outside the scene); their inspector fields are wired by Wire() below.
+using System;
+using System.Linq;
+using System.Reflection;
+using ServerStandIn;
+using UnityEngine;
+using Xunit;
+
+public class JobsDialogTests : IDisposable
+{
+	const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+	readonly ServerFixture server;
+	readonly GameObject prefabs;
+	readonly HomeMenuDialogManager dialogs;
+	User user;
+
+	public JobsDialogTests()
+	{
+		// The game's statics and KPIHelper's database, as JobsStageTests resets them.
+		StageScene.Reset();
+		typeof(PostDialog).GetField("getTime_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, default(DateTime));
+		server = new ServerFixture();
+		prefabs = new GameObject("Prefabs");
+		prefabs.SetActive(false);
+
+		// The HomeMenu scene's shared parts: dialog manager, header, ad manager, connecting indicator.
+		GameObject uiRoot = new GameObject("UI Root");
+		uiRoot.AddComponent<UIRoot>();
+		GameObject managerObject = new GameObject("HomeMenuDialogManager");
+		managerObject.SetActive(false);
+		dialogs = managerObject.AddComponent<HomeMenuDialogManager>();
+		dialogs.uiRoot = uiRoot;
+		dialogs.alphaPanel = new GameObject("AlphaPanel");
+		dialogs.alphaPanel.AddComponent<UIPanel>();
+		dialogs.alphaPanel.AddComponent<TweenAlpha>();
+		dialogs.prefabMenuCommonDialog = Prefab<MenuCommonDialog>();
+		dialogs.prefabNoActionPointAndNoGemDialog = Prefab<NoActionPointAndNoGemDialog>();
+		dialogs.prefabNoGemDialog = Prefab<NoGemDialog>();
+		managerObject.SetActive(true);
+		Wire(new GameObject("HeaderGem").AddComponent<HeaderGem>());
+		Wire(new GameObject("HeaderCoin").AddComponent<HeaderCoin>());
+		Wire(new GameObject("HeaderPost").AddComponent<HeaderPost>());
+		GameObject ad = new GameObject("AdMobManager");
+		ad.SetActive(false);
+		ad.AddComponent<AdMobManager>().nendAdBanner = new GameObject("NendAdBanner").AddComponent<NendAdBanner>();
+		ad.SetActive(true);
+		Wire(new GameObject("ConnectingIndicator").AddComponent<ConnectingIndicator>());
+		user = HomeScene.Login(server.Host);
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		server.Dispose();
+	}
+
+	/// A prefab: an object outside the scene with T (and its collider), fields wired.
+	T PrefabOf<T>(out GameObject go) where T : Component
+	{
+		go = new GameObject(typeof(T).Name);
+		go.transform.parent = prefabs.transform;
+		go.AddComponent<BoxCollider>();
+		T c = go.AddComponent<T>();
+		Wire(c);
+		return c;
+	}
+
+	GameObject Prefab<T>() where T : Component
+	{
+		GameObject go;
+		PrefabOf<T>(out go);
+		return go;
+	}
+
+	/// Wires a component's empty inspector fields as its prefab holds them: GameObject fields get a
+	/// child object, NGUI widgets and the game's request controllers a child with that component,
+	/// the dialog base sits on the dialog itself with its open/close tweens calling OnCompleteScale.
+	static void Wire(Component c, int depth = 0)
+	{
+		for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(All))
+			{
+				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || !ReferenceEquals(f.GetValue(c), null)) continue;
+				Type ft = f.FieldType;
+				object value = null;
+				if (ft == typeof(GameObject))
+					value = Child(c, f.Name);
+				else if (ft == typeof(HomeMenuDialogBase))
+					value = c.gameObject.GetComponent<HomeMenuDialogBase>() ?? c.gameObject.AddComponent<HomeMenuDialogBase>();
+				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract
+					&& ((ft.Assembly == typeof(UILabel).Assembly && ft.Namespace == null) || (ft.Name.EndsWith("Controller") && ft.Assembly == typeof(UserData).Assembly) || ft == typeof(PostNoticeCount) || ft == typeof(PlayerRecord)))
+					value = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(ft).Invoke(Child(c, f.Name), null);
+				if (value == null) continue;
+				f.SetValue(c, value);
+				if (value is HomeMenuDialogBase && depth == 0)
+				{
+					HomeMenuDialogBase dialogBase = (HomeMenuDialogBase)value;
+					Wire(dialogBase, depth + 1);
+					dialogBase.tweenScale.duration = dialogBase.tweenAlpha.duration = 0.1f;
+					dialogBase.tweenScale.onFinished.Add(new EventDelegate(dialogBase, "OnCompleteScale"));
+				}
+				else if (value is Component && depth == 0)
+					Wire((Component)value, depth + 1);
+			}
+	}
+
+	static GameObject Child(Component parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		go.AddComponent<BoxCollider>();
+		return go;
+	}
+
+	/// The open dialog of type T in the scene, or null.
+	static T Open<T>() where T : Component
+	{
+		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+	}
+
+	static bool Step(Func<bool> done)
+	{
+		bool ok = Engine.RunUntil(done, 10f);
+		Assert.True(ok, "timed out; log:\n" + string.Join("\n", Engine.Logs));
+		return ok;
+	}
+
+	/// Runs until the one open MenuCommonDialog shows, returns its message.
+	static MenuCommonDialog Common()
+	{
+		Assert.True(Step(() => Open<MenuCommonDialog>() != null), "no common dialog");
+		Engine.Step(10);
+		return Open<MenuCommonDialog>();
+	}
+
+	/// Runs until a MenuCommonDialog showing `text` is open, returns it.
+	static MenuCommonDialog Common(string text)
+	{
+		MenuCommonDialog found = null;
+		Step(() => (found = Open<MenuCommonDialog>()) != null && found.messageLabel.text.Contains(text));
+		Engine.Step(10);
+		return found;
+	}
+
+	static void NoErrors()
+	{
+		Assert.True(!Engine.Logs.Any(l => l.Contains("Exception")), string.Join("\n", Engine.Logs));
+	}
+
+	// ---- J16 unlock a barricaded stage with gems
+
+	HomeMenuManager home;
+
+	StageUnlockDialog OpenStageUnlock(int stage)
+	{
+		GameObject go = new GameObject("HomeMenuManager");
+		go.SetActive(false);
+		home = go.AddComponent<HomeMenuManager>();
+		Wire(home);
+		home.enabled = false;    // its Start is the home map's start-up chain (J11)
+		home.homeCollider.SetActive(false);
+		go.SetActive(true);
+		dialogs.prefabStageUnlockDialog = Prefab<StageUnlockDialog>();
+		HomeMenuManager.selectStageLevel = stage;
+		dialogs.ShowStageUnlockDialog();
+		Engine.Step(10);
+		return Open<StageUnlockDialog>();
+	}
+
+	[Fact]
+	public void J16_UnlockingABarricadeWithGemsSpendsThemOnTheServer()
+	{
+		BowlingArea.StageLock stageLock = MasterData.area.stageLocks[0];
+		StageUnlockDialog dialog = OpenStageUnlock(stageLock.stageId);
+		Assert.False(UserData.Instance.barricade[stageLock.id].unlockStatus);
+
+		dialog.OnClickUnlockMoney();
+		// Success closes the dialog, whose close starts the map's unlock effect (DoUnlockBarricade);
+		// that effect needs the stage map the home start-up builds (J11), not built here.
+		Step(() => home.homeCollider.activeSelf);
+
+		Assert.True(UserData.Instance.barricade[stageLock.id].unlockStatus);
+		Assert.Equal(1u, user.Barricades[(uint)stageLock.id]);
+		Assert.Equal(5 - MasterData.payment.barricade.price, UserData.Instance.gem);
+		Assert.Equal((uint)UserData.Instance.gem, user.Tuna);
+		Assert.Equal(UserData.Instance.gem.ToString(), HeaderGem.Instance.gem.text);
+	}
+
+	[Fact]
+	public void J16_UnlockingWithoutGemsOpensTheNoGemDialogAndKeepsTheBarricade()
+	{
+		user.GoldTunaFree = 0;
+		BowlingArea.StageLock stageLock = MasterData.area.stageLocks[0];
+		StageUnlockDialog dialog = OpenStageUnlock(stageLock.stageId);
+
+		dialog.OnClickUnlockMoney();
+		Assert.True(Step(() => Open<NoActionPointAndNoGemDialog>() != null));
+
+		Assert.True(dialog != null);
+		Assert.False(UserData.Instance.barricade[stageLock.id].unlockStatus);
+		Assert.Equal(0u, user.Barricades[(uint)stageLock.id]);
+		NoErrors();
+	}
+
+	// ---- J17 refill action points with gems; J18 share for action points
+
+	ActionPointDialog OpenActionPoint()
+	{
+		dialogs.prefabActionPointDialog = Prefab<ActionPointDialog>();
+		dialogs.ShowActionPointDialog();
+		Engine.Step(10);
+		return Open<ActionPointDialog>();
+	}
+
+	void SpendActionPoints(ulong left)
+	{
+		user.Energy = left;
+		user.EnergyChangeDate = DateTime.Now;
+		UserData.Instance.userActionPoint.Value = (int)left;
+	}
+
+	[Fact]
+	public void J17_RefillingActionPointsSpendsGemsAndFillsToTheMax()
+	{
+		SpendActionPoints(1);
+		ActionPointDialog dialog = OpenActionPoint();
+
+		dialog.OnClickMaxRecoveryButton();
+		Common("回復するかにゃ").OnClickYes();
+		Common("に回復したにゃ");
+
+		Assert.Equal(UserData.Instance.actionPointMax, UserData.Instance.userActionPoint.Value);
+		Assert.Equal(GameServerHost.ActionPointMax, user.Energy);
+		Assert.Equal(5 - MasterData.payment.actionPoint.price, UserData.Instance.gem);
+		Assert.Equal((uint)UserData.Instance.gem, user.Tuna);
+		Assert.True(Step(() => user.KpiDialogs.Any(k => k.Contains("StaminaMaxRecoveryDialog") && k.EndsWith("Yes"))));
+		NoErrors();
+	}
+
+	[Fact]
+	public void J17_RefillingWithoutGemsOpensTheNoGemDialog()
+	{
+		SpendActionPoints(1);
+		user.GoldTunaFree = 0;
+		ActionPointDialog dialog = OpenActionPoint();
+
+		dialog.OnClickMaxRecoveryButton();
+		Common("回復するかにゃ").OnClickYes();
+		Step(() => Open<NoActionPointAndNoGemDialog>() != null);
+
+		Assert.Equal(1, UserData.Instance.userActionPoint.Value);
+		Assert.Equal(1ul, user.Energy);
+		Assert.Equal(0u, user.Tuna);
+		NoErrors();
+	}
+
+	[Fact]
+	public void J18_SharingGivesActionPointsOnceADayAndOpensTheIntentUrl()
+	{
+		ActionPointDialog dialog = OpenActionPoint();
+
+		dialog.OnClickShareLINE();
+		Common("シェアしてくれて").OnClickOK();
+		Assert.Contains("OpenURL: " + GameData.Instance.LINEURL + WWW.EscapeURL("みっちり"), string.Join("\n", Engine.Logs));
+		Assert.Equal(2, user.Posts.Count);
+		Assert.Equal(3u, user.Posts[1].ItemQunantity);
+		Assert.Equal(2, UserData.Instance.message.allCount);
+		Assert.Equal(2, HeaderPost.Instance.noticeCount.value);
+		Assert.True(HeaderPost.Instance.isGet);
+
+		Step(() => Open<MenuCommonDialog>() == null);
+		dialog.OnClickShareTwitter();
+		Common("シェアしてくれて");
+		Assert.Contains(Engine.Logs, l => l.StartsWith("OpenURL: " + GameData.Instance.TwitterURL));
+		Assert.Equal(2, user.Posts.Count);
+		Assert.Equal(2, UserData.Instance.message.allCount);
+		NoErrors();
+	}
+
+	// ---- J19-J22 the post box
+
+	/// The server's welcome present (made at post_entry) and a news post added here.
+	void AddNews()
+	{
+		uint id = user.NextPostId++;
+		user.Posts.Add(new Post { Id = id, PostId = id, PostType = 2, Title = "おしらせ", Message = "メンテナンスのおしらせ" });
+	}
+
+	PostDialog OpenPostBox()
+	{
+		GameObject go;
+		PostDialog prefab = PrefabOf<PostDialog>(out go);
+		prefab.allReceiveButton.gameObject.AddComponent<UISprite>();
+		prefab.postContentPrefab = Prefab<PostContent>();
+		dialogs.prefabPostDialog = go;
+		dialogs.prefabPostInviteCodeDialog = Prefab<PostInviteCodeDialog>();
+		// The header's counts come from get_user_data, made before the news post: refresh them.
+		UserData.Instance.message.SetCount((int)user.PostCount);
+		HeaderPost.Instance.ShowPostDialog();
+		PostDialog dialog = null;
+		Step(() => (dialog = Open<PostDialog>()) != null && Rows(dialog).Length == UserData.Instance.message.details.Count && Rows(dialog).Length > 0);
+		Engine.Step(5);
+		return dialog;
+	}
+
+	static PostContent[] Rows(PostDialog dialog)
+	{
+		return dialog.uiGrid.GetComponentsInChildren<PostContent>();
+	}
+
+	static PostContent Row(PostDialog dialog, int postType)
+	{
+		return Rows(dialog).Single(r => r.message_.postType == postType);
+	}
+
+	[Fact]
+	public void J19_OpeningThePostBoxListsThePostsFromTheServer()
+	{
+		AddNews();
+		PostDialog dialog = OpenPostBox();
+
+		Assert.Equal(new[] { "ようこそ", "おしらせ" }, UserData.Instance.message.details.Select(d => d.title));
+		Assert.Equal(2, UserData.Instance.message.unreadCount);
+		Assert.Equal(2, HeaderPost.Instance.noticeCount.value);
+		Assert.Equal("2", HeaderPost.Instance.noticeCount.label.text);
+		Assert.Equal(new[] { "ようこそ", "おしらせ" }, Rows(dialog).Select(r => r.messageLabel.text));
+		Assert.Equal(new[] { "もらう", "ひらく" }, Rows(dialog).Select(r => r.buttonLabel.text));
+		NoErrors();
+	}
+
+	[Fact]
+	public void J19_AnEmptyPostBoxOnlySaysThereAreNoMessages()
+	{
+		user.Posts.Clear();
+		UserData.Instance.message.Import(new NetworkHelper.MessageDetail[0]);
+		dialogs.prefabPostDialog = Prefab<PostDialog>();
+
+		HeaderPost.Instance.ShowPostDialog();
+		Common("メッセージはないにゃ").OnClickOK();
+		Step(() => Open<MenuCommonDialog>() == null);
+
+		Assert.Null(Open<PostDialog>());
+		Assert.False(HeaderPost.Instance.isPlaying_);
+		NoErrors();
+	}
+
+	[Fact]
+	public void J20_ClaimingAPresentCreditsItsItemAndRemovesIt()
+	{
+		PostDialog dialog = OpenPostBox();
+		PostContent present = Row(dialog, 1);
+		int actionPoints = UserData.Instance.userActionPoint.Value;
+
+		present.OnClickContents();
+		Common("はじめてのプレゼント").OnClickOK();
+		Step(() => present == null);
+
+		Assert.Equal(actionPoints + 1, UserData.Instance.userActionPoint.Value);
+		Assert.Equal((ulong)actionPoints + 1, user.Energy);
+		Assert.Equal(1, user.Posts[0].PostRead);
+		Assert.True(UserData.Instance.message.details[0].postRead);
+		Assert.Equal(0, HeaderPost.Instance.noticeCount.value);
+		Assert.Empty(Rows(dialog));
+		NoErrors();
+	}
+
+	[Fact]
+	public void J21_DeletingAPostRemovesItOnTheServerAndInTheList()
+	{
+		AddNews();
+		PostDialog dialog = OpenPostBox();
+		PostContent news = Row(dialog, 2);
+
+		news.OnClickContents();
+		Common("メンテナンスのおしらせ").OnClickDelete();
+		Common("削除したにゃ").OnClickOK();
+		Step(() => news == null);
+
+		Assert.DoesNotContain(user.Posts, p => p.PostType == 2);
+		Assert.Equal(new[] { "ようこそ" }, UserData.Instance.message.details.Select(d => d.title));
+		Assert.Equal(1, HeaderPost.Instance.noticeCount.value);
+		Assert.Single(Rows(dialog));
+		NoErrors();
+	}
+
+	[Fact]
+	public void J22_ReceivingAllGiftsCreditsThemAndRemovesTheirRows()
+	{
+		AddNews();
+		PostDialog dialog = OpenPostBox();
+		int actionPoints = UserData.Instance.userActionPoint.Value;
+
+		dialog.OnClickAllReceive();
+		Common("全て受け取るかにゃ").OnClickYes();
+		Common("受け取ったにゃ");
+
+		Assert.Equal(actionPoints + 1, UserData.Instance.userActionPoint.Value);
+		Assert.Equal(new ushort[] { 2 }, user.Posts.Select(p => p.PostType));
+		Assert.Equal(new[] { "おしらせ" }, UserData.Instance.message.details.Select(d => d.title));
+		Assert.Equal(new[] { 2 }, Rows(dialog).Select(r => r.message_.postType));
+		NoErrors();
+	}
+
+	// ---- J23-J25 Facebook friends (Facebook stays logged out with the SDK stand-in)
+
+	[Fact]
+	public void J23_TheFriendButtonWithoutFacebookOnlyShowsTheNotice()
+	{
+		HomeFooter footer = new GameObject("HomeFooter").AddComponent<HomeFooter>();
+		Wire(footer);
+		dialogs.prefabFriendListDialog = Prefab<FriendListDialog>();
+
+		footer.OnClickFriendButton();
+		Common("Facebookにログインするにゃ").OnClickOK();
+		Step(() => Open<MenuCommonDialog>() == null);
+
+		Assert.Null(Open<FriendListDialog>());
+		NoErrors();
+	}
+
+	[Fact]
+	public void J24_GivingAFriendAnActionPointSendsItAndMarksThePresent()
+	{
+		User friend = new User { UserId = 99, FacebookId = "100200300" };
+		server.Host.Users[friend.UserId] = friend;
+		FriendData.FriendDataDetail detail = new FriendData.FriendDataDetail { facebookFriendId = friend.FacebookId, facebookFriendName = "ともだち", StagePosition = 1 };
+		UserData.Instance.friendData.Add(detail);
+		GameObject row = new GameObject("FriendListContent");
+		row.SetActive(false);
+		FriendListContent content = row.AddComponent<FriendListContent>();
+		Wire(content);
+		content.button.gameObject.AddComponent<UISprite>();
+		row.SetActive(true);
+		content.Initialize(detail);
+		Assert.True(content.button.gameObject.collider.enabled);
+
+		content.OnClickRequestActionPoint();
+		Common("プレゼントしたにゃ").OnClickOK();
+		Step(() => detail.presentFlag);
+
+		Assert.Equal(2, friend.Posts.Single().ItemType);
+		Assert.Equal(1u, friend.Posts.Single().ItemQunantity);
+		Assert.False(content.button.gameObject.collider.enabled);
+		NoErrors();
+	}
+
+	[Fact]
+	public void J25_InvitingFacebookFriendsWhileLoggedOutSendsNoInvite()
+	{
+		dialogs.prefabInviteInputDialog = Prefab<InviteInputDialog>();
+		dialogs.ShowInviteInputDialog();
+		Engine.Step(10);
+		bool answered = false;
+		FacebookController.Instance.FacebookFriendInvite("title", "message", () => answered = true, () => answered = true);
+
+		Open<InviteInputDialog>().OnClickFB();
+		Common("Facebookにログインするにゃ");
+		Engine.Step(30);
+
+		Assert.False(answered);
+		Assert.False(FacebookController.Instance.facebookInviteStatus);
+		Assert.Equal(1u, user.PostCount);
+		NoErrors();
+	}
+
+	// ---- J26 a score record
+
+	[Fact]
+	public void J26_TheOwnScoreRecordShowsTheReportCardFromTheServer()
+	{
+		user.Stages[1].Score = 1234;
+		user.Stages[1].Achievement = 2;
+		GameObject go;
+		ScoreRecordDialog prefab = PrefabOf<ScoreRecordDialog>(out go);
+		go.AddComponent<GetReportCardController>();
+		GameObject rowObject = (GameObject)typeof(ScoreRecordDialog).GetField("mEriaRecordObject", All).GetValue(prefab);
+		rowObject.SetActive(false);
+		rowObject.AddComponent<UISprite>();
+		StageRecord stageRecord = rowObject.AddComponent<StageRecord>();
+		Wire(stageRecord);
+		typeof(StageRecord).GetField("mStageStar", All).SetValue(stageRecord, new[] { 1, 2, 3 }.Select(i => new GameObject("star" + i).AddComponent<UISprite>()).ToArray());
+		dialogs.prefabScoreRecordDialog = go;
+		UserIconController icon = new GameObject("UserIcon").AddComponent<UserIconController>();
+		Wire(icon);
+		Engine.Step();
+
+		icon.OnClickIcon();
+		ScoreRecordDialog dialog = null;
+		Step(() => (dialog = Open<ScoreRecordDialog>()) != null && dialog.GetComponentsInChildren<StageRecord>(true).Length == GameData.Instance.RecordPageMaxNum);
+
+		PlayerRecordData record = dialog.playerRecordData;
+		Assert.True(record.isPlayerMine);
+		Assert.Equal(1234, record.stage[1].hiscore);
+		Assert.Equal(2, record.stage[1].stars);
+		Assert.True(record.stage[1].unlock);
+		Assert.False(record.stage[2].unlock);
+		StageRecord first = dialog.GetComponentsInChildren<StageRecord>(true).Single(r => r.CheckRecordNo(1));
+		Assert.Equal("1234", ((UILabel)typeof(StageRecord).GetField("mStageScore", All).GetValue(first)).text);
+		PlayerRecord player = (PlayerRecord)typeof(ScoreRecordDialog).GetField("mPlayerRecord", All).GetValue(dialog);
+		Assert.Equal("あなた", ((UILabel)typeof(PlayerRecord).GetField("mPlayerName", All).GetValue(player)).text);
+		NoErrors();
+	}
+}
