@@ -43,7 +43,7 @@ public class ResultTester : MonoBehaviour
 	{
 		// Gives the BowlingResult singleton a short delay to initialise before Perform is called.
 		yield return new WaitForSeconds ( 0.1f );
-		var scorePins = new BowlingScorer.Pins[2];
+		var scorePins = new BowlingScorer.Pins[] { new BowlingScorer.Pins(), new BowlingScorer.Pins() };
 		// pins needs at least two entries, one for each Pins record. All bonus pins go into the
 		// first record.
 		for ( int i = 0 ; i < this.pins[0] ; i++ ) scorePins[0].Increment ( PinType.Normal );
