@@ -19,9 +19,7 @@ public class JobsDialogTests : IDisposable
 
 	public JobsDialogTests()
 	{
-		// The game's statics and KPIHelper's database, as JobsStageTests resets them.
-		StageScene.Reset();
-		typeof(PostDialog).GetField("getTime_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, default(DateTime));
+		HomeScene.Reset();
 		server = new ServerFixture();
 		prefabs = new GameObject("Prefabs");
 		prefabs.SetActive(false);
