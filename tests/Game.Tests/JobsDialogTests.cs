@@ -1,6 +1,6 @@
 // Jobs J16-J26 (the HomeMenu dialogs), each from its entry through the game's own dialogs and request
 // controllers against the server stand-in, with a user logged in and the master data loaded by the
-// game's controllers (HomeScene.Login of JobsHomeTests). Prefabs are GameObjects kept under an inactive holder (as a prefab asset is
+// game's controllers (HomeScene.Login of Scenes.cs). Prefabs are GameObjects kept under an inactive holder (as a prefab asset is
 // outside the scene); their inspector fields are wired by Wire() below.
 using System;
 using System.Linq;
@@ -13,7 +13,6 @@ public class JobsDialogTests : IDisposable
 {
 	const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 	readonly ServerFixture server;
-	readonly GameObject prefabs;
 	readonly HomeMenuDialogManager dialogs;
 	User user;
 
@@ -21,31 +20,8 @@ public class JobsDialogTests : IDisposable
 	{
 		HomeScene.Reset();
 		server = new ServerFixture();
-		prefabs = new GameObject("Prefabs");
-		prefabs.SetActive(false);
-
-		// The HomeMenu scene's shared parts: dialog manager, header, ad manager, connecting indicator.
-		GameObject uiRoot = new GameObject("UI Root");
-		uiRoot.AddComponent<UIRoot>();
-		GameObject managerObject = new GameObject("HomeMenuDialogManager");
-		managerObject.SetActive(false);
-		dialogs = managerObject.AddComponent<HomeMenuDialogManager>();
-		dialogs.uiRoot = uiRoot;
-		dialogs.alphaPanel = new GameObject("AlphaPanel");
-		dialogs.alphaPanel.AddComponent<UIPanel>();
-		dialogs.alphaPanel.AddComponent<TweenAlpha>();
-		dialogs.prefabMenuCommonDialog = Prefab<MenuCommonDialog>();
-		dialogs.prefabNoActionPointAndNoGemDialog = Prefab<NoActionPointAndNoGemDialog>();
+		dialogs = HomeScene.Ui();
 		dialogs.prefabNoGemDialog = Prefab<NoGemDialog>();
-		managerObject.SetActive(true);
-		Wire(new GameObject("HeaderGem").AddComponent<HeaderGem>());
-		Wire(new GameObject("HeaderCoin").AddComponent<HeaderCoin>());
-		Wire(new GameObject("HeaderPost").AddComponent<HeaderPost>());
-		GameObject ad = new GameObject("AdMobManager");
-		ad.SetActive(false);
-		ad.AddComponent<AdMobManager>().nendAdBanner = new GameObject("NendAdBanner").AddComponent<NendAdBanner>();
-		ad.SetActive(true);
-		Wire(new GameObject("ConnectingIndicator").AddComponent<ConnectingIndicator>());
 		user = HomeScene.Login(server.Host);
 	}
 
@@ -56,17 +32,16 @@ public class JobsDialogTests : IDisposable
 	}
 
 	/// A prefab: an object outside the scene with T (and its collider), fields wired.
-	T PrefabOf<T>(out GameObject go) where T : Component
+	static T PrefabOf<T>(out GameObject go) where T : Component
 	{
-		go = new GameObject(typeof(T).Name);
-		go.transform.parent = prefabs.transform;
+		go = HomeScene.Prefab(typeof(T).Name);
 		go.AddComponent<BoxCollider>();
 		T c = go.AddComponent<T>();
 		Wire(c);
 		return c;
 	}
 
-	GameObject Prefab<T>() where T : Component
+	static GameObject Prefab<T>() where T : Component
 	{
 		GameObject go;
 		PrefabOf<T>(out go);
@@ -143,27 +118,16 @@ public class JobsDialogTests : IDisposable
 		return found;
 	}
 
-	static void NoErrors()
-	{
-		Assert.True(!Engine.Logs.Any(l => l.Contains("Exception")), string.Join("\n", Engine.Logs));
-	}
-
 	// ---- J16 unlock a barricaded stage with gems
 
 	HomeMenuManager home;
 
+	/// The home map after its start-up chain (J11), the barricaded stage tapped: its unlock dialog (J15).
 	StageUnlockDialog OpenStageUnlock(int stage)
 	{
-		GameObject go = new GameObject("HomeMenuManager");
-		go.SetActive(false);
-		home = go.AddComponent<HomeMenuManager>();
-		Wire(home);
-		home.enabled = false;    // its Start is the home map's start-up chain (J11)
-		home.homeCollider.SetActive(false);
-		go.SetActive(true);
-		dialogs.prefabStageUnlockDialog = Prefab<StageUnlockDialog>();
-		HomeMenuManager.selectStageLevel = stage;
-		dialogs.ShowStageUnlockDialog();
+		HomeScene.StageUnlockDialog(dialogs);
+		home = HomeScene.Arrive(dialogs);
+		HomeScene.Stage(stage).OnStageClick();
 		Engine.Step(10);
 		return Open<StageUnlockDialog>();
 	}
@@ -173,18 +137,28 @@ public class JobsDialogTests : IDisposable
 	{
 		BowlingArea.StageLock stageLock = MasterData.area.stageLocks[0];
 		StageUnlockDialog dialog = OpenStageUnlock(stageLock.stageId);
+		StageDetailController stage = HomeScene.Stage(stageLock.stageId);
 		Assert.False(UserData.Instance.barricade[stageLock.id].unlockStatus);
+		Assert.Equal("home_stage_lock", stage.areaIconController.spriteStage.spriteName);
+		Assert.True(stage.collider.enabled);
 
 		dialog.OnClickUnlockMoney();
-		// Success closes the dialog, whose close starts the map's unlock effect (DoUnlockBarricade);
-		// that effect needs the stage map the home start-up builds (J11), not built here.
+		// Success closes the dialog, whose close plays the map's unlock effect (DoUnlockBarricade) to its end.
 		Step(() => home.homeCollider.activeSelf);
+		Step(() => !home.homeCollider.activeSelf);
 
 		Assert.True(UserData.Instance.barricade[stageLock.id].unlockStatus);
 		Assert.Equal(1u, user.Barricades[(uint)stageLock.id]);
 		Assert.Equal(5 - MasterData.payment.barricade.price, UserData.Instance.gem);
 		Assert.Equal((uint)UserData.Instance.gem, user.Tuna);
 		Assert.Equal(UserData.Instance.gem.ToString(), HeaderGem.Instance.gem.text);
+		// The barricade is gone from the map: stage 4 is drawn as a plain locked stage, its star board hidden,
+		// and no longer tappable until stage 3 is cleared.
+		Assert.Equal("home_stage_unlock", stage.areaIconController.spriteStage.spriteName);
+		Assert.False(stage.areaIconController.unlockNormalBoard.activeSelf);
+		Assert.False(stage.collider.enabled);
+		Assert.True(home.homeAccessory.activeSelf);
+		HomeScene.NoErrors();
 	}
 
 	[Fact]
@@ -200,7 +174,7 @@ public class JobsDialogTests : IDisposable
 		Assert.True(dialog != null);
 		Assert.False(UserData.Instance.barricade[stageLock.id].unlockStatus);
 		Assert.Equal(0u, user.Barricades[(uint)stageLock.id]);
-		NoErrors();
+		HomeScene.NoErrors();
 	}
 
 	// ---- J17 refill action points with gems; J18 share for action points
@@ -235,7 +209,7 @@ public class JobsDialogTests : IDisposable
 		Assert.Equal(5 - MasterData.payment.actionPoint.price, UserData.Instance.gem);
 		Assert.Equal((uint)UserData.Instance.gem, user.Tuna);
 		Assert.True(Step(() => user.KpiDialogs.Any(k => k.Contains("StaminaMaxRecoveryDialog") && k.EndsWith("Yes"))));
-		NoErrors();
+		HomeScene.NoErrors();
 	}
 
 	[Fact]
@@ -252,7 +226,7 @@ public class JobsDialogTests : IDisposable
 		Assert.Equal(1, UserData.Instance.userActionPoint.Value);
 		Assert.Equal(1ul, user.Energy);
 		Assert.Equal(0u, user.Tuna);
-		NoErrors();
+		HomeScene.NoErrors();
 	}
 
 	[Fact]
@@ -275,7 +249,7 @@ public class JobsDialogTests : IDisposable
 		Assert.Contains(Engine.Logs, l => l.StartsWith("OpenURL: " + GameData.Instance.TwitterURL));
 		Assert.Equal(2, user.Posts.Count);
 		Assert.Equal(2, UserData.Instance.message.allCount);
-		NoErrors();
+		HomeScene.NoErrors();
 	}
 
 	// ---- J19-J22 the post box
@@ -326,7 +300,7 @@ public class JobsDialogTests : IDisposable
 		Assert.Equal("2", HeaderPost.Instance.noticeCount.label.text);
 		Assert.Equal(new[] { "ようこそ", "おしらせ" }, Rows(dialog).Select(r => r.messageLabel.text));
 		Assert.Equal(new[] { "もらう", "ひらく" }, Rows(dialog).Select(r => r.buttonLabel.text));
-		NoErrors();
+		HomeScene.NoErrors();
 	}
 
 	[Fact]
@@ -342,7 +316,7 @@ public class JobsDialogTests : IDisposable
 
 		Assert.Null(Open<PostDialog>());
 		Assert.False(HeaderPost.Instance.isPlaying_);
-		NoErrors();
+		HomeScene.NoErrors();
 	}
 
 	[Fact]
@@ -362,7 +336,7 @@ public class JobsDialogTests : IDisposable
 		Assert.True(UserData.Instance.message.details[0].postRead);
 		Assert.Equal(0, HeaderPost.Instance.noticeCount.value);
 		Assert.Empty(Rows(dialog));
-		NoErrors();
+		HomeScene.NoErrors();
 	}
 
 	[Fact]
@@ -381,7 +355,7 @@ public class JobsDialogTests : IDisposable
 		Assert.Equal(new[] { "ようこそ" }, UserData.Instance.message.details.Select(d => d.title));
 		Assert.Equal(1, HeaderPost.Instance.noticeCount.value);
 		Assert.Single(Rows(dialog));
-		NoErrors();
+		HomeScene.NoErrors();
 	}
 
 	[Fact]
@@ -399,7 +373,7 @@ public class JobsDialogTests : IDisposable
 		Assert.Equal(new ushort[] { 2 }, user.Posts.Select(p => p.PostType));
 		Assert.Equal(new[] { "おしらせ" }, UserData.Instance.message.details.Select(d => d.title));
 		Assert.Equal(new[] { 2 }, Rows(dialog).Select(r => r.message_.postType));
-		NoErrors();
+		HomeScene.NoErrors();
 	}
 
 	// ---- J23-J25 Facebook friends (Facebook stays logged out with the SDK stand-in)
@@ -416,7 +390,7 @@ public class JobsDialogTests : IDisposable
 		Step(() => Open<MenuCommonDialog>() == null);
 
 		Assert.Null(Open<FriendListDialog>());
-		NoErrors();
+		HomeScene.NoErrors();
 	}
 
 	[Fact]
@@ -442,7 +416,7 @@ public class JobsDialogTests : IDisposable
 		Assert.Equal(2, friend.Posts.Single().ItemType);
 		Assert.Equal(1u, friend.Posts.Single().ItemQunantity);
 		Assert.False(content.button.gameObject.collider.enabled);
-		NoErrors();
+		HomeScene.NoErrors();
 	}
 
 	[Fact]
@@ -461,7 +435,7 @@ public class JobsDialogTests : IDisposable
 		Assert.False(answered);
 		Assert.False(FacebookController.Instance.facebookInviteStatus);
 		Assert.Equal(1u, user.PostCount);
-		NoErrors();
+		HomeScene.NoErrors();
 	}
 
 	// ---- J26 a score record
@@ -499,6 +473,6 @@ public class JobsDialogTests : IDisposable
 		Assert.Equal("1234", ((UILabel)typeof(StageRecord).GetField("mStageScore", All).GetValue(first)).text);
 		PlayerRecord player = (PlayerRecord)typeof(ScoreRecordDialog).GetField("mPlayerRecord", All).GetValue(dialog);
 		Assert.Equal("あなた", ((UILabel)typeof(PlayerRecord).GetField("mPlayerName", All).GetValue(player)).text);
-		NoErrors();
+		HomeScene.NoErrors();
 	}
 }

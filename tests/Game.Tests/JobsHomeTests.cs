@@ -153,16 +153,7 @@ public class JobsHomeTests : IDisposable
 	HomeMenuManager Arrived(HomeMenuDialogManager ui = null)
 	{
 		HomeScene.Login(server.Host);
-		UserData.Instance.tutorialHomeMenuFirstPlay = false;
-		HomeMenuManager home = HomeScene.Home(ui ?? HomeScene.Ui());
-		home.gameObject.SetActive(true);
-		Assert.True(Engine.RunUntil(() => !home.homeCollider.activeSelf, 10f));
-		return home;
-	}
-
-	static StageDetailController Stage(int level)
-	{
-		return GameObject.Find("Stage" + level).GetComponent<StageDetailController>();
+		return HomeScene.Arrive(ui ?? HomeScene.Ui());
 	}
 
 	[Fact]
@@ -180,11 +171,11 @@ public class JobsHomeTests : IDisposable
 		Assert.Equal(new[] { "Stage1", "Stage2", "Stage3", "Stage4" }, HomeScene.StageNames());
 		Assert.Equal("えりあ1", home.headerAreaIndex.text);
 		Assert.Equal(1, UserData.Instance.currentArea);
-		Assert.True(Stage(1).collider.enabled);
-		Assert.Equal("home_stage_street", Stage(1).areaIconController.spriteStage.spriteName);
-		Assert.False(Stage(2).collider.enabled);
-		Assert.True(Stage(4).isBlock);
-		Assert.Equal("[FF0000]6", Stage(4).areaIconController.needStar.text);
+		Assert.True(HomeScene.Stage(1).collider.enabled);
+		Assert.Equal("home_stage_street", HomeScene.Stage(1).areaIconController.spriteStage.spriteName);
+		Assert.False(HomeScene.Stage(2).collider.enabled);
+		Assert.True(HomeScene.Stage(4).isBlock);
+		Assert.Equal("[FF0000]6", HomeScene.Stage(4).areaIconController.needStar.text);
 		Assert.NotNull(GameObject.Find("Stage1/UserIcons/UserIconPosition/UserIcon"));
 		Assert.True(home.NextButton.activeSelf);
 		Assert.False(home.PrevButton.activeSelf);
@@ -260,8 +251,8 @@ public class JobsHomeTests : IDisposable
 		Assert.Equal("えりあ2", home.headerAreaIndex.text);
 		Assert.False(home.NextButton.activeSelf);
 		Assert.True(home.PrevButton.activeSelf);
-		Assert.False(Stage(5).collider.enabled);
-		Assert.Equal("home_stage_unlock", Stage(5).areaIconController.spriteStage.spriteName);
+		Assert.False(HomeScene.Stage(5).collider.enabled);
+		Assert.Equal("home_stage_unlock", HomeScene.Stage(5).areaIconController.spriteStage.spriteName);
 		Assert.Equal(0f, home.Area.transform.localPosition.x);
 
 		home.OnClickPrev();
@@ -269,7 +260,7 @@ public class JobsHomeTests : IDisposable
 		Assert.Equal(1, UserData.Instance.currentArea);
 		Assert.Equal(new[] { "Stage1", "Stage2", "Stage3", "Stage4" }, HomeScene.StageNames());
 		Assert.Equal("えりあ1", home.headerAreaIndex.text);
-		Assert.True(Stage(1).collider.enabled);
+		Assert.True(HomeScene.Stage(1).collider.enabled);
 		HomeScene.NoErrors();
 	}
 
@@ -286,9 +277,9 @@ public class JobsHomeTests : IDisposable
 		Assert.True(home.specialAreaBG.activeSelf);
 		Assert.False(home.normalAreaBG.activeSelf);
 		// The first special stage waits for 1 card; the player has none.
-		Assert.True(Stage(10001).areaIconController.unlockSpecialBoard.activeSelf);
-		Assert.Equal("[FF0000]1", Stage(10001).areaIconController.cardAmount.text);
-		Assert.Equal("すてーじ 02", Stage(10002).stageTitle.label.text);
+		Assert.True(HomeScene.Stage(10001).areaIconController.unlockSpecialBoard.activeSelf);
+		Assert.Equal("[FF0000]1", HomeScene.Stage(10001).areaIconController.cardAmount.text);
+		Assert.Equal("すてーじ 02", HomeScene.Stage(10002).stageTitle.label.text);
 
 		home.OnClickChangeAreaType();
 		Assert.True(Engine.RunUntil(() => HomeMenuManager.currentAreaType == GameData.AreaType.normal && !home.homeCollider.activeSelf, 10f));
@@ -304,7 +295,7 @@ public class JobsHomeTests : IDisposable
 	{
 		HomeMenuManager home = Arrived();
 
-		Stage(1).OnStageClick();
+		HomeScene.Stage(1).OnStageClick();
 		Assert.Equal(1, HomeMenuManager.selectStageLevel);
 		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Count > 0, 5f));
 		Assert.Equal(new[] { "StageSetting" }, Engine.LoadedLevels);
@@ -336,16 +327,10 @@ public class JobsHomeTests : IDisposable
 	public void J15_BarricadedStageOpensTheUnlockDialog()
 	{
 		HomeMenuDialogManager ui = HomeScene.Ui();
-		StageUnlockDialog unlock;
-		ui.prefabStageUnlockDialog = HomeScene.Dialog(out unlock);
-		unlock.moneyButton = HomeScene.Go("money", unlock.gameObject);
-		unlock.maneyUnlockMessage = HomeScene.Add<UILabel>("moneyMessage", unlock.gameObject);
-		unlock.starButton = HomeScene.Go("star", unlock.gameObject);
-		unlock.starUnlockMessage = HomeScene.Add<UILabel>("starMessage", unlock.gameObject);
-		unlock.UnlockCharacter = HomeScene.Go("character", unlock.gameObject);
+		HomeScene.StageUnlockDialog(ui);
 		HomeMenuManager home = Arrived(ui);
 
-		Stage(4).OnStageClick();
+		HomeScene.Stage(4).OnStageClick();
 		Assert.Equal(4, HomeMenuManager.selectStageLevel);
 		Engine.Step();
 		StageUnlockDialog shown = (StageUnlockDialog)UnityEngine.Object.FindObjectOfType(typeof(StageUnlockDialog));

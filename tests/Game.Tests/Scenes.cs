@@ -107,7 +107,7 @@ public static class HomeScene
 		HomeMenuDialogBase db = go.AddComponent<HomeMenuDialogBase>();
 		db.tweenScale = go.AddComponent<TweenScale>();
 		db.tweenAlpha = go.AddComponent<TweenAlpha>();
-		db.tweenScale.duration = db.tweenAlpha.duration = 0.2f;
+		db.tweenScale.duration = db.tweenAlpha.duration = 0.1f;
 		db.tweenScale.onFinished.Add(new EventDelegate(db, "OnCompleteScale"));
 		dialog = go.AddComponent<T>();
 		Set(dialog, "dialogBase", db);
@@ -281,6 +281,15 @@ public static class HomeScene
 		icon.cardAmount = Add<UILabel>("cardAmount", icon.unlockSpecialBoard);
 		icon.unlockNormalBoard = Go("unlockNormalBoard", icon.gameObject);
 		icon.needStar = Add<UILabel>("needStar", icon.unlockNormalBoard);
+		// The unlock effect: its root shown while its tweens play; the last tween's end reports to it.
+		Effect_UnlockControl effect = icon.effectUnlock = Add<Effect_UnlockControl>("UnlockEffect", icon.gameObject);
+		effect.positionRoot = Go("positionRoot", effect.gameObject, false);
+		effect.tweenControls = new[] { Add<Effect_UnlockTweenControl>("tween", effect.positionRoot) };
+		TweenScale tween = effect.tweenControls[0].gameObject.AddComponent<TweenScale>();
+		tween.enabled = false;
+		tween.duration = 0.5f;
+		tween.onFinished.Add(new EventDelegate(effect, "OnFinished"));
+		effect.tunaControls = new Effect_UnlockTunaControl[0];
 		stage.stageStar = new AchievementStar[3];
 		for (int i = 0; i < 3; i++) {
 			stage.stageStar[i] = Add<AchievementStar>("star" + i, go);
@@ -338,6 +347,34 @@ public static class HomeScene
 		home.putLoginBonusController = Add<PutLoginBonusController>("PutLoginBonusController");
 		home.debugUserIDLabel = Add<UILabel>("debugUserID");
 		return home;
+	}
+
+	/// <summary>A logged-in player (tutorial seen) arriving on the home map: waits out its start-up chain (J11).</summary>
+	public static HomeMenuManager Arrive(HomeMenuDialogManager ui)
+	{
+		UserData.Instance.tutorialHomeMenuFirstPlay = false;
+		HomeMenuManager home = Home(ui);
+		home.gameObject.SetActive(true);
+		Assert.True(Engine.RunUntil(() => !home.homeCollider.activeSelf, 10f));
+		return home;
+	}
+
+	public static StageDetailController Stage(int level)
+	{
+		return GameObject.Find("Stage" + level).GetComponent<StageDetailController>();
+	}
+
+	/// <summary>The home scene's unlock dialog of a barricaded stage, with its money and star choices.</summary>
+	public static void StageUnlockDialog(HomeMenuDialogManager ui)
+	{
+		StageUnlockDialog unlock;
+		ui.prefabStageUnlockDialog = Dialog(out unlock);
+		unlock.moneyButton = Go("money", unlock.gameObject);
+		unlock.maneyUnlockMessage = Add<UILabel>("moneyMessage", unlock.gameObject);
+		unlock.starButton = Go("star", unlock.gameObject);
+		unlock.starUnlockMessage = Add<UILabel>("starMessage", unlock.gameObject);
+		unlock.UnlockCharacter = Go("character", unlock.gameObject);
+		unlock.putBarricadeUnlockController = unlock.gameObject.AddComponent<PutBarricadeUnlockController>();
 	}
 
 	/// <summary>Names of the stage icons on the map, in order.</summary>
