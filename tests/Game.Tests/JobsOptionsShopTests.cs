@@ -4,22 +4,17 @@
 // dialogs are built as the scene holds them: prefabs under an inactive holder, copied by HomeMenuDialogManager.
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class JobsOptionsShopTests : IDisposable
 {
 	readonly ServerFixture server = new ServerFixture();
-	readonly GameObject prefabs;
 	HomeMenuDialogManager dialogs;
 
 	public JobsOptionsShopTests()
 	{
-		Engine.Reset();
-		ResetStatics();
-		prefabs = new GameObject("Prefabs");
-		prefabs.SetActive(false);
+		HomeScene.Reset();
 	}
 
 	public void Dispose()
@@ -28,69 +23,11 @@ public class JobsOptionsShopTests : IDisposable
 		server.Dispose();
 	}
 
-	// Plain-C# singletons and caches that outlive Engine.Reset.
-	static void ResetStatics()
-	{
-		foreach (Type t in new[] { typeof(UserData), typeof(GameData), typeof(TinyAudio) })
-			t.GetField("sharedInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		FieldInfo products = typeof(MitanexIAB).GetField("productList", BindingFlags.NonPublic | BindingFlags.Static);
-		products.SetValue(null, Activator.CreateInstance(products.FieldType, true));
-	}
-
 	// ---- scene pieces
-
-	static GameObject Node(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		return Node(parent, name).AddComponent<T>();
-	}
-
-	static T Add<T>() where T : Component
-	{
-		return new GameObject(typeof(T).Name).AddComponent<T>();
-	}
-
-	static void Wire(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-	}
-
-	static void Wait(Action<Action> request)
-	{
-		bool done = false;
-		request(() => done = true);
-		Assert.True(Engine.RunUntil(() => done, 15f));
-	}
 
 	static T Find<T>() where T : UnityEngine.Object
 	{
 		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
-	}
-
-	// A new account, as the title makes it: store url, post_entry, post_login, master data, get_user_data.
-	static void LogIn()
-	{
-		UserData.Instance.platformId = Guid.NewGuid().ToString();
-		UserData.Instance.uuId = Guid.NewGuid().ToString();
-		Wait(done => Add<GetStoreURLController>().RequestGetStoreURL(done));
-		Wait(done => Add<PostEntryContolloer>().RequestPostEntry(UserData.Instance.platformId, UserData.Instance.uuId, done));
-		Wait(done => Add<PostLoginController>().RequestPostLogin(UserData.Instance.platformId, UserData.Instance.uuId, done));
-		GetAssetVersionController versions = Add<GetAssetVersionController>();
-		Wait(done => versions.RequestGetAssetVersion(done));
-		AssetBundleLoader.SetServerURL("https://assets.example/bowling/asset/android/");
-		AssetBundleLoader.SetVersions(versions.assetVersionData);
-		Wait(done => AssetBundleLoader.Request("BowlingArea", e => { MasterData.area = (BowlingArea)e.assetBundle.mainAsset; done(); }));
-		Wait(done => AssetBundleLoader.Request("BowlingSpecialArea", e => { MasterData.specialarea = (BowlingArea)e.assetBundle.mainAsset; done(); }));
-		Wait(done => AssetBundleLoader.Request("BowlingStages", e => { MasterData.stages = (BowlingStages)e.assetBundle.mainAsset; done(); }));
-		GetUserDataController user = Add<GetUserDataController>();
-		user.Initialize(UserData.Instance.userId, UserData.Instance.apiKey, string.Empty, string.Empty);
-		Wait(done => user.RequestGetUserData(done));
 	}
 
 	ServerStandIn.User ServerUser()
@@ -98,117 +35,49 @@ public class JobsOptionsShopTests : IDisposable
 		return server.Host.Users[(uint)UserData.Instance.userId];
 	}
 
-	// A dialog prefab: collider, open/close tweens, and the base told when the scale tween ends.
-	GameObject Prefab(string name)
-	{
-		GameObject go = Node(prefabs, name);
-		go.AddComponent<BoxCollider>();
-		HomeMenuDialogBase dialogBase = go.AddComponent<HomeMenuDialogBase>();
-		dialogBase.tweenAlpha = go.AddComponent<TweenAlpha>();
-		dialogBase.tweenScale = go.AddComponent<TweenScale>();
-		dialogBase.tweenAlpha.duration = dialogBase.tweenScale.duration = 0.1f;
-		dialogBase.tweenScale.onFinished.Add(new EventDelegate(dialogBase, "OnCompleteScale"));
-		return go;
-	}
-
 	static GameObject Button(GameObject parent, string name)
 	{
-		GameObject go = Node(parent, name);
+		GameObject go = HomeScene.Go(name, parent);
 		go.AddComponent<UISprite>();
 		go.AddComponent<UIButton>();
 		return go;
 	}
 
-	// The home scene's shared parts: the dialog manager with its backdrop and common dialog, the
-	// connecting indicator, the transition, the ad manager and the headers.
+	// The home scene's shared parts (HomeScene.Ui) and the map's area the options look into.
 	void Home()
 	{
-		Node(null, "Area");
-		GameObject manager = Node(null, "HomeMenuDialogManager");
-		manager.SetActive(false);
-		dialogs = manager.AddComponent<HomeMenuDialogManager>();
-		dialogs.uiRoot = Node(null, "UI Root");
-		dialogs.uiRoot.AddComponent<UIRoot>();
-		dialogs.alphaPanel = Node(dialogs.uiRoot, "AlphaPanel");
-		dialogs.alphaPanel.AddComponent<UIPanel>();
-		dialogs.alphaPanel.AddComponent<TweenAlpha>();
-		GameObject common = Prefab("MenuCommonDialog");
-		MenuCommonDialog commonDialog = common.AddComponent<MenuCommonDialog>();
-		commonDialog.dialogBase = common.GetComponent<HomeMenuDialogBase>();
-		commonDialog.titleLabel = Child<UILabel>(common, "Title");
-		commonDialog.messageLabel = Child<UILabel>(common, "Message");
-		commonDialog.buttonGroupOKOnly = Node(common, "OK");
-		commonDialog.buttonGroupOKCancel = Node(common, "OKCancel");
-		commonDialog.buttonGroupYesNo = Node(common, "YesNo");
-		commonDialog.buttonGroupDeleteClose = Node(common, "DeleteClose");
-		dialogs.prefabMenuCommonDialog = common;
-		manager.SetActive(true);
-
-		GameObject indicator = Node(null, "ConnectingIndicator");
-		indicator.SetActive(false);
-		ConnectingIndicator connecting = indicator.AddComponent<ConnectingIndicator>();
-		Wire(connecting, "rootObject", Node(indicator, "Root"));
-		Wire(connecting, "maskCollider", Node(indicator, "Mask"));
-		Wire(connecting, "background", Node(indicator, "Background"));
-		Wire(connecting, "progress", Node(indicator, "Progress"));
-		Wire(connecting, "progressBar", Child<UIProgressBar>(indicator, "Bar"));
-		indicator.SetActive(true);
-
-		GameObject transition = Node(null, "TransitionCollider");
-		transition.SetActive(false);
-		transition.AddComponent<BoxCollider>();
-		TransitionFootStamp footStamp = Child<TransitionFootStamp>(transition, "FootStamp");
-		footStamp.RootFootStamp = Node(footStamp.gameObject, "Root");
-		footStamp.RootFootStamp.AddComponent<Animation>();
-		transition.AddComponent<TransitionCollider>().transition = footStamp;
-		transition.SetActive(true);
-
-		GameObject ads = Node(null, "AdMobManager");
-		ads.SetActive(false);
-		ads.AddComponent<AdMobManager>().nendAdBanner = Child<NendAdBanner>(ads, "NendAdBanner");
-		ads.SetActive(true);
-
-		Add<HeaderGem>().gem = Child<UILabel>(Find<HeaderGem>().gameObject, "Gem");
-		Add<HeaderCoin>().coin = Child<UILabel>(Find<HeaderCoin>().gameObject, "Coin");
-		GameObject post = Node(null, "HeaderPost");
-		post.SetActive(false);
-		PostNoticeCount notice = post.AddComponent<HeaderPost>().noticeCount = Child<PostNoticeCount>(post, "Count");
-		notice.label = Child<UILabel>(notice.gameObject, "Label");
-		notice.badge = Node(notice.gameObject, "Badge");
-		post.SetActive(true);
+		HomeScene.Go("Area");
+		dialogs = HomeScene.Ui();
 	}
 
 	static HomeFooter Footer()
 	{
-		HomeFooter footer = Add<HomeFooter>();
-		footer.homeCollider = Node(footer.gameObject, "HomeCollider");
-		footer.ShopIcon = Node(footer.gameObject, "ShopIcon");
-		footer.DummyIcon = Node(footer.gameObject, "DummyIcon");
+		HomeFooter footer = HomeScene.Add<HomeFooter>("HomeFooter");
+		footer.homeCollider = HomeScene.Go("HomeCollider", footer.gameObject);
+		footer.ShopIcon = HomeScene.Go("ShopIcon", footer.gameObject);
+		footer.DummyIcon = HomeScene.Go("DummyIcon", footer.gameObject);
 		return footer;
 	}
 
 	// The options dialog prefab with its switches and the link dialogs it opens.
 	void OptionPrefabs()
 	{
-		GameObject go = Prefab("OptionDialog");
-		OptionDialog option = go.AddComponent<OptionDialog>();
-		option.dialogBase = go.GetComponent<HomeMenuDialogBase>();
+		OptionDialog option;
+		GameObject go = HomeScene.Dialog(out option);
 		foreach (string name in new[] { "BGMOn", "BGMOff", "SEOn", "SEOff", "PushOn", "PushOff", "FBOn", "FBOff" })
-			Wire(option, name, Button(go, name));
-		option.colliderAll = Node(go, "ColliderAll");
-		option.AchievementButton = Node(go, "Achievement");
+			HomeScene.Set(option, name, Button(go, name));
+		option.colliderAll = HomeScene.Go("ColliderAll", go);
+		option.AchievementButton = HomeScene.Go("Achievement", go);
 		dialogs.prefabOptionDialog = go;
 
-		go = Prefab("ReviewDialog");
-		go.AddComponent<ReviewDialog>().dialogBase = go.GetComponent<HomeMenuDialogBase>();
-		dialogs.prefabReviewDialog = go;
+		ReviewDialog review;
+		dialogs.prefabReviewDialog = HomeScene.Dialog(out review);
 
-		go = Prefab("PurchaseInfoDialog");
-		PurchaseInfoDialog info = go.AddComponent<PurchaseInfoDialog>();
-		info.dialogBase = go.GetComponent<HomeMenuDialogBase>();
+		PurchaseInfoDialog info;
+		go = HomeScene.Dialog(out info);
 		info.getPurchaseInfoController = go.AddComponent<GetPurchaseInfoController>();
-		info.goldTuna = Child<UILabel>(go, "GoldTuna");
-		info.goldTunaFree = Child<UILabel>(go, "GoldTunaFree");
+		info.goldTuna = HomeScene.Add<UILabel>("GoldTuna", go);
+		info.goldTunaFree = HomeScene.Add<UILabel>("GoldTunaFree", go);
 		dialogs.prefabPurchaseInfoDialog = go;
 	}
 
@@ -268,8 +137,7 @@ public class JobsOptionsShopTests : IDisposable
 		Assert.False(footer.isPlaying_);
 		Assert.False(dialogs.isOpen);
 
-		Engine.Reset();
-		ResetStatics();
+		HomeScene.Reset();
 		Assert.True(TinyAudio.GetEnable(TinyAudio.Type.BGM));
 		SaveData.LoadAll();
 		Assert.False(UserData.Instance.userOption.enableBGM);
@@ -282,7 +150,7 @@ public class JobsOptionsShopTests : IDisposable
 	[Fact]
 	public void FacebookSwitchInTheOptionsStaysUnlinkedWhenTheLoginIsCancelled()
 	{
-		LogIn();
+		HomeScene.Login(server.Host);
 		Home();
 		OptionPrefabs();
 		HomeFooter footer = Footer();
@@ -307,20 +175,19 @@ public class JobsOptionsShopTests : IDisposable
 	[Fact]
 	public void OptionLinksOpenTheStoreMailTermsAndPurchaseInfo()
 	{
-		LogIn();
+		HomeScene.Login(server.Host);
 		ServerUser().GoldTuna = 7;
 		ServerUser().GoldTunaFree = 3;
 		Home();
 		OptionPrefabs();
-		GameObject termsObject = Node(null, "Terms");
-		termsObject.SetActive(false);
+		GameObject termsObject = HomeScene.Go("Terms", null, false);
 		Terms terms = termsObject.AddComponent<Terms>();
 		terms.webView = termsObject.AddComponent<WebViewObject>();
-		terms.listener = Child<UIEventListener>(termsObject, "Close");
-		terms.contents = Node(termsObject, "Contents");
-		terms.termsOfService = Child<UISprite>(terms.contents, "TermsOfService");
-		terms.actOnSpecifiedCommercialTransactions = Child<UISprite>(terms.contents, "Aosct");
-		terms.actOnSettlementOfFunds = Child<UISprite>(terms.contents, "Settlement");
+		terms.listener = HomeScene.Add<UIEventListener>("Close", termsObject);
+		terms.contents = HomeScene.Go("Contents", termsObject);
+		terms.termsOfService = HomeScene.Add<UISprite>("TermsOfService", terms.contents);
+		terms.actOnSpecifiedCommercialTransactions = HomeScene.Add<UISprite>("Aosct", terms.contents);
+		terms.actOnSettlementOfFunds = HomeScene.Add<UISprite>("Settlement", terms.contents);
 		termsObject.SetActive(true);
 		HomeFooter footer = Footer();
 		Engine.Step();
@@ -358,32 +225,30 @@ public class JobsOptionsShopTests : IDisposable
 	[Fact]
 	public void ShopListsTheServersPacksAndAnUnpaidPurchaseCreditsNothing()
 	{
-		LogIn();
+		HomeScene.Login(server.Host);
 		Home();
-		Add<Vault>();
-		GameObject shopObject = Node(null, "Shop");
-		shopObject.SetActive(false);
+		HomeScene.Add<Vault>("Vault");
+		GameObject shopObject = HomeScene.Go("Shop", null, false);
 		ShopManager shop = shopObject.AddComponent<ShopManager>();
-		shop.contents = Node(shopObject, "Contents");
+		shop.contents = HomeScene.Go("Contents", shopObject);
 		TweenScale open = shop.contents.AddComponent<TweenScale>();
 		open.duration = 0.1f;
 		open.onFinished.Add(new EventDelegate(shop, "OnTweenFinished"));
-		shop.grid = Child<UIGrid>(shop.contents, "Grid");
-		shop.scrollView = Child<UIScrollView>(shop.contents, "ScrollView");
-		shop.listenerClose = Child<UIEventListener>(shop.contents, "Close");
-		shop.listenerTransactions = Child<UIEventListener>(shop.contents, "Transactions");
-		shop.listenerFunds = Child<UIEventListener>(shop.contents, "Funds");
+		shop.grid = HomeScene.Add<UIGrid>("Grid", shop.contents);
+		shop.scrollView = HomeScene.Add<UIScrollView>("ScrollView", shop.contents);
+		shop.listenerClose = HomeScene.Add<UIEventListener>("Close", shop.contents);
+		shop.listenerTransactions = HomeScene.Add<UIEventListener>("Transactions", shop.contents);
+		shop.listenerFunds = HomeScene.Add<UIEventListener>("Funds", shop.contents);
 		shop.shopEventListener = shopObject.AddComponent<ShopEventListener>();
 		shop.clip = new ShopManager.Clip();
-		GameObject item = Node(shop.contents, "ViewItem");
-		item.SetActive(false);
+		GameObject item = HomeScene.Go("ViewItem", shop.contents, false);
 		shop.viewItem = item.AddComponent<ShopItem>();
-		shop.viewItem.displayName = Child<UILabel>(item, "Name");
-		shop.viewItem.displayPrice = Child<UILabel>(item, "Price");
-		shop.viewItem.displayAmount = Child<UILabel>(item, "Amount");
-		shop.viewItem.discount = Child<UILabel>(Node(item, "Discount"), "Label");
-		shop.viewItem.sprite = Child<UISprite>(item, "Icon");
-		shop.viewItem.listener = Child<UIEventListener>(Node(item, "Frame"), "Button");
+		shop.viewItem.displayName = HomeScene.Add<UILabel>("Name", item);
+		shop.viewItem.displayPrice = HomeScene.Add<UILabel>("Price", item);
+		shop.viewItem.displayAmount = HomeScene.Add<UILabel>("Amount", item);
+		shop.viewItem.discount = HomeScene.Add<UILabel>("Label", HomeScene.Go("Discount", item));
+		shop.viewItem.sprite = HomeScene.Add<UISprite>("Icon", item);
+		shop.viewItem.listener = HomeScene.Add<UIEventListener>("Button", HomeScene.Go("Frame", item));
 		shopObject.SetActive(true);
 		HomeFooter footer = Footer();
 		int gem = UserData.Instance.gem;
@@ -420,28 +285,26 @@ public class JobsOptionsShopTests : IDisposable
 	[Fact]
 	public void InviteListsTheCampaignsAndACampaignCodeIsRefusedThenRedeemed()
 	{
-		LogIn();
+		HomeScene.Login(server.Host);
 		Home();
 		OptionPrefabs();
-		GameObject go = Prefab("InviteDialog");
-		InviteDialog invite = go.AddComponent<InviteDialog>();
-		invite.dialogBase = go.GetComponent<HomeMenuDialogBase>();
+		InviteDialog invite;
+		GameObject go = HomeScene.Dialog(out invite);
 		invite.getCampaignListController = go.AddComponent<GetCampaignListController>();
-		invite.catLabel = Child<UILabel>(go, "CatLabel");
-		invite.uiGrid = Child<UIGrid>(go, "Grid");
-		invite.scrollView = Child<UIScrollView>(go, "ScrollView");
-		GameObject row = Node(prefabs, "InviteContents");
+		invite.catLabel = HomeScene.Add<UILabel>("CatLabel", go);
+		invite.uiGrid = HomeScene.Add<UIGrid>("Grid", go);
+		invite.scrollView = HomeScene.Add<UIScrollView>("ScrollView", go);
+		GameObject row = HomeScene.Prefab("InviteContents");
 		InviteContents contents = row.AddComponent<InviteContents>();
-		contents.contentsName = Child<UILabel>(row, "Name");
+		contents.contentsName = HomeScene.Add<UILabel>("Name", row);
 		contents.scrollView = row.AddComponent<UIDragScrollView>();
 		invite.inviteContentsPrerab = row;
 		dialogs.prefabInviteDialog = go;
-		go = Prefab("CampaignInputDialog");
-		CampaignInputDialog campaignPrefab = go.AddComponent<CampaignInputDialog>();
-		campaignPrefab.dialogBase = go.GetComponent<HomeMenuDialogBase>();
+		CampaignInputDialog campaignPrefab;
+		go = HomeScene.Dialog(out campaignPrefab);
 		campaignPrefab.putCampaignCodeController = go.AddComponent<PutCampaignCodeController>();
-		campaignPrefab.inputCampaignCode = Child<UILabel>(go, "Input");
-		campaignPrefab.boardMessage = Child<UILabel>(go, "Board");
+		campaignPrefab.inputCampaignCode = HomeScene.Add<UILabel>("Input", go);
+		campaignPrefab.boardMessage = HomeScene.Add<UILabel>("Board", go);
 		dialogs.prefabCampaignInputDialog = go;
 		HomeFooter footer = Footer();
 		Engine.Step();
@@ -479,13 +342,12 @@ public class JobsOptionsShopTests : IDisposable
 
 	void InvitePrefab()
 	{
-		GameObject go = Prefab("InviteInputDialog");
-		InviteInputDialog dialog = go.AddComponent<InviteInputDialog>();
-		dialog.dialogBase = go.GetComponent<HomeMenuDialogBase>();
+		InviteInputDialog dialog;
+		GameObject go = HomeScene.Dialog(out dialog);
 		dialog.putEnterInviteCodeController = go.AddComponent<PutEnterInviteCodeController>();
-		dialog.myInviteCode = Child<UILabel>(go, "MyCode");
-		dialog.inputInviteCode = Child<UILabel>(go, "Input");
-		dialog.boardMessage = Child<UILabel>(go, "Board");
+		dialog.myInviteCode = HomeScene.Add<UILabel>("MyCode", go);
+		dialog.inputInviteCode = HomeScene.Add<UILabel>("Input", go);
+		dialog.boardMessage = HomeScene.Add<UILabel>("Board", go);
 		dialogs.prefabInviteInputDialog = go;
 	}
 
@@ -501,11 +363,10 @@ public class JobsOptionsShopTests : IDisposable
 	[Fact]
 	public void AFriendsInviteCodeGivesCoinsAndTheFriendAPresent()
 	{
-		LogIn();
+		ServerStandIn.User friend = HomeScene.Login(server.Host);
 		string friendCode = UserData.Instance.inviteCode;
-		ServerStandIn.User friend = ServerUser();
-		ResetStatics();
-		LogIn();
+		HomeScene.Reset();
+		HomeScene.Login(server.Host);
 		Home();
 		InvitePrefab();
 		Engine.Step();
@@ -530,7 +391,7 @@ public class JobsOptionsShopTests : IDisposable
 	[Fact]
 	public void OwnInviteCodeIsSharedThroughLineAndTwitterUrls()
 	{
-		LogIn();
+		HomeScene.Login(server.Host);
 		Home();
 		InvitePrefab();
 		Engine.Step();
@@ -553,21 +414,20 @@ public class JobsOptionsShopTests : IDisposable
 	[Fact]
 	public void CatSaleBannerOpensTheSaleAndTheHeaderAdShowsNothing()
 	{
-		LogIn();
+		HomeScene.Login(server.Host);
 		server.Host.Events.Add(new ServerStandIn.GameEvent { EventId = 2, EventName = "sale", StartDate = DateTime.Now.AddDays(-1), EndDate = DateTime.Now.AddDays(1) });
-		Wait(done => Add<GetEventListController>().RequestGetEventList(done));
+		HomeScene.Run((ok, fail) => HomeScene.Add<GetEventListController>("GetEventListController").RequestGetEventList(ok, fail, fail, fail));
 		Home();
-		GameObject go = Prefab("CatSaleDialog");
-		go.AddComponent<CatSaleDialog>().dialogBase = go.GetComponent<HomeMenuDialogBase>();
+		CatSaleDialog catSaleDialog;
+		GameObject go = HomeScene.Dialog(out catSaleDialog);
 		dialogs.prefabCatSaleDialog = go;
-		GameObject bannerObject = Node(null, "EventBanner");
-		bannerObject.SetActive(false);
+		GameObject bannerObject = HomeScene.Go("EventBanner", null, false);
 		EventBannerManager banner = bannerObject.AddComponent<EventBannerManager>();
-		GameObject top = Node(bannerObject, "Top"), bottom = Node(bannerObject, "Bottom");
-		Wire(banner, "BannerTop", top);
-		Wire(banner, "BannerBottom", bottom);
+		GameObject top = HomeScene.Go("Top", bannerObject), bottom = HomeScene.Go("Bottom", bannerObject);
+		HomeScene.Set(banner, "BannerTop", top);
+		HomeScene.Set(banner, "BannerBottom", bottom);
 		bannerObject.SetActive(true);
-		HeaderAd ad = Add<HeaderAd>();
+		HeaderAd ad = HomeScene.Add<HeaderAd>("HeaderAd");
 		TinyAudio.PlayBGM(Resources.Load<AudioClip>("BGM/BGM_MNB_City"), true);
 		float volume = TinyAudio.GetMasterVolume(TinyAudio.Type.BGM);
 		Engine.Step();
