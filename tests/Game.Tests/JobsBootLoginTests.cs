@@ -13,26 +13,13 @@ public class JobsBootLoginTests : IDisposable
 
 	public JobsBootLoginTests ()
 	{
-		Engine.Reset ();
-		ResetGameStatics ();
+		HomeScene.Reset ();
 	}
 
 	public void Dispose ()
 	{
-		Engine.Reset ();
-		ResetGameStatics ();
+		HomeScene.Reset ();
 		server.Dispose ();
-	}
-
-	/// The game's plain-C# singletons and static caches keep state across tests: back to their first use.
-	static void ResetGameStatics ()
-	{
-		foreach (Type t in new[] { typeof (UserData), typeof (GameData), typeof (UserCard), typeof (LoadingTipsUtility), typeof (TinyAudio), typeof (RankingData), typeof (TextureCache) })
-			foreach (FieldInfo f in t.GetFields (BindingFlags.Static | BindingFlags.NonPublic))
-				if (f.FieldType == t) f.SetValue (null, null);
-		foreach (FieldInfo f in typeof (MasterData).GetFields (BindingFlags.Static | BindingFlags.Public))
-			f.SetValue (null, null);
-		TinyLocalNotification.Scheduled.Clear ();
 	}
 
 	/// A message the player sends (as Unity calls it by name on the behaviour).
@@ -53,14 +40,6 @@ public class JobsBootLoginTests : IDisposable
 		return c;
 	}
 
-	static AdMobManager PlaceAdMobManager ()
-	{
-		return Place<AdMobManager> ("AdMobManager", m => {
-			m.nendAdBanner = Place<NendAdBanner> ("NendAdBanner", null, m.transform);
-			m.adMobData = new AdMobManager.AdMobData[0];
-		});
-	}
-
 	static GameObject Child (Transform parent, string name, bool withCollider = false)
 	{
 		GameObject go = new GameObject (name);
@@ -69,49 +48,14 @@ public class JobsBootLoginTests : IDisposable
 		return go;
 	}
 
-	/// The common dialog prefab: kept as an asset is (under an inactive holder, so it never wakes),
-	/// its open/close tweens reporting to HomeMenuDialogBase.OnCompleteScale as the prefab wires them.
-	static GameObject DialogPrefab ()
-	{
-		GameObject holder = new GameObject ("Assets");
-		holder.SetActive (false);
-		GameObject go = Child (holder.transform, "MenuCommonDialog", true);
-		MenuCommonDialog dialog = go.AddComponent<MenuCommonDialog> ();
-		dialog.titleLabel = Child (go.transform, "Title").AddComponent<UILabel> ();
-		dialog.messageLabel = Child (go.transform, "Message").AddComponent<UILabel> ();
-		dialog.buttonGroupOKOnly = Child (go.transform, "OKOnly");
-		dialog.buttonGroupOKCancel = Child (go.transform, "OKCancel");
-		dialog.buttonGroupYesNo = Child (go.transform, "YesNo");
-		dialog.buttonGroupDeleteClose = Child (go.transform, "DeleteClose");
-		HomeMenuDialogBase dialogBase = dialog.dialogBase = go.AddComponent<HomeMenuDialogBase> ();
-		dialogBase.tweenScale = go.AddComponent<TweenScale> ();
-		dialogBase.tweenAlpha = go.AddComponent<TweenAlpha> ();
-		dialogBase.tweenScale.duration = dialogBase.tweenAlpha.duration = 0.2f;
-		dialogBase.tweenScale.onFinished.Add (new EventDelegate (dialogBase, "OnCompleteScale"));
-		return go;
-	}
-
 	/// The Login scene: TitleManager with its controllers, buttons and panels, the ad manager kept from
 	/// the first scene, and the indicator and transitions the chain plays.
 	static TitleManager BuildTitle ()
 	{
-		PlaceAdMobManager ();
+		HomeScene.AdMob ();
 		new GameObject ("Vault").AddComponent<Vault> ();
-		Place<ConnectingIndicator> ("ConnectingIndicator", c => {
-			Type t = typeof (ConnectingIndicator);
-			foreach (string name in new[] { "rootObject", "maskCollider", "background", "progress" })
-				t.GetField (name, Any).SetValue (c, Child (c.transform, name));
-			t.GetField ("progressBar", Any).SetValue (c, Child (c.transform, "bar").AddComponent<UIProgressBar> ());
-		});
-		Place<TransitionCollider> ("TransitionCollider", c => {
-			c.gameObject.AddComponent<BoxCollider> ();
-			c.gameObject.AddComponent<UIPanel> ();
-			c.transition = Place<TransitionFootStamp> ("FootStamp", f => {
-				f.RootFootStamp = Child (f.transform, "Root");
-				f.RootFootStamp.AddComponent<Animation> ();
-				f.MaskUISprite = Child (f.transform, "Mask").AddComponent<UISprite> ();
-			}, c.transform);
-		});
+		HomeScene.Indicator ();
+		HomeScene.Transition ();
 		Place<TransitionTips> ("TransitionTips", c => {
 			c.tipsEffect = Child (c.transform, "Effect");
 			c.tipsTitle = Child (c.transform, "TipsTitle").AddComponent<UILabel> ();
@@ -142,7 +86,7 @@ public class JobsBootLoginTests : IDisposable
 			m.googlePlayUIButton = m.googlePlayButton.AddComponent<UIButton> ();
 			m.googlePlayUISprite = m.googlePlayButton.AddComponent<UISprite> ();
 			m.uiRoot = uiRoot;
-			m.menuCommonDialogPrefab = DialogPrefab ();
+			m.menuCommonDialogPrefab = HomeScene.CommonDialog ();
 		});
 	}
 
@@ -152,10 +96,9 @@ public class JobsBootLoginTests : IDisposable
 		UserData.Instance.uuId = "uu-1";
 		UserData.Instance.platformId = "pf-1";
 		SaveData.SaveId ();
-		Engine.Reset ();
-		ResetGameStatics ();
+		HomeScene.Reset ();
 
-		AdMobManager adMob = PlaceAdMobManager ();
+		AdMobManager adMob = HomeScene.AdMob ();
 		Place<PreLoginManager> ("PreLoginManager", m => m.flurryManager = new GameObject ("FlurryManager").AddComponent<FlurryManager> ());
 		Assert.True (Engine.RunUntil (() => Engine.LoadedLevels.Count > 0, 5f));
 
@@ -199,8 +142,7 @@ public class JobsBootLoginTests : IDisposable
 		Assert.Contains (title.loadingTips.details, d => d.description == tips.tipsLabel.text);
 
 		// The next start logs in with the saved ids: no new account, on to the home menu.
-		Engine.Reset ();
-		ResetGameStatics ();
+		HomeScene.Reset ();
 		SaveData.LoadAll ();
 		title = BuildTitle ();
 		Engine.Step ();
@@ -316,14 +258,8 @@ public class JobsBootLoginTests : IDisposable
 		UserData.Instance.uuId = "uu-unknown";
 		UserData.Instance.apiKey = "expired";
 		// The HomeMenu scene's dialog manager (the re-login's error handlers) and re-login controller.
-		GameObject uiRoot = new GameObject ("UI Root");
-		HomeMenuDialogManager dialogs = Place<HomeMenuDialogManager> ("HomeMenuDialogManager", m => {
-			m.uiRoot = uiRoot;
-			m.prefabMenuCommonDialog = DialogPrefab ();
-			m.alphaPanel = Child (m.transform, "AlphaPanel", true);
-			m.alphaPanel.AddComponent<UIPanel> ();
-			m.alphaPanel.AddComponent<TweenAlpha> ();
-		});
+		HomeMenuDialogManager dialogs = HomeScene.Ui ();
+		GameObject uiRoot = dialogs.uiRoot;
 		Place<ReLoginController> ("ReLoginController", r => r.postLoginController = r.gameObject.AddComponent<PostLoginController> ());
 		GetEventListController events = new GameObject ("GetEventListController").AddComponent<GetEventListController> ();
 		bool answered = false;
