@@ -18,11 +18,6 @@ static class BowlingScene
 {
 	public const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
-	public static void SetStatic(Type type, string field, object value)
-	{
-		type.GetField(field, Any).SetValue(null, value);
-	}
-
 	/// <summary>AddComponent of a type known at run time (the engine's AddComponent&lt;T&gt;).</summary>
 	public static Component Add(GameObject go, Type type)
 	{
@@ -34,54 +29,18 @@ static class BowlingScene
 		return target.GetType().GetMethod(method, Any).Invoke(target, args);
 	}
 
-	/// <summary>Engine reset plus the game's plain-C# singletons and statics the Bowling jobs touch.</summary>
-	public static void Reset()
+	/// <summary>
+	/// A new player logged in (HomeScene.Login), then the stage started as StageSetting starts it, with the
+	/// StageSetting scene's header bars, which the stage start refreshes.
+	/// </summary>
+	public static void Login(ServerStandIn.GameServerHost host, int stageId, Action<ServerStandIn.User> beforeStageStart = null)
 	{
-		Engine.Reset();
-		SetStatic(typeof(UserData), "sharedInstance", null);
-		SetStatic(typeof(GameData), "sharedInstance", null);
-		SetStatic(typeof(RankingData), "sharedInstance", null);
-		SetStatic(typeof(TinyAudio), "sharedInstance", null);
-		SetStatic(typeof(UserCard), "instance", null);
-		BowlingManager.playId = null;
-		SetStatic(typeof(AdMobManager), "instance_", null);
-		LoadLevelHelper.Clear();
-		Time.timeScale = 1f;
-	}
-
-	/// <summary>The master data, loaded as TitleManager loads it: each bundle from the server through WWW.</summary>
-	public static void LoadMaster()
-	{
-		foreach (FieldInfo f in typeof(MasterData).GetFields(BindingFlags.Public | BindingFlags.Static)) {
-			string bundle = f.Name == "specialarea" ? "BowlingSpecialArea" : f.FieldType.Name;
-			if (f.Name == "area") bundle = "BowlingArea";
-			WWW www = new WWW("http://app.game-server.example/bowling/asset/android/" + bundle + ".unity3d");
-			Assert.True(Engine.RunUntil(() => www.isDone, 10f), bundle);
-			f.SetValue(null, www.assetBundle.mainAsset);
-		}
-	}
-
-	/// <summary>A new player: post_entry, then the game's own login, user data and stage start controllers.</summary>
-	public static void Login(int stageId, Action beforeStageStart = null)
-	{
-		UserData.Instance.platformId = "pid-test";
-		UserData.Instance.uuId = "uuid-test";
-		GameServer.Connection entry = NetworkHelper.PostEntry.Connect(UserData.Instance.platformId, UserData.Instance.uuId);
-		Assert.True(Engine.RunUntil(() => entry.isDone, 10f));
+		ServerStandIn.User user = HomeScene.Login(host);
+		if (beforeStageStart != null) beforeStageStart(user);
 		GameObject go = new GameObject("Controllers");
-		bool done = false;
-		go.AddComponent<PostLoginController>().RequestPostLogin(UserData.Instance.platformId, UserData.Instance.uuId, () => done = true);
-		Assert.True(Engine.RunUntil(() => done, 10f), string.Join("\n", Engine.Logs));
-		done = false;
-		GetUserDataController userData = go.AddComponent<GetUserDataController>();
-		userData.Initialize(UserData.Instance.userId, UserData.Instance.apiKey, null, null);
-		userData.RequestGetUserData(() => done = true);
-		Assert.True(Engine.RunUntil(() => done, 10f), string.Join("\n", Engine.Logs));
-		done = false;
-		if (beforeStageStart != null) beforeStageStart();
-		// The StageSetting scene's header bars, which the stage start refreshes.
 		foreach (Type t in new[] { typeof(HeaderGem), typeof(HeaderCoin) })
 			Fill(Add(go, t), go.transform);
+		bool done = false;
 		go.AddComponent<PutStageStartController>().RequestStageStart(stageId, () => done = true);
 		Assert.True(Engine.RunUntil(() => done, 10f), string.Join("\n", Engine.Logs));
 		UnityEngine.Object.Destroy(go);
@@ -178,26 +137,16 @@ static class BowlingScene
 		tween.onFinished.Add(new EventDelegate(dialog, method));
 	}
 
-	static Transform prefabs;
-
 	/// <summary>A prefab: kept under an inactive root, so it doesn't run but its copies do.</summary>
 	public static GameObject Prefab<T>(string name, string tag, Action<T> setup = null) where T : Component
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = prefabs;
+		GameObject go = HomeScene.Prefab(name);
 		go.tag = tag;
 		go.AddComponent<BoxCollider>();
 		go.AddComponent<Renderer>();
 		T c = go.AddComponent<T>();
 		Fill(c, go.transform, 1);
 		if (setup != null) setup(c);
-		return go;
-	}
-
-	static GameObject Field(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = prefabs;
 		return go;
 	}
 
@@ -209,16 +158,13 @@ static class BowlingScene
 	/// </summary>
 	public static void Build()
 	{
-		prefabs = new GameObject("Prefabs").transform;
-		prefabs.gameObject.SetActive(false);
 		new GameObject("3DRoot");
 		Add<Transform>("/3DRoot/BallRoot").gameObject.SetActive(true);
 
 		// The ball prefab of every cat: BallServer picks it by typeCharacter.
 		List<BallController> balls = new List<BallController>();
 		foreach (TypeCharacter type in MasterData.character.index) {
-			GameObject ball = new GameObject("Ball" + type);
-			ball.transform.parent = prefabs;
+			GameObject ball = HomeScene.Prefab("Ball" + type);
 			ball.AddComponent<Rigidbody>();
 			BallController bc = ball.AddComponent<BallController>();
 			bc.typeCharacter = type;
@@ -228,7 +174,7 @@ static class BowlingScene
 		}
 		manager = Add<BowlingManager>("/BowlingManager");
 		foreach (BallController filled in manager.ballServer.balls)
-			filled.transform.parent = prefabs;
+			filled.transform.parent = HomeScene.Prefabs;
 		manager.ballServer.balls = balls.ToArray();
 		BowlingConfig config = ScriptableObject.CreateInstance<BowlingConfig>();
 		config.stoppingPower = new float[] { 0.1f, 0.2f, 0.3f };
@@ -322,8 +268,8 @@ static class BowlingScene
 		// The level builder: the blocks and bricks the stage's level data names, and the area's asset list.
 		LevelBuilderForGame builder = Add<LevelBuilderForGame>("/LevelBuilder", false);
 		builder.localFields = new[] {
-			Field("City_0_000_Start"), Field("City_0_001_Lane"),
-			Field("City_0_002_Goal") };
+			HomeScene.Prefab("City_0_000_Start"), HomeScene.Prefab("City_0_001_Lane"),
+			HomeScene.Prefab("City_0_002_Goal") };
 		builder.localPrefab = new[] {
 			Prefab<LevelBrickPin>("Pin", "Pin"),
 			Prefab<LevelBrickPin>("PinBonus", "Pin", p => p.pinType = PinType.Bonus),
@@ -378,16 +324,6 @@ static class BowlingScene
 	{
 		listener.onClick(listener.gameObject);
 	}
-
-	public static void NoErrors()
-	{
-		Assert.True(Errors() == "", Errors());
-	}
-
-	public static string Errors()
-	{
-		return string.Join("\n", Engine.Logs.Where(l => l.Contains("Exception")));
-	}
 }
 
 public class JobsBowlingTests
@@ -398,26 +334,25 @@ public class JobsBowlingTests
 	/// HomeMenu → StageSetting → Bowling (as LoadLevelHelper pushes them), a logged-in player with the
 	/// stage started, then the Bowling scene loaded with the stage placed, up to the cat selection.
 	/// </summary>
-	static void Start(int stageId = 1, Action<ServerStandIn.User> before = null, ServerFixture server = null)
+	static void Start(ServerFixture server, int stageId = 1, Action<ServerStandIn.User> before = null)
 	{
-		BowlingScene.Reset();
+		HomeScene.Reset();
 		Application.LoadLevel("HomeMenu");
 		Engine.Step();
 		LoadLevelHelper.PushLevel("StageSetting");
 		Engine.Step();
-		BowlingScene.LoadMaster();
-		BowlingScene.Login(stageId, before == null ? null : () => before(server.Host.Users.Values.Single()));
+		BowlingScene.Login(server.Host, stageId, before);
 		LoadLevelHelper.PushLevel("Bowling");
 		Engine.Step();
 		BowlingScene.Build();
 		BowlingScene.Load(stageId);
-		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Entry && CharacterSelector.Instance.contents.activeSelf, 5f), BowlingScene.Errors());
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Entry && CharacterSelector.Instance.contents.activeSelf, 5f), HomeScene.Errors());
 	}
 
 	/// <summary>One throw from the pick of a cat: the flick, then every brick's trigger as the ball meets them.</summary>
 	static void Throw(TypeCharacter cat = TypeCharacter.Kihon, bool toTheGoal = true)
 	{
-		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Entry && CharacterSelector.Instance.contents.activeSelf, 5f), BowlingScene.Errors());
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Entry && CharacterSelector.Instance.contents.activeSelf, 5f), HomeScene.Errors());
 		manager.SelectCharacter(cat);
 		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Launch, 2f));
 		BowlingScene.Flick(BowlingUI.Instance.flick);
@@ -436,40 +371,40 @@ public class JobsBowlingTests
 	{
 		Throw();
 		Throw();
-		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Extra && ExtraMissionResult.Instance.isActive, 5f), BowlingScene.Errors());
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Extra && ExtraMissionResult.Instance.isActive, 5f), HomeScene.Errors());
 		Engine.Step(30);
 		BowlingScene.Click(ExtraMissionResult.Instance.listener);
-		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Result && BowlingResult.Instance.root.activeSelf, 10f), manager.sequence + BowlingScene.Errors());
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Result && BowlingResult.Instance.root.activeSelf, 10f), manager.sequence + HomeScene.Errors());
 	}
 
 	[Fact]
 	public void J43_PlayStage_HitsScoreAndTheSequenceReachesTheResult()
 	{
 		using ServerFixture server = new ServerFixture();
-		Start();
+		Start(server);
 		Throw();
 		// Throw 1 takes the three pins (10 each) and the bonus pin (50), the box and the card, and the goal's
 		// end of field finishes it: a short result, then throw 2.
 		Assert.Equal(80, BowlingScorer.Instance.displayScore);
 		Assert.Equal(4, BowlingScorer.Instance.numberOfPins);
 		Assert.True(BowlingScorer.Instance.IsCardGet);
-		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Result && BowlingResult.Instance.root.activeSelf, 5f), BowlingScene.Errors());
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Result && BowlingResult.Instance.root.activeSelf, 5f), HomeScene.Errors());
 		Assert.Equal("", BowlingResult.Instance.second.count.text);
 		Throw();
 		// Taken pins stay down (their level elements are disabled), so throw 2 finds none left.
 		Assert.Equal(80, BowlingScorer.Instance.displayScore);
 		// After the second throw: the extra mission (one box) is done and shown, tapped away, then the final
 		// result, under the first star.
-		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Extra && ExtraMissionResult.Instance.isActive, 5f), BowlingScene.Errors());
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Extra && ExtraMissionResult.Instance.isActive, 5f), HomeScene.Errors());
 		Engine.Step(30);
 		BowlingScene.Click(ExtraMissionResult.Instance.listener);
-		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Result && BowlingResult.Instance.root.activeSelf, 10f), manager.sequence + BowlingScene.Errors());
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Result && BowlingResult.Instance.root.activeSelf, 10f), manager.sequence + HomeScene.Errors());
 		Assert.Equal(2, manager.numberOfPlayTimes);
 		Assert.True(BowlingScorer.Instance.MissionComplete());
 		Assert.Equal(0, BowlingScorer.Instance.GetStar());
 		Assert.Equal("すこあ：80", BowlingResult.Instance.score.total.text);
 		Assert.Equal("0ひき", BowlingResult.Instance.second.count.text);
-		BowlingScene.NoErrors();
+		HomeScene.NoErrors();
 	}
 
 	static CharacterSelectorItem Item(TypeCharacter type)
@@ -491,55 +426,55 @@ public class JobsBowlingTests
 	{
 		using ServerFixture server = new ServerFixture();
 		// A player who owns two Mike (a paid cat).
-		Start(1, u => u.Cats[(ulong)TypeCharacter.Mike] = 2, server);
+		Start(server, 1, u => u.Cats[(ulong)TypeCharacter.Mike] = 2);
 		Assert.Equal(2, UserData.Instance.ownership[TypeCharacter.Mike]);
 		ClickItemAndConfirm(TypeCharacter.Mike);
-		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Launch, 10f), BowlingScene.Errors());
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Launch, 10f), HomeScene.Errors());
 		Assert.Equal(1u, server.Host.Users.Values.Single().Cats[(ulong)TypeCharacter.Mike]);
 		Assert.Equal(1, UserData.Instance.ownership[TypeCharacter.Mike]);
 		Assert.Equal("1匹", Item(TypeCharacter.Mike).number.text);
 		Assert.Equal(TypeCharacter.Mike, manager.currentCharacter);
 		Assert.Equal(TypeCharacter.Mike, manager.ball.typeCharacter);
-		BowlingScene.NoErrors();
+		HomeScene.NoErrors();
 	}
 
 	[Fact]
 	public void J45_BuyCatWithCoins_AndTheShortagePath()
 	{
 		using ServerFixture server = new ServerFixture();
-		Start();
+		Start(server);
 		ServerStandIn.User user = server.Host.Users.Values.Single();
 		CharacterSelectorSubDialog sub = CharacterSelector.Instance.subDialog;
 		// The server has less than the game thinks (spent elsewhere): 5102, the shortage message, nothing bought.
 		ulong coins = user.CatCoin;
 		user.CatCoin = 0;
 		ClickItemAndConfirm(TypeCharacter.Mike);   // 300 coins
-		Assert.True(Engine.RunUntil(() => sub.isActive, 10f), BowlingScene.Errors());
+		Assert.True(Engine.RunUntil(() => sub.isActive, 10f), HomeScene.Errors());
 		Assert.Equal(CharacterSelector.faildPaymentDesc, sub.description.text);
 		Assert.True(sub.coin.gameObject.activeSelf);
 		Assert.Equal(0, UserData.Instance.ownership[TypeCharacter.Mike]);
 		Engine.Step(20);
 		BowlingScene.Click(sub.listener);
-		Assert.True(Engine.RunUntil(() => !CharacterSelector.Instance.dialog.isActive && !sub.isActive, 5f), BowlingScene.Errors());
+		Assert.True(Engine.RunUntil(() => !CharacterSelector.Instance.dialog.isActive && !sub.isActive, 5f), HomeScene.Errors());
 
 		user.CatCoin = coins;
 		int money = UserData.Instance.money;
 		ClickItemAndConfirm(TypeCharacter.Mike);
-		Assert.True(Engine.RunUntil(() => sub.isActive, 10f), BowlingScene.Errors());
+		Assert.True(Engine.RunUntil(() => sub.isActive, 10f), HomeScene.Errors());
 		Assert.Equal("ミークをほじゅうしたにゃ", sub.description.text);
 		Assert.Equal(money - 300, UserData.Instance.money);
 		Assert.Equal((int)user.CatCoin, UserData.Instance.money);
 		Assert.Equal(1, UserData.Instance.ownership[TypeCharacter.Mike]);
 		Assert.Equal(1u, user.Cats[(ulong)TypeCharacter.Mike]);
 		Assert.Equal((money - 300).ToString(), CharacterSelector.Instance.coin.text);
-		BowlingScene.NoErrors();
+		HomeScene.NoErrors();
 	}
 
 	[Fact]
 	public void J46_PauseMuteSoundAndResume_SavesTheOption()
 	{
 		using ServerFixture server = new ServerFixture();
-		Start();
+		Start(server);
 		Throw(TypeCharacter.Kihon, false);
 		BowlingScene.Click(BowlingUI.Instance.pauseButton);
 		Assert.True(manager.isPaused);
@@ -555,14 +490,14 @@ public class JobsBowlingTests
 		Assert.Equal(1f, Time.timeScale);
 		Assert.False(PauseDialog.Instance.gameObject.activeSelf);
 		Assert.False(ZMonoSingleton<ZDatabase>.instance.ReadEncBool("OptionEnableSE", true));
-		BowlingScene.NoErrors();
+		HomeScene.NoErrors();
 	}
 
 	[Fact]
 	public void J47_GiveUp_SendsRetireAndGoesHome()
 	{
 		using ServerFixture server = new ServerFixture();
-		Start();
+		Start(server);
 		Throw(TypeCharacter.Kihon, false);
 		BowlingScene.Click(BowlingUI.Instance.pauseButton);
 		BowlingScene.Click(PauseDialog.Instance.listenerBackToHome);
@@ -571,27 +506,27 @@ public class JobsBowlingTests
 		Engine.Step(20);
 		Assert.NotEmpty(server.Host.Users.Values.Single().Plays);
 		BowlingScene.Click(confirm.listenerYes);
-		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Last() == "HomeMenu" && Engine.LoadedLevels.Count > 2, 10f), BowlingScene.Errors());
+		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Last() == "HomeMenu" && Engine.LoadedLevels.Count > 2, 10f), HomeScene.Errors());
 		// retire = 1: the play is closed, nothing recorded for the stage.
 		ServerStandIn.User user = server.Host.Users.Values.Single();
 		Assert.Empty(user.Plays);
 		Assert.Equal(0ul, user.Stages[1].Score);
 		Assert.Null(LevelDetailObject.Find());
 		Assert.Equal(1f, Time.timeScale);
-		BowlingScene.NoErrors();
+		HomeScene.NoErrors();
 	}
 
 	[Fact]
 	public void J48_SubmitResult_RecordsItAndGoesHome()
 	{
 		using ServerFixture server = new ServerFixture();
-		Start();
+		Start(server);
 		PlayToResult();
-		Assert.True(Engine.RunUntil(() => BowlingResult.Instance.backToHome.gameObject.activeSelf, 10f), BowlingScene.Errors());
+		Assert.True(Engine.RunUntil(() => BowlingResult.Instance.backToHome.gameObject.activeSelf, 10f), HomeScene.Errors());
 		Engine.Step(2);
 		int money = UserData.Instance.money;
 		BowlingScene.Click(BowlingResult.Instance.backToHome.GetComponent<UIEventListener>());
-		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Last() == "HomeMenu" && Engine.LoadedLevels.Count > 2, 10f), BowlingScene.Errors());
+		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Last() == "HomeMenu" && Engine.LoadedLevels.Count > 2, 10f), HomeScene.Errors());
 		ServerStandIn.User user = server.Host.Users.Values.Single();
 		Assert.Equal(80ul, user.Stages[1].Score);
 		Assert.Equal(4u, user.Stages[1].PinCount);
@@ -604,6 +539,6 @@ public class JobsBowlingTests
 		Assert.Equal((int)user.CatCoin, UserData.Instance.money);
 		Assert.True(UserData.Instance.money > money);
 		Assert.Null(LevelDetailObject.Find());
-		BowlingScene.NoErrors();
+		HomeScene.NoErrors();
 	}
 }

@@ -90,10 +90,11 @@ public static class HomeScene
 
 	/// <summary>Prefabs live under an inactive holder: never awake, copied by Instantiate as a scene would.</summary>
 	static GameObject prefabs;
+	public static Transform Prefabs { get { return (prefabs != null ? prefabs : prefabs = Go("Prefabs", null, false)).transform; } }
+
 	public static GameObject Prefab(string name)
 	{
-		if (prefabs == null) prefabs = Go("Prefabs", null, false);
-		return Go(name, prefabs);
+		return Go(name, Prefabs.gameObject);
 	}
 
 	/// <summary>
@@ -212,10 +213,11 @@ public static class HomeScene
 	/// get_asset_version gives them, then each bundle requested, its mainAsset cast and put into MasterData.
 	/// Returns the LoadingTips, which TitleManager keeps itself.
 	/// </summary>
-	public static LoadingTips LoadMasterData(Dictionary<string, int> versions)
+	public static LoadingTips LoadMasterData(Dictionary<string, int> versions = null)
 	{
 		AssetBundleLoader.SetServerURL("https://assets.example/bowling/asset/android/");
-		AssetBundleLoader.SetVersions(versions);
+		// Not asked for: version 1 of each, as the server stand-in's get_asset_version gives them.
+		AssetBundleLoader.SetVersions(versions ?? Bundles.ToDictionary(name => name, name => 1));
 		LoadingTips tips = null;
 		foreach (string name in Bundles)
 			Run((ok, fail) => AssetBundleLoader.Request(name, entry => {
@@ -383,9 +385,13 @@ public static class HomeScene
 		return GameObject.Find("Stages/Contents").transform.Cast<Transform>().Select(t => t.name).Where(n => n.StartsWith("Stage")).ToArray();
 	}
 
+	public static string Errors()
+	{
+		return string.Join("\n", Engine.Logs.Where(l => l.Contains("Exception")));
+	}
+
 	public static void NoErrors()
 	{
-		string errors = string.Join("\n", Engine.Logs.Where(l => l.Contains("Exception")));
-		Assert.True(errors.Length == 0, errors);
+		Assert.True(Errors() == "", Errors());
 	}
 }

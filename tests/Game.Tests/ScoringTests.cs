@@ -33,11 +33,11 @@ public class ScoringTests
 	/// <summary>The Bowling scene loaded with a stage, up to the cat selection (BowlingScene in JobsBowlingTests).</summary>
 	static BowlingScorer Scorer(int stageId)
 	{
-		BowlingScene.Reset();
-		BowlingScene.LoadMaster();
+		HomeScene.Reset();
+		HomeScene.LoadMasterData();
 		BowlingScene.Build();
 		BowlingScene.Load(stageId);
-		Assert.True(Engine.RunUntil(() => BowlingScene.manager.sequence == BowlingSequence.Entry, 5f), BowlingScene.Errors());
+		Assert.True(Engine.RunUntil(() => BowlingScene.manager.sequence == BowlingSequence.Entry, 5f), HomeScene.Errors());
 		return BowlingScorer.Instance;
 	}
 
@@ -107,7 +107,7 @@ public class ScoringTests
 	[Fact]
 	public void RankingUpdate_TiesShareARankAndTheLastIsTrimmed()
 	{
-		BowlingScene.Reset();
+		HomeScene.Reset();
 		RankingData ranking = RankingData.Instance;
 		foreach (int score in new[] { 100, 50, 100, 30 })
 			ranking.DoUpdate("fb" + ranking.rankingList.Count, score);
