@@ -1,6 +1,5 @@
 // The engine stand-in driven through the game's own code: the scene history over Application.LoadLevel,
 // EasyLib's atlas packing on Texture2D pixels, and TinyAudio's BGM on its AudioSource.
-using System.Reflection;
 using EasyLib;
 using UnityEngine;
 using Xunit;
@@ -84,9 +83,8 @@ public class EngineTests
 	[Fact]
 	public void TinyAudioPlaysBgmMutesWhenDisabledAndFadesToTheNextTrack()
 	{
-		Engine.Reset();
 		// The audio singleton outlives the engine's reset: start from a fresh one.
-		typeof(TinyAudio).GetField("sharedInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		HomeScene.Reset();
 		AudioClip city = Resources.Load<AudioClip>("BGM/BGM_MNB_City");
 		AudioClip resort = Resources.Load<AudioClip>("BGM/BGM_MNB_Resort");
 

@@ -1,18 +1,12 @@
 // Master data: the 11 asset bundles (src/AssetBundles) loaded from the server stand-in as TitleManager loads
 // them, and the master-data rules the jobs read.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class MasterDataTests : IDisposable
 {
-	static readonly string[] Bundles = {
-		"BowlingArea", "BowlingSpecialArea", "BowlingStages", "BowlingStagesReward", "BowlingStagesTips", "LoadingTips",
-		"MasterCard", "MasterCardStage", "MasterCharacter", "MasterPayment", "MasterScore"
-	};
-
 	readonly ServerFixture server;
 
 	public MasterDataTests()
@@ -27,44 +21,10 @@ public class MasterDataTests : IDisposable
 		server.Dispose();
 	}
 
-	/// <summary>
-	/// TitleManager.GetAssetVersionComplete and SetMasterData: the hard-coded bundle URL, the versions as
-	/// get_asset_version gives them, then each bundle requested when the one before it completes, its
-	/// mainAsset cast and put into MasterData. Returns the LoadingTips, which TitleManager keeps itself.
-	/// </summary>
-	internal static LoadingTips LoadAll()
-	{
-		AssetBundleLoader.SetServerURL("https://assets.example/bowling/asset/android/");
-		AssetBundleLoader.SetVersions(Bundles.ToDictionary(name => name, name => 1));
-		Dictionary<string, UnityEngine.Object> assets = new Dictionary<string, UnityEngine.Object>();
-		string failed = null;
-		AssetBundleLoader.OnCompleteEvent onComplete = null;
-		onComplete = entry => {
-			if (!entry.isValid) { failed = entry.name + ": " + entry.error; return; }
-			assets[entry.name] = entry.assetBundle.mainAsset;
-			if (assets.Count < Bundles.Length) AssetBundleLoader.Request(Bundles[assets.Count], onComplete);
-		};
-		AssetBundleLoader.Request(Bundles[0], onComplete);
-
-		Assert.True(Engine.RunUntil(() => failed != null || assets.Count == Bundles.Length), "bundles loaded: " + assets.Count);
-		Assert.Null(failed);
-		MasterData.area = assets["BowlingArea"] as BowlingArea;
-		MasterData.specialarea = assets["BowlingSpecialArea"] as BowlingArea;
-		MasterData.stages = assets["BowlingStages"] as BowlingStages;
-		MasterData.reward = assets["BowlingStagesReward"] as BowlingStagesReward;
-		MasterData.stagetips = assets["BowlingStagesTips"] as BowlingStagesTips;
-		MasterData.card = assets["MasterCard"] as MasterCard;
-		MasterData.cardstage = assets["MasterCardStage"] as MasterCardStage;
-		MasterData.character = assets["MasterCharacter"] as MasterCharacter;
-		MasterData.payment = assets["MasterPayment"] as MasterPayment;
-		MasterData.score = assets["MasterScore"] as MasterScore;
-		return assets["LoadingTips"] as LoadingTips;
-	}
-
 	[Fact]
 	public void AllBundlesLoadIntoMasterDataWithConsistentIds()
 	{
-		LoadingTips tips = LoadAll();
+		LoadingTips tips = HomeScene.LoadMasterData();
 
 		Assert.NotEmpty(tips.details);
 		Assert.NotNull(MasterData.score);
@@ -95,7 +55,7 @@ public class MasterDataTests : IDisposable
 	[Fact]
 	public void StageLocksBlockTheirStageOnly()
 	{
-		LoadAll();
+		HomeScene.LoadMasterData();
 
 		Assert.Equal(4, MasterData.area.firstBlockStageId);
 		Assert.True(MasterData.area.IsLocked(4));
@@ -112,7 +72,7 @@ public class MasterDataTests : IDisposable
 	[Fact]
 	public void StageLookupGivesMissionAndPinsOrNothing()
 	{
-		LoadAll();
+		HomeScene.LoadMasterData();
 
 		// ScoreTable and StageRecord read these through BowlingStages.FindByLevel.
 		Assert.Equal("箱を1個以上\n壊すのにゃ！", ExtraMission.GetDescription(1));
@@ -126,7 +86,7 @@ public class MasterDataTests : IDisposable
 	[Fact]
 	public void CharacterLookupGivesPerksOrNothing()
 	{
-		LoadAll();
+		HomeScene.LoadMasterData();
 
 		MasterCharacter.Detail pool = MasterData.character.FindById(TypeCharacter.Mitanex);
 		Assert.Equal("プールネコ", pool.displayName);
