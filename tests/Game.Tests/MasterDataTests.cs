@@ -1,7 +1,6 @@
 // Master data: the 11 asset bundles (src/AssetBundles) loaded from the server stand-in as TitleManager loads
 // them, and the master-data rules the jobs read.
 using System;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 

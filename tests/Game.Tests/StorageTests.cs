@@ -58,15 +58,13 @@ public class StorageTests : IDisposable
 		// KPIHelper keeps its database in a static field; its table name is read from the class.
 		// (KPIHelper.Send posts the rows with put_kpi_dialog and needs the server stand-in.)
 		RuntimeHelpers.RunClassConstructor(typeof(KPIHelper).TypeHandle);
-		SqliteDatabase database = (SqliteDatabase)Private("database");
-		string select = "SELECT * FROM " + Private("table_");
-		int before = database.ExecuteQuery(select).Rows.Count;
+		int before = HomeScene.Kpi("SELECT * FROM ").Rows.Count;
 
 		KPIHelper.AddDialog("NoActionPoint", "yes", "home");
 		KPIHelper.AddDialog("NoActionPoint", "no", "home");
 		Engine.Reset();
 
-		DataTable table = database.ExecuteQuery(select);
+		DataTable table = HomeScene.Kpi("SELECT * FROM ");
 		Assert.Equal(before + 2, table.Rows.Count);
 		Assert.Equal(new[] { "yes", "no" }, table.Rows.Skip(before).Select(r => r[(string)Private("result_")].ToString()));
 	}
