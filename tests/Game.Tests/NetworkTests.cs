@@ -52,6 +52,20 @@ public class NetworkTests : IDisposable
 	}
 
 	[Fact]
+	public void UnreachableServerEndsInTheErrorCallbackAfterItsRetries()
+	{
+		server.Host.Stop();
+		bool loggedIn = false, failed = false, other = false;
+		new GameObject("TitleManager").AddComponent<PostLoginController>().RequestPostLogin(UserData.Instance.platformId, UserData.Instance.uuId,
+			() => loggedIn = true, () => failed = true, () => other = true, () => other = true);
+
+		Assert.True(Engine.RunUntil(() => loggedIn || failed || other));
+		Assert.True(failed);
+		Assert.Equal(0UL, UserData.Instance.userId);
+		Assert.Null(UserData.Instance.apiKey);
+	}
+
+	[Fact]
 	public void ExpiredApiKeyLogsInAgainAndRetries()
 	{
 		ServerStandIn.User user = Entry(new GameObject("TitleManager"));
