@@ -55,8 +55,6 @@ namespace UnityEngine
 
 		internal static Quaternion Inverse (Quaternion q) { return new Quaternion (-q.x, -q.y, -q.z, q.w); }
 
-		internal static float Dot (Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-
 		internal static Quaternion LookRotation (Vector3 forward, Vector3 upwards)
 		{
 			Vector3 f = forward.normalized;
@@ -98,9 +96,6 @@ namespace UnityEngine
 			Vector3 t = Vector3.Cross (u, v) * 2f;
 			return v + t * q.w + Vector3.Cross (u, t);
 		}
-
-		public static bool operator == (Quaternion a, Quaternion b) { return Dot (a, b) > 0.999999f; }
-		public static bool operator != (Quaternion a, Quaternion b) { return !(a == b); }
 
 		public override bool Equals (object o) { return o is Quaternion && x == ((Quaternion)o).x && y == ((Quaternion)o).y && z == ((Quaternion)o).z && w == ((Quaternion)o).w; }
 		public override int GetHashCode () { return x.GetHashCode () ^ (y.GetHashCode () << 2) ^ (z.GetHashCode () >> 2) ^ (w.GetHashCode () >> 1); }

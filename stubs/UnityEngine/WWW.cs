@@ -2,7 +2,6 @@
 // base with the URL's own path and query) and AssetBundle (mainAsset read back from the downloaded master data).
 using System;
 using System.Net.Http;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -59,7 +58,6 @@ namespace UnityEngine
 		public string error { get { return done ? error_ : null; } }
 
 		public byte[] bytes { get { return done && bytes_ != null ? bytes_ : new byte[0]; } }
-		public string text { get { return Encoding.UTF8.GetString (bytes); } }
 
 		public AssetBundle assetBundle
 		{
