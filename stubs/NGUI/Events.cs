@@ -1,5 +1,6 @@
-// Stand-ins for NGUI's UIEventListener and UIButton. NGUI delivers a tap as the OnClick message
-// (OnPress, OnDrag likewise) to the object under the finger; these pass it on to their delegates.
+// Stand-ins for NGUI's UIEventListener and UIButton. NGUI delivers a tap as the OnClick message to the
+// object under the finger; these pass it on to their delegates. onPress and onDrag only keep what the
+// code sets: nothing presses or drags here.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,16 +17,6 @@ public class UIEventListener : MonoBehaviour
 	public void OnClick()
 	{
 		if (onClick != null) onClick(gameObject);
-	}
-
-	void OnPress(bool isPressed)
-	{
-		if (onPress != null) onPress(gameObject, isPressed);
-	}
-
-	void OnDrag(Vector2 delta)
-	{
-		if (onDrag != null) onDrag(gameObject, delta);
 	}
 }
 

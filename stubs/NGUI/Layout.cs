@@ -1,24 +1,13 @@
 // Stand-ins for NGUI's layout and scrolling components: UIGrid and UITable place their active
-// children by setting localPosition; UIScrollView, UIDragScrollView and UICenterOnChild keep their
+// children in one row by setting localPosition; UIScrollView, UIDragScrollView and UICenterOnChild keep their
 // settings (there is no dragging here), UICenterOnChild moves its panel to the nearest child.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	// Children per row (or column when vertical); 0 = all on one line.
-	public int maxPerLine = 0;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public bool sorted = false;
-	public bool hideInactive = true;
+	// The distance between two children on the grid's one row.
+	const float cellWidth = 200f;
 
 	bool mReposition;
 
@@ -47,19 +36,10 @@ public class UIGrid : MonoBehaviour
 	{
 		mReposition = false;
 		int x = 0;
-		int y = 0;
-		foreach (Transform t in Children(transform, hideInactive, sorted))
+		foreach (Transform t in Children(transform))
 		{
 			if (t == skip) continue;
-			float z = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, -cellHeight * y, z)
-				: new Vector3(cellWidth * y, -cellHeight * x, z);
-			if (++x >= maxPerLine && maxPerLine > 0)
-			{
-				x = 0;
-				++y;
-			}
+			t.localPosition = new Vector3(cellWidth * x++, 0f, t.localPosition.z);
 		}
 	}
 
@@ -79,50 +59,30 @@ public class UIGrid : MonoBehaviour
 		return true;
 	}
 
-	// The children of parent, the inactive ones left out if asked, sorted by name if asked.
-	internal static List<Transform> Children(Transform parent, bool activeOnly, bool byName)
+	// The active children of parent.
+	internal static List<Transform> Children(Transform parent)
 	{
 		List<Transform> list = new List<Transform>();
 		foreach (Transform t in parent)
 		{
-			if (!activeOnly || t.gameObject.activeSelf) list.Add(t);
+			if (t.gameObject.activeSelf) list.Add(t);
 		}
-		if (byName) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
 		return list;
 	}
 }
 
 public class UITable : MonoBehaviour
 {
-	// Children per row; 0 = all in one row.
-	public int columns = 0;
-	public Vector2 padding = Vector2.zero;
-	public bool sorted = false;
-	public bool hideInactive = true;
-
-	// Lays the children out in rows going down: each column as wide as its widest child, each row as
-	// high as its highest child, a child's size being that of its UIWidget (0 without one).
+	// Lays the active children out in one row, each to the right of the one before it by that one's
+	// UIWidget width (0 without one).
 	public void Reposition()
 	{
-		List<Transform> list = UIGrid.Children(transform, hideInactive, sorted);
-		int cols = columns > 0 ? columns : System.Math.Max(list.Count, 1);
-		int rows = (list.Count + cols - 1) / cols;
-		float[] colWidth = new float[cols];
-		float[] rowHeight = new float[rows];
-		for (int i = 0; i < list.Count; i++)
+		float x = 0f;
+		foreach (Transform t in UIGrid.Children(transform))
 		{
-			UIWidget w = list[i].GetComponent<UIWidget>();
-			if (w == null) continue;
-			colWidth[i % cols] = System.Math.Max(colWidth[i % cols], w.width);
-			rowHeight[i / cols] = System.Math.Max(rowHeight[i / cols], w.height);
-		}
-		for (int i = 0; i < list.Count; i++)
-		{
-			float x = padding.x;
-			for (int c = 0; c < i % cols; c++) x += colWidth[c] + padding.x * 2f;
-			float y = padding.y;
-			for (int r = 0; r < i / cols; r++) y += rowHeight[r] + padding.y * 2f;
-			list[i].localPosition = new Vector3(x, -y, list[i].localPosition.z);
+			t.localPosition = new Vector3(x, 0f, t.localPosition.z);
+			UIWidget w = t.GetComponent<UIWidget>();
+			if (w != null) x += w.width;
 		}
 	}
 }
@@ -178,7 +138,7 @@ public class UICenterOnChild : MonoBehaviour
 		Transform closest = null;
 		float best = float.MaxValue;
 		Vector2 offset = Vector2.zero;
-		foreach (Transform t in UIGrid.Children(transform, true, false))
+		foreach (Transform t in UIGrid.Children(transform))
 		{
 			Vector3 pos = toPanel + t.localPosition;
 			float dx = pos.x - center.x;

@@ -112,10 +112,8 @@ public static class NGUIText
 	public enum Alignment
 	{
 		Automatic,
-		Left,
 		Center,
 		Right,
-		Justified,
 	}
 }
 
