@@ -59,10 +59,7 @@ public class FiveAdConfig
 
 public interface FiveAdListener
 {
-	void OnFiveAdInterstitialReady();
 	void OnFiveAdInterstitialNotReady(FiveAdErrorCode errorCode);
-	void OnFiveAdInterstitialClosed(string slotId);
-	void OnFiveAdInterstitialTapped(string slotId);
 }
 
 // The component FiveAdHelper puts on the object the SDK shows its ads through.
