@@ -41,7 +41,6 @@ public class NendAdInterstitial
 public interface NendAdInterstitialCallback
 {
 	void OnFinishLoadInterstitialAd(NendAdInterstitialStatusCode statusCode);
-	void OnClickInterstitialAd(NendAdInterstitialClickType clickType);
 	void OnShowInterstitialAd(NendAdInterstitialShowResult showResult);
 }
 
