@@ -39,7 +39,7 @@ namespace ServerStandIn
 {
 	public partial class GameServerHost
 	{
-		public const ushort Ok = 0, NoEnergy = 1804, CannotAfford = 5102, TitleRequired = 9500, ReloginRequired = 9800, Maintenance = 9900;
+		public const ushort Ok = 0, NoEnergy = 1804, CannotAfford = 5102, ReloginRequired = 9800, Maintenance = 9900;
 		public const ushort NoTuna = 5102, CampaignIdError = 6001, CampaignIdLimit = 6002, CampaignCodeError = 6003, CampaignCodeUsed = 6004;
 		public const ushort UnknownUser = 1001, NoSuchPost = 1101, BadInviteCode = 1201, ReceiptRefused = 1301;
 		public const int RecoverySeconds = 1200;

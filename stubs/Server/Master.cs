@@ -130,8 +130,6 @@ namespace ServerStandIn
 					yield return id;
 		}
 
-		public ulong LastNormalStage { get { return Areas.Count == 0 ? 0 : Areas [Areas.Count - 1] [1]; } }
-
 		public bool IsSpecial (ulong stageId)
 		{
 			foreach (var area in SpecialAreas)
