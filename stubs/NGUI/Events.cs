@@ -22,21 +22,18 @@ public class UIEventListener : MonoBehaviour
 
 public class UIButton : MonoBehaviour
 {
-	// The object whose UISprite shows the button's sprite; its own object if not set.
-	public GameObject tweenTarget;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
 	[SerializeField] string mNormalSprite;
 
-	// The sprite shown when the button is not pressed; setting it shows it.
+	// The sprite shown when the button is not pressed; setting it shows it on the object's UISprite.
 	public string normalSprite
 	{
 		get { return mNormalSprite; }
 		set
 		{
 			mNormalSprite = value;
-			GameObject target = tweenTarget != null ? tweenTarget : gameObject;
-			UISprite sprite = target.GetComponent<UISprite>();
+			UISprite sprite = GetComponent<UISprite>();
 			if (sprite != null) sprite.spriteName = value;
 		}
 	}

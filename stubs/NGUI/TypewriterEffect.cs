@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class TypewriterEffect : MonoBehaviour
 {
-	public int charsPerSecond = 20;
+	const int charsPerSecond = 20;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	UILabel mLabel;

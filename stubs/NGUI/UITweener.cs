@@ -1,22 +1,13 @@
 // Stand-in for NGUI's UITweener: moves a value from `from` to `to` over `duration` seconds (after
-// `delay`) in the frame loop, applies it to its target, and at the end of a Once play disables
-// itself and runs onFinished. Interpolation is linear.
+// `delay`) in the frame loop by real (unscaled) time, so a paused game (timeScale 0) still tweens,
+// applies it to its target, and at the end disables itself and runs onFinished. Plays once; interpolation
+// is linear.
 using System.Collections.Generic;
 using AnimationOrTween;
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Style
-	{
-		Once,
-		Loop,
-		PingPong,
-	}
-
-	public Style style = Style.Once;
-	// True: advances by real (unscaled) time, so a paused game (timeScale 0) still tweens.
-	public bool ignoreTimeScale = true;
 	public float delay = 0f;
 	public float duration = 1f;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
@@ -45,17 +36,9 @@ public abstract class UITweener : MonoBehaviour
 	protected virtual void Update()
 	{
 		if (!enabled) return;
-		float delta;
-		if (ignoreTimeScale)
-		{
-			float now = Time.realtimeSinceStartup;
-			delta = now > mLastRealTime ? now - mLastRealTime : 0f;
-			mLastRealTime = now;
-		}
-		else
-		{
-			delta = Time.deltaTime;
-		}
+		float now = Time.realtimeSinceStartup;
+		float delta = now > mLastRealTime ? now - mLastRealTime : 0f;
+		mLastRealTime = now;
 
 		if (!mStarted)
 		{
@@ -72,26 +55,7 @@ public abstract class UITweener : MonoBehaviour
 
 		mFactor = duration > 0f ? mFactor + mSign * delta / duration : (mSign > 0f ? 1f : 0f);
 
-		if (style == Style.Loop)
-		{
-			if (mFactor > 1f || mFactor < 0f) mFactor -= Mathf.Floor(mFactor);
-		}
-		else if (style == Style.PingPong)
-		{
-			if (mFactor > 1f)
-			{
-				mFactor = 1f - (mFactor - Mathf.Floor(mFactor));
-				mSign = -mSign;
-			}
-			else if (mFactor < 0f)
-			{
-				mFactor = -mFactor;
-				mFactor -= Mathf.Floor(mFactor);
-				mSign = -mSign;
-			}
-		}
-
-		if (style == Style.Once && ((mSign > 0f && mFactor >= 1f) || (mSign < 0f && mFactor <= 0f)))
+		if ((mSign > 0f && mFactor >= 1f) || (mSign < 0f && mFactor <= 0f))
 		{
 			mFactor = Mathf.Clamp01(mFactor);
 			OnUpdate(mFactor, true);
@@ -133,7 +97,7 @@ public abstract class UITweener : MonoBehaviour
 	// Applies the value at `factor` (0 = from, 1 = to) to the target.
 	protected abstract void OnUpdate(float factor, bool isFinished);
 
-	// Gets or adds T on go and plays it forward from the start, once, over `duration`.
+	// Gets or adds T on go and plays it forward from the start over `duration`.
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
 		T comp = go.GetComponent<T>();
@@ -142,7 +106,6 @@ public abstract class UITweener : MonoBehaviour
 		comp.duration = duration;
 		comp.mFactor = 0f;
 		comp.mSign = 1f;
-		comp.style = Style.Once;
 		comp.mLastRealTime = Time.realtimeSinceStartup;
 		comp.enabled = true;
 		return comp;
