@@ -53,8 +53,7 @@ public class StageCharacterController : MonoBehaviour
 		}
 		else
 		{
-			// Count format differs from Initialize: "x5" here instead of "5匹".
-			ballNum.text = "x" + UserData.Instance.ownership[id_].ToString();
+			ballNum.text = UserData.Instance.ownership[id_].ToString() + "匹";
 		}
 	}
 
