@@ -77,17 +77,14 @@ public class LevelBuilderForEditor : LevelBuilder
 		}
 	}
 
-	/// <summary>
-	/// These overrides return null, so CreateBlock cannot build anything through this builder.
-	/// </summary>
 	protected override GameObject CreateBlockInstance(string id)
 	{
-		return null;
+		return CreateInstance(id, blocks);
 	}
 
 	protected override GameObject CreateBrickInstance(string id)
 	{
-		return null;
+		return CreateInstance(id, bricks);
 	}
 
 	GameObject CreateInstance(string id, Dictionary<string, GameObjectPool> dictionary)
