@@ -16,7 +16,8 @@
 //   game does (newest stage cleared with a star, not held back by a star lock whose barricade is still shut),
 //   unlocks special stages by card count (MasterCardStage), and gives MasterScore.rewardStar coins a star,
 //   rewardCard for a picked card and the stage's extraMissionReward the first time the mission is cleared.
-//   It doesn't know the level's pins, so FrstPerfect is always 0; the *_h hashes are not checked.
+//   The first time pin_count reaches the level's total pins (as the game's LevelDataUtility.GetTotalPin counts
+//   them) it answers FrstPerfect 1 and gives MasterScore.perfectTuna tuna. The *_h hashes are not checked.
 // - Cards: put_stage_start offers the first card of the stage's area the user lacks (Card1 = Card2 = 1).
 // - Cats: every cat 1..15 is listed; cats that MasterPayment marks Free start with (and keep) a stock of 1;
 //   put_cat_consume takes one from a paid cat's stock; put_buy_cat adds one for its price (5102 when short).
@@ -548,7 +549,7 @@ namespace ServerStandIn
 			var stageId = a.Num ("stage_id");
 			u.Plays.Remove (a.Str ("play_id") ?? "");
 			StageRow row;
-			ushort unlockStage = 0, newCard = 0, firstClear = 0;
+			ushort unlockStage = 0, newCard = 0, firstClear = 0, firstPerfect = 0;
 			uint unlockSpecial = 0, card = 0;
 			if (a.Num ("retire") == 0 && u.Stages.TryGetValue (stageId, out row)) {
 				var stars = (ushort)a.Num ("achievement");
@@ -568,6 +569,11 @@ namespace ServerStandIn
 					Master.ExtraMissionReward.TryGetValue (stageId, out reward);
 					coins += (ulong)reward;
 					row.ExtraMissionClear = 1;
+				}
+				int total;
+				if (Master.TotalPins.TryGetValue (stageId, out total) && row.PinCount < total && a.Num ("pin_count") >= (ulong)total) {
+					firstPerfect = 1;
+					u.GoldTunaFree += (uint)Master.PerfectTuna;
 				}
 				row.Score = Math.Max (row.Score, a.Num ("score"));
 				row.Achievement = Math.Max (row.Achievement, stars);
@@ -602,7 +608,7 @@ namespace ServerStandIn
 			var map = new Map {
 				{ "UnlockStageId", unlockStage }, { "UnlockSpecialStageId", unlockSpecial }, { "Card", card }, { "NewCard", newCard },
 				{ "FrstClear", firstClear }, { "CatCoin", u.CatCoin }, { "GoldTuna", u.Tuna }, { "Score", row == null ? 0ul : row.Score },
-				{ "FrstPerfect", (ushort)0 } };
+				{ "FrstPerfect", firstPerfect } };
 			return PostCounts (u, map);
 		}
 

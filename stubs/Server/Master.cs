@@ -28,6 +28,8 @@ namespace ServerStandIn
 		static readonly string[] AreaNames = { "Unknown", "City", "Island", "Factory", "IceCave", "Castle" };
 
 		public const int Free = 1, Coin = 2, Tuna = 3;
+		/// <summary>The game's BowlingStrike.count: the strike pins every level holds beside its own pins.</summary>
+		public const int StrikePins = 50;
 
 		public readonly string Folder;
 		/// <summary>Normal areas and special areas: (first stage id, last stage id) each.</summary>
@@ -36,13 +38,15 @@ namespace ServerStandIn
 		/// <summary>Stage ids in the order of BowlingStages, with their extra-mission coin reward.</summary>
 		public readonly List<ulong> StageOrder = new List<ulong> ();
 		public readonly Dictionary<ulong, int> ExtraMissionReward = new Dictionary<ulong, int> ();
+		/// <summary>Stage id to its level's total pins, as the game's LevelDataUtility.GetTotalPin counts them.</summary>
+		public readonly Dictionary<ulong, int> TotalPins = new Dictionary<ulong, int> ();
 		/// <summary>Card id to its area number (1 = the first normal area).</summary>
 		public readonly SortedDictionary<uint, int> Cards = new SortedDictionary<uint, int> ();
 		/// <summary>Special stage id to the number of cards that unlocks it.</summary>
 		public readonly SortedDictionary<ulong, int> CardStage = new SortedDictionary<ulong, int> ();
 		/// <summary>Cat id to (payment kind, price).</summary>
 		public readonly Dictionary<ulong, int[]> CatPrices = new Dictionary<ulong, int[]> ();
-		public int ActionPointPrice, BarricadePrice, RewardStar, RewardCard;
+		public int ActionPointPrice, BarricadePrice, RewardStar, RewardCard, PerfectTuna;
 
 		public Master (string folder)
 		{
@@ -56,6 +60,9 @@ namespace ServerStandIn
 					var level = (ulong)Int (d, "level", null);
 					StageOrder.Add (level);
 					ExtraMissionReward [level] = Int (d, "extraMissionReward", null);
+					JsonElement data;
+					if (d.TryGetProperty ("levelData", out data))
+						TotalPins [level] = Int (data, "numberOfPins", null) + Int (data, "numberOfBonus", null) + StrikePins;
 				}
 			});
 			Read ("MasterCard", root => {
@@ -78,6 +85,7 @@ namespace ServerStandIn
 			Read ("MasterScore", root => {
 				RewardStar = Int (root, "rewardStar", null);
 				RewardCard = Int (root, "rewardCard", null);
+				PerfectTuna = Int (root, "perfectTuna", null);
 			});
 		}
 

@@ -305,6 +305,12 @@ static class BowlingScene
 		BowlingStages.Detail stage = MasterData.stages.FindByLevel(stageId);
 		LevelDetailObject.Place(stageId, stage.levelData, stage.scoreTable, cardAppear ?? new[] { true, false }, 7,
 			ExtraMission.State.Unlocked, false, false);
+		return Level();
+	}
+
+	/// <summary>The level of the placed stage, loaded as the scene's LevelController loads it.</summary>
+	public static LevelController Level()
+	{
 		GameObject go = GameObject.Find("/3DRoot");
 		GameObject level = new GameObject("LevelController");
 		level.transform.parent = go.transform;
@@ -349,7 +355,10 @@ public class JobsBowlingTests
 		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Entry && CharacterSelector.Instance.contents.activeSelf, 5f), HomeScene.Errors());
 	}
 
-	/// <summary>One throw from the pick of a cat: the flick, then every brick's trigger as the ball meets them.</summary>
+	/// <summary>
+	/// One throw from the pick of a cat: the flick, then every brick's trigger as the ball meets them, through the
+	/// goal's strike pins to the end of the field, or (toTheGoal false) up to the goal.
+	/// </summary>
 	static void Throw(TypeCharacter cat = TypeCharacter.Kihon, bool toTheGoal = true)
 	{
 		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Entry && CharacterSelector.Instance.contents.activeSelf, 5f), HomeScene.Errors());
@@ -360,20 +369,30 @@ public class JobsBowlingTests
 		Engine.Step(2);
 		// Physics isn't simulated: the triggers are reported as the rolling ball would meet them, in lane order.
 		LevelBrick[] bricks = GameObject.Find("/3DRoot/LevelController").GetComponentsInChildren<LevelBrick>();
-		foreach (LevelBrick brick in bricks.OrderBy(b => b.transform.position.z))
-			if (toTheGoal || !(brick is LevelBrickSystem))
-				BowlingScene.Call(manager.ball, "OnTriggerEnter", brick.collider);
+		foreach (LevelBrick brick in bricks.OrderBy(b => b.transform.position.z)) {
+			if (!toTheGoal && brick is LevelBrickSystem) break;
+			BowlingScene.Call(manager.ball, "OnTriggerEnter", brick.collider);
+		}
 		Engine.Step(2);
 	}
 
-	/// <summary>Both throws, the extra mission result tapped away, up to the final result.</summary>
+	/// <summary>The extra result shown (its telop: result_telop03 the first perfect, result_telop02 the extra mission), tapped away.</summary>
+	static void TapExtraResult(string telop)
+	{
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Extra && ExtraMissionResult.Instance.isActive, 5f), HomeScene.Errors());
+		Assert.Equal(telop, ExtraMissionResult.Instance.subtitle.spriteName);
+		Engine.Step(30);
+		BowlingScene.Click(ExtraMissionResult.Instance.listener);
+		Assert.True(Engine.RunUntil(() => !ExtraMissionResult.Instance.isActive, 5f));
+	}
+
+	/// <summary>Both throws, every pin taken: the first perfect and the extra mission tapped away, up to the final result.</summary>
 	static void PlayToResult()
 	{
 		Throw();
 		Throw();
-		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Extra && ExtraMissionResult.Instance.isActive, 5f), HomeScene.Errors());
-		Engine.Step(30);
-		BowlingScene.Click(ExtraMissionResult.Instance.listener);
+		TapExtraResult("result_telop03");
+		TapExtraResult("result_telop02");
 		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Result && BowlingResult.Instance.root.activeSelf, 10f), manager.sequence + HomeScene.Errors());
 	}
 
@@ -383,26 +402,28 @@ public class JobsBowlingTests
 		using ServerFixture server = new ServerFixture();
 		Start(server);
 		Throw();
-		// Throw 1 takes the three pins (10 each) and the bonus pin (50), the box and the card, and the goal's
-		// end of field finishes it: a short result, then throw 2.
-		Assert.Equal(80, BowlingScorer.Instance.displayScore);
-		Assert.Equal(4, BowlingScorer.Instance.numberOfPins);
+		// Throw 1 takes the three pins (10 each), the bonus pin (50), the box and the card, then all 50 strike
+		// pins past the goal (10 each, and 100 for the strike), and the end of field finishes it: a short
+		// result, then throw 2.
+		Assert.Equal(680, BowlingScorer.Instance.displayScore);
+		Assert.Equal(54, BowlingScorer.Instance.numberOfPins);
+		Assert.True(BowlingScorer.Instance.isStrike);
 		Assert.True(BowlingScorer.Instance.IsCardGet);
 		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Result && BowlingResult.Instance.root.activeSelf, 5f), HomeScene.Errors());
 		Assert.Equal("", BowlingResult.Instance.second.count.text);
 		Throw();
 		// Taken pins stay down (their level elements are disabled), so throw 2 finds none left.
-		Assert.Equal(80, BowlingScorer.Instance.displayScore);
-		// After the second throw: the extra mission (one box) is done and shown, tapped away, then the final
-		// result, under the first star.
-		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Extra && ExtraMissionResult.Instance.isActive, 5f), HomeScene.Errors());
-		Engine.Step(30);
-		BowlingScene.Click(ExtraMissionResult.Instance.listener);
+		Assert.Equal(680, BowlingScorer.Instance.displayScore);
+		// After the second throw: every placed pin is taken, a first perfect, and the extra mission (one box)
+		// is done: each is shown and tapped away, then the final result, with all three stars.
+		TapExtraResult("result_telop03");
+		TapExtraResult("result_telop02");
 		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Result && BowlingResult.Instance.root.activeSelf, 10f), manager.sequence + HomeScene.Errors());
 		Assert.Equal(2, manager.numberOfPlayTimes);
+		Assert.True(BowlingScorer.Instance.isPerfect);
 		Assert.True(BowlingScorer.Instance.MissionComplete());
-		Assert.Equal(0, BowlingScorer.Instance.GetStar());
-		Assert.Equal("すこあ：80", BowlingResult.Instance.score.total.text);
+		Assert.Equal(3, BowlingScorer.Instance.GetStar());
+		Assert.Equal("すこあ：680", BowlingResult.Instance.score.total.text);
 		Assert.Equal("0ひき", BowlingResult.Instance.second.count.text);
 		HomeScene.NoErrors();
 	}
@@ -517,27 +538,53 @@ public class JobsBowlingTests
 	}
 
 	[Fact]
-	public void J48_SubmitResult_RecordsItAndGoesHome()
+	public void J48_SubmitResult_RecordsTheStarsOpensTheNextStageAndGoesHome()
 	{
 		using ServerFixture server = new ServerFixture();
-		Start(server);
+		// HomeMenu → StageSetting, where the player (stage 1's tutorial seen) starts stage 1; then the Bowling scene.
+		HomeScene.Reset();
+		Application.LoadLevel("HomeMenu");
+		Engine.Step();
+		LoadLevelHelper.PushLevel("StageSetting");
+		Engine.Step();
+		ServerStandIn.User user = HomeScene.Login(server.Host);
+		HomeMenuManager.selectStageLevel = 1;
+		UserData.Instance.gameTutorial[1].confirm = true;
+		JobsStageTests.StageSetting().StartBowling();
+		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Last() == "Bowling", 10f), HomeScene.Errors());
+		int card = LevelDetailObject.Find().cardId;
+		BowlingScene.Build();
+		BowlingScene.Level();
+		ulong coins = user.CatCoin;
+		uint tuna = user.Tuna;
+
 		PlayToResult();
 		Assert.True(Engine.RunUntil(() => BowlingResult.Instance.backToHome.gameObject.activeSelf, 10f), HomeScene.Errors());
 		Engine.Step(2);
-		int money = UserData.Instance.money;
 		BowlingScene.Click(BowlingResult.Instance.backToHome.GetComponent<UIEventListener>());
-		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Last() == "HomeMenu" && Engine.LoadedLevels.Count > 2, 10f), HomeScene.Errors());
-		ServerStandIn.User user = server.Host.Users.Values.Single();
-		Assert.Equal(80ul, user.Stages[1].Score);
-		Assert.Equal(4u, user.Stages[1].PinCount);
-		Assert.Equal(1, user.Stages[1].ExtraMissionClear);
-		Assert.Equal(80, UserData.Instance.stage[1].hiscore);
-		Assert.Equal(4, UserData.Instance.stage[1].pins);
+		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Last() == "HomeMenu" && Engine.LoadedLevels.Count > 3, 10f), HomeScene.Errors());
+
+		// Three stars recorded, stage 2 opened, on the server and in UserData.
+		Assert.Equal(3, user.Stages[1].Achievement);
+		Assert.Equal(680ul, user.Stages[1].Score);
+		Assert.Equal(1, user.Stages[2].Unlock);
+		Assert.Equal(3, UserData.Instance.stage[1].stars);
+		Assert.Equal(680, UserData.Instance.stage[1].hiscore);
+		Assert.Equal(2, UserData.Instance.unlockedLevel);
 		Assert.True(UserData.Instance.stage[1].extraCleard);
-		// The card picked up on throw 1 and the extra mission's reward (5 coins).
-		Assert.True(UserData.Instance.cardList.IsExist(7));
+		// The card the server offered, picked up on throw 1.
+		Assert.Equal(1, card);
+		Assert.Equal(1, user.Cards[(uint)card]);
+		Assert.True(UserData.Instance.cardList.IsExist(card));
+		// The coins: each star, the card and the extra mission; the first perfect's tuna.
+		Assert.Equal(coins + (ulong)(3 * MasterData.score.rewardStar + MasterData.score.rewardCard + ExtraMission.GetReward(1)), user.CatCoin);
 		Assert.Equal((int)user.CatCoin, UserData.Instance.money);
-		Assert.True(UserData.Instance.money > money);
+		Assert.Equal(tuna + (uint)MasterData.score.perfectTuna, user.Tuna);
+		Assert.Equal((int)user.Tuna, UserData.Instance.gem);
+		// The new card and the first perfect reach the home scene.
+		BowlingAchievement achievement = BowlingAchievement.Find();
+		Assert.True(achievement.newCard);
+		Assert.True(achievement.newPerfect);
 		Assert.Null(LevelDetailObject.Find());
 		HomeScene.NoErrors();
 	}

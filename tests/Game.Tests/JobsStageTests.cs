@@ -38,7 +38,7 @@ public class JobsStageTests : IDisposable
 	// ---- StageSetting scene
 
 	/// <summary>The StageSetting scene's objects with the inspector fields its jobs read.</summary>
-	static StageSettingManager StageSetting()
+	internal static StageSettingManager StageSetting()
 	{
 		HomeScene.Ui();
 		// The character list's Start makes the list that the manager's Start fills: it comes first.
@@ -116,7 +116,7 @@ public class JobsStageTests : IDisposable
 
 		manager.OnClickScoreButton();
 		ScoreTable table = ScoreTable.Instance;
-		Assert.Equal(new[] { "100 以上", "300 以上", "600 以上" }, table.labels.Select(l => l.text));
+		Assert.Equal(new[] { "100 以上", "300 以上", "680 以上" }, table.labels.Select(l => l.text));
 		Assert.Equal("stamp", table.extra.stamp.spriteName);
 		Assert.True(manager.colliderAll.activeSelf);
 		// The table closes with its button once opened; the screen takes input again.

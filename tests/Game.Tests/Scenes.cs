@@ -156,7 +156,7 @@ public static class HomeScene
 		GameObject ads = Go("AdMobManager", null, false);
 		AdMobManager adMob = ads.AddComponent<AdMobManager>();
 		adMob.nendAdBanner = Add<NendAdBanner>("NendAdBanner", ads);
-		adMob.adMobData = new[] { new AdMobManager.AdMobData { target = AdMobManager.AdMobData.Target.menu } };
+		adMob.adMobData = new[] { new AdMobManager.AdMobData { target = AdMobManager.AdMobData.Target.menu }, new AdMobManager.AdMobData { target = AdMobManager.AdMobData.Target.result, type = AdMobManager.AdMobData.Type.interstitial, impressions = true, nendSpotID_Android = "1" } };
 		ads.SetActive(true);
 		return adMob;
 	}

@@ -45,15 +45,15 @@ public class ScoringTests
 	public void StarsStrikeAndPerfect()
 	{
 		using ServerFixture server = new ServerFixture();
-		BowlingScorer scorer = Scorer(1);   // stars at 100, 300, 600; 3 pins, 1 bonus pin
+		BowlingScorer scorer = Scorer(1);   // stars at 100, 300, 680; 3 pins, 1 bonus pin
 		scorer.AddPoints(9900, BowlingScore.Type.NormalPin);
 		Assert.Equal(0, scorer.GetStar());
 		scorer.AddPoints(100, BowlingScore.Type.NormalPin);
 		Assert.Equal(1, scorer.GetStar());
-		scorer.AddPoints(50000, BowlingScore.Type.Strike);
+		scorer.AddPoints(58000, BowlingScore.Type.Strike);
 		Assert.Equal(3, scorer.GetStar());
 		scorer.AddPoints(-100000, BowlingScore.Type.NormalPin);
-		Assert.Equal(600, scorer.displayScore);
+		Assert.Equal(680, scorer.displayScore);
 
 		// A strike is every strike pin of one throw; the count starts again with the next throw.
 		for (int i = 1; i < BowlingStrike.count; i++) scorer.CountStrike();
