@@ -1,14 +1,17 @@
-// Stand-in for the FIVE ad SDK: loads nothing and shows nothing. Starting to load answers the
-// listener with "not ready" (NO_FILL); an interstitial is never ready.
+// Stand-in for the FIVE ad SDK: every load fills and nothing is drawn. StartLoading answers the listener
+// Ready, and the interstitial is then ready until shown; ShowInterstitial shows nothing and answers Closed.
+// Answers come in the next frame, as the SDK's messages reach Unity on a device.
 using UnityEngine;
 
 public static class FiveAd
 {
 	static FiveAdListener listener_;
 	static bool soundEnabled_;
+	static bool ready_;
 
 	public static void Initialize(FiveAdConfig config, GameObject adObject)
 	{
+		ready_ = false;
 	}
 
 	public static void SetListener(FiveAdListener listener)
@@ -28,7 +31,10 @@ public static class FiveAd
 
 	public static void StartLoading()
 	{
-		if (listener_ != null) listener_.OnFiveAdInterstitialNotReady(FiveAdErrorCode.NO_FILL);
+		Engine.Later(() => {
+			ready_ = true;
+			if (listener_ != null) listener_.OnFiveAdInterstitialReady();
+		});
 	}
 
 	public static void StopLoading()
@@ -37,12 +43,15 @@ public static class FiveAd
 
 	public static bool IsReadyForInterstitial()
 	{
-		return false;
+		return ready_;
 	}
 
 	public static void ShowInterstitial(string slotId)
 	{
-		if (listener_ != null) listener_.OnFiveAdInterstitialNotReady(FiveAdErrorCode.NO_FILL);
+		ready_ = false;
+		Engine.Later(() => {
+			if (listener_ != null) listener_.OnFiveAdInterstitialClosed(slotId);
+		});
 	}
 
 	public static void OpenTappedAdOnUnityMode(string slotId)
@@ -59,7 +68,8 @@ public class FiveAdConfig
 
 public interface FiveAdListener
 {
-	void OnFiveAdInterstitialNotReady(FiveAdErrorCode errorCode);
+	void OnFiveAdInterstitialReady();
+	void OnFiveAdInterstitialClosed(string slotId);
 }
 
 // The component FiveAdHelper puts on the object the SDK shows its ads through.
@@ -72,8 +82,6 @@ public enum FiveAdErrorCode
 	AD_CANCELLED = 0,
 	AD_CAS_ERROR = 1,
 	AD_TOO_MANY_SHOW_CALLS = 2,
-	// The stand-in's answer: there is no ad.
-	NO_FILL = 3,
 }
 
 public enum FiveAdOrientation

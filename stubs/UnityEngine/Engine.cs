@@ -1,5 +1,6 @@
 // The engine stand-in's frame loop (plays Unity's player loop; used only by the start and the tests):
-// lifecycle messages by reflection, coroutines, destruction at the end of the frame, level loads, time and input.
+// lifecycle messages by reflection, coroutines, the native plugins' calls (in the next frame), destruction at the
+// end of the frame, level loads, time and input.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -22,6 +23,7 @@ namespace UnityEngine
 		internal static string pendingLevel;
 		static float fixedAccumulator;
 		internal static bool inEndOfFrame;
+		static readonly List<Action> pluginCalls = new List<Action> ();
 
 		/// Destroys every object (those kept on load too) and resets time, levels, input, log and the engine's state.
 		public static void Reset ()
@@ -32,6 +34,7 @@ namespace UnityEngine
 			behaviours.Clear ();
 			coroutines.Clear ();
 			destroyQueue.Clear ();
+			pluginCalls.Clear ();
 			keysDown.Clear ();
 			keysNext.Clear ();
 			pendingLevel = null;
@@ -52,7 +55,7 @@ namespace UnityEngine
 			for (int i = 0; i < frames; i++) Step ();
 		}
 
-		/// Runs one frame: FixedUpdate, Start, Update, coroutines, LateUpdate, end of frame, destruction, level load.
+		/// Runs one frame: FixedUpdate, Start, the native plugins' calls, Update, coroutines, LateUpdate, end of frame, destruction, level load.
 		public static void Step ()
 		{
 			keysDown.Clear ();
@@ -67,6 +70,7 @@ namespace UnityEngine
 				RunCoroutines (2);
 			}
 			StartPending ();
+			RunPluginCalls ();
 			CallAll ("Update");
 			RunCoroutines (0);
 			CallAll ("LateUpdate");
@@ -186,6 +190,40 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in behaviours.ToArray ())
 				if (mb.started && Runs (mb)) Call (mb, name);
+		}
+
+		// ---- native plugins ----
+
+		/// A native plugin's call into the game (UnitySendMessage on a device): it runs on the main thread in
+		/// the next frame, before Update.
+		internal static void Later (Action call)
+		{
+			pluginCalls.Add (call);
+		}
+
+		static void RunPluginCalls ()
+		{
+			Action[] calls = pluginCalls.ToArray ();
+			pluginCalls.Clear ();
+			foreach (Action call in calls) {
+				try {
+					call ();
+				} catch (Exception e) {
+					Debug.LogException (e);
+				}
+			}
+		}
+
+		/// Unity's SendMessage to the active object of that name: the method of each of its behaviours that has one.
+		internal static void SendMessage (string objectName, string methodName, object value)
+		{
+			GameObject go = GameObject.Find (objectName);
+			if (go == null) return;
+			foreach (Component c in go.components.ToArray ()) {
+				MonoBehaviour mb = c as MonoBehaviour;
+				MethodInfo m = mb == null ? null : FindMethod (mb.GetType (), methodName, 1);
+				if (m != null) Invoke (mb, m, new[] { value });
+			}
 		}
 
 		// ---- coroutines ----

@@ -35,6 +35,26 @@ public static class HomeScene
 		FieldInfo products = typeof(MitanexIAB).GetField("productList", Statics);
 		products.SetValue(null, Activator.CreateInstance(products.FieldType, true));
 		RestartKpiHelper();
+		RestartFiveAdHelper();
+	}
+
+	/// <summary>
+	/// FiveAdHelper's static constructor makes the object the SDK shows its ads through, with the helper that
+	/// mutes the music, and Engine.Reset destroys it. This makes it again as the constructor does, as a fresh
+	/// start of the game would (its listener, a plain object, stays).
+	/// </summary>
+	static void RestartFiveAdHelper()
+	{
+		FieldInfo helperObject = typeof(FiveAdHelper).GetField("helperObject", Statics);
+		if ((FiveAdHelperObject)helperObject.GetValue(null) != null) return;
+		GameObject adObject = new GameObject(typeof(FiveAdObject).ToString());
+		adObject.AddComponent<FiveAdObject>();
+		UnityEngine.Object.DontDestroyOnLoad(adObject);
+		FiveAdHelperObject helper = adObject.AddComponent<FiveAdHelperObject>();
+		helper.onFinish += (Action)Delegate.CreateDelegate(typeof(Action), typeof(FiveAdHelper).GetMethod("ShowInterstitialWithVolume", Statics));
+		helperObject.SetValue(null, helper);
+		typeof(FiveAdHelper).GetProperty("isPerform").SetValue(null, false);
+		FiveAd.Initialize(null, adObject);
 	}
 
 	/// <summary>
