@@ -15,7 +15,13 @@ public static class Program
 		banner.SetActive (false);
 		AdMobManager adMobManager = adMob.AddComponent<AdMobManager> ();
 		adMobManager.nendAdBanner = banner.AddComponent<NendAdBanner> ();
-		adMobManager.adMobData = new AdMobManager.AdMobData[0];
+		// The targets the code sets, as the scene's inspector holds them: the menu dialogs' i-mobile banner, and
+		// the result's nend interstitial on every third result.
+		adMobManager.adMobData = new AdMobManager.AdMobData[] {
+			new AdMobManager.AdMobData { target = AdMobManager.AdMobData.Target.menu, iMobileSpotID_Android = "YOUR_IMOBILE_SPOT_ID" },
+			new AdMobManager.AdMobData { target = AdMobManager.AdMobData.Target.result, type = AdMobManager.AdMobData.Type.interstitial,
+				impressions = true, nendSpotID_Android = "YOUR_NEND_SPOT_ID" },
+		};
 		adMob.SetActive (true);
 
 		// PreLoginManager with the FlurryManager its Start sets the key on.

@@ -215,11 +215,8 @@ static class BowlingScene
 		}
 		BowlingShadowCaster.Instance.materials = Enumerable.Range(0, 4).Select(i => new Material((Shader)null)).ToArray();
 
-		// The boot scene's ad manager (kept on load): the result interstitial shows on every third result.
-		AdMobManager ads = Add<AdMobManager>("/AdMobManager");
-		ads.adMobData = new[] { new AdMobManager.AdMobData { target = AdMobManager.AdMobData.Target.result,
-			type = AdMobManager.AdMobData.Type.interstitial, impressions = true, nendSpotID_Android = "1" } };
-		ads.gameObject.SetActive(true);
+		// The boot scene's ad manager (kept on load).
+		HomeScene.AdMob();
 		TweenTo(ExtraMissionResult.Instance.contents, ExtraMissionResult.Instance, "OnFinished");
 		BowlingUI ui = Add<BowlingUI>("/UI Root/Camera/Panel/BowlingUI");
 		ui.flick = Child(ui.transform, "flick").gameObject.AddComponent<EasyFlickNGUI>();

@@ -170,14 +170,23 @@ public static class HomeScene
 		return transition;
 	}
 
-	/// <summary>The ad manager the boot scene places and keeps across scenes.</summary>
+	/// <summary>
+	/// The ad manager the boot scene places and keeps across scenes, with its targets as the scene holds them
+	/// (the menu dialogs' i-mobile banner; the result's nend interstitial on every third result), and the ad
+	/// SDKs as the boot scene sets them up (PreLoginManager.AdSettings).
+	/// </summary>
 	public static AdMobManager AdMob()
 	{
 		GameObject ads = Go("AdMobManager", null, false);
 		AdMobManager adMob = ads.AddComponent<AdMobManager>();
 		adMob.nendAdBanner = Add<NendAdBanner>("NendAdBanner", ads);
-		adMob.adMobData = new[] { new AdMobManager.AdMobData { target = AdMobManager.AdMobData.Target.menu } };
+		adMob.adMobData = new[] {
+			new AdMobManager.AdMobData { target = AdMobManager.AdMobData.Target.menu, iMobileSpotID_Android = "YOUR_IMOBILE_SPOT_ID" },
+			new AdMobManager.AdMobData { target = AdMobManager.AdMobData.Target.result, type = AdMobManager.AdMobData.Type.interstitial,
+				impressions = true, nendSpotID_Android = "YOUR_NEND_SPOT_ID" } };
 		ads.SetActive(true);
+		PreLoginManager boot = Go("PreLoginManager", null, false).AddComponent<PreLoginManager>();
+		typeof(PreLoginManager).GetMethod("AdSettings", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(boot, null);
 		return adMob;
 	}
 
