@@ -379,6 +379,9 @@ public class JobsBowlingTests
 	{
 		using ServerFixture server = new ServerFixture();
 		Start(server);
+		// Two results were seen since the boot: this one is the third, which the result's interstitial comes before.
+		AdMobManager.AdMobData ad = AdMobManager.Instance.adMobData.Single(d => d.target == AdMobManager.AdMobData.Target.result);
+		ad.impressionsCount = 2;
 		Throw();
 		// Throw 1 takes the three pins (10 each) and the bonus pin (50), the box and the card, and the goal's
 		// end of field finishes it: a short result, then throw 2.
@@ -391,11 +394,12 @@ public class JobsBowlingTests
 		// Taken pins stay down (their level elements are disabled), so throw 2 finds none left.
 		Assert.Equal(80, BowlingScorer.Instance.displayScore);
 		// After the second throw: the extra mission (one box) is done and shown, tapped away, then the final
-		// result, under the first star.
+		// result, under the first star, once the interstitial has shown (its count starts again) and closed.
 		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Extra && ExtraMissionResult.Instance.isActive, 5f), HomeScene.Errors());
 		Engine.Step(30);
 		BowlingScene.Click(ExtraMissionResult.Instance.listener);
 		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Result && BowlingResult.Instance.root.activeSelf, 10f), manager.sequence + HomeScene.Errors());
+		Assert.Equal(0, ad.impressionsCount);
 		Assert.Equal(2, manager.numberOfPlayTimes);
 		Assert.True(BowlingScorer.Instance.MissionComplete());
 		Assert.Equal(0, BowlingScorer.Instance.GetStar());

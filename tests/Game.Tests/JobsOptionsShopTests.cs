@@ -412,7 +412,7 @@ public class JobsOptionsShopTests : IDisposable
 	// ---- J35
 
 	[Fact]
-	public void CatSaleBannerOpensTheSaleAndTheHeaderAdShowsNothing()
+	public void CatSaleBannerOpensTheSaleAndTheHeaderAdShowsWithTheMusicMuted()
 	{
 		HomeScene.Login(server.Host);
 		server.Host.Events.Add(new ServerStandIn.GameEvent { EventId = 2, EventName = "sale", StartDate = DateTime.Now.AddDays(-1), EndDate = DateTime.Now.AddDays(1) });
@@ -437,10 +437,15 @@ public class JobsOptionsShopTests : IDisposable
 		banner.OnClick();
 		Assert.True(Engine.RunUntil(() => Find<CatSaleDialog>() != null && dialogs.isOpen, 2f));
 
+		// The home map has loaded an ad (HomeMenuManager.Start). The music fades out, the ad shows, and once it
+		// closes the music comes back.
+		FiveAdHelper.StartLoading();
+		Engine.Step();
 		ad.OnClickHeaderAd();
-		Engine.Step(60);
-		Assert.False(FiveAdHelper.isPerform);
-		Assert.Equal(volume, TinyAudio.GetMasterVolume(TinyAudio.Type.BGM));
+		Assert.True(Engine.RunUntil(() => TinyAudio.GetMasterVolume(TinyAudio.Type.BGM) == 0f, 2f));
+		Assert.True(FiveAdHelper.isPerform);
+		Assert.True(Engine.RunUntil(() => !FiveAdHelper.isPerform, 2f));
+		Assert.True(Engine.RunUntil(() => TinyAudio.GetMasterVolume(TinyAudio.Type.BGM) == volume, 2f));
 		Assert.True(TinyAudio.GetEnable(TinyAudio.Type.BGM));
 	}
 }

@@ -173,7 +173,7 @@ public class JobsStageTests : IDisposable
 		HomeScene.NoErrors();
 	}
 
-	/// <summary>A start with no action points left: the NoActionPointDialog opens; Yes is pressed once it is up.</summary>
+	/// <summary>A start with no action points left: the NoActionPointDialog opens and is up.</summary>
 	NoActionPointDialog StartWithoutActionPoints(StageSettingManager manager)
 	{
 		user.Energy = 0;
@@ -183,7 +183,6 @@ public class JobsStageTests : IDisposable
 		Assert.True(Engine.RunUntil(() => (dialog = (NoActionPointDialog)UnityEngine.Object.FindObjectOfType(typeof(NoActionPointDialog))) != null, 10f));
 		Engine.Step(30);
 		Assert.Equal("[FF8C00]3", dialog.needGemLabel.text);
-		dialog.OnClickOK();
 		return dialog;
 	}
 
@@ -192,7 +191,7 @@ public class JobsStageTests : IDisposable
 	{
 		StageSettingManager manager = StageSetting();
 		uint tuna = user.Tuna;
-		StartWithoutActionPoints(manager);
+		StartWithoutActionPoints(manager).OnClickOK();
 
 		Assert.True(Engine.RunUntil(() => (MenuCommonDialog)UnityEngine.Object.FindObjectOfType(typeof(MenuCommonDialog)) != null, 10f));
 		Assert.Equal(user.EnergyMax, user.Energy);
@@ -207,11 +206,28 @@ public class JobsStageTests : IDisposable
 	}
 
 	[Fact]
+	public void J41_OutOfActionPointsNoShowsTheAd()
+	{
+		StageSettingManager manager = StageSetting();
+		StartWithoutActionPoints(manager).OnClickNG();
+
+		// Once the dialog has closed, the interstitial the screen loaded on its start shows over the locked
+		// screen, then closes and gives the screen back.
+		Assert.True(Engine.RunUntil(() => FiveAdHelper.isPerform, 5f));
+		Assert.True(manager.colliderAll.activeSelf);
+		Assert.True(Engine.RunUntil(() => !FiveAdHelper.isPerform && !manager.colliderAll.activeSelf, 5f));
+		Assert.Equal(0ul, user.Energy);
+		Assert.True(Engine.RunUntil(() => user.KpiDialogs.Any(), 5f));
+		Assert.EndsWith("NoActionPointDialog StageDetail No", user.KpiDialogs.Last());
+		HomeScene.NoErrors();
+	}
+
+	[Fact]
 	public void J41_OutOfActionPointsAndGemsOffersTheShopAndLogsTheAnswer()
 	{
 		user.GoldTunaFree = 0;
 		StageSettingManager manager = StageSetting();
-		StartWithoutActionPoints(manager);
+		StartWithoutActionPoints(manager).OnClickOK();
 
 		NoActionPointAndNoGemDialog noGem = null;
 		Assert.True(Engine.RunUntil(() => (noGem = (NoActionPointAndNoGemDialog)UnityEngine.Object.FindObjectOfType(typeof(NoActionPointAndNoGemDialog))) != null, 10f));
