@@ -215,11 +215,8 @@ static class BowlingScene
 		}
 		BowlingShadowCaster.Instance.materials = Enumerable.Range(0, 4).Select(i => new Material((Shader)null)).ToArray();
 
-		// The boot scene's ad manager (kept on load): the result interstitial shows on every third result.
-		AdMobManager ads = Add<AdMobManager>("/AdMobManager");
-		ads.adMobData = new[] { new AdMobManager.AdMobData { target = AdMobManager.AdMobData.Target.result,
-			type = AdMobManager.AdMobData.Type.interstitial, impressions = true, nendSpotID_Android = "1" } };
-		ads.gameObject.SetActive(true);
+		// The boot scene's ad manager (kept on load).
+		HomeScene.AdMob();
 		TweenTo(ExtraMissionResult.Instance.contents, ExtraMissionResult.Instance, "OnFinished");
 		BowlingUI ui = Add<BowlingUI>("/UI Root/Camera/Panel/BowlingUI");
 		ui.flick = Child(ui.transform, "flick").gameObject.AddComponent<EasyFlickNGUI>();
@@ -401,6 +398,9 @@ public class JobsBowlingTests
 	{
 		using ServerFixture server = new ServerFixture();
 		Start(server);
+		// Two results were seen since the boot: this one is the third, which the result's interstitial comes before.
+		AdMobManager.AdMobData ad = AdMobManager.Instance.adMobData.Single(d => d.target == AdMobManager.AdMobData.Target.result);
+		ad.impressionsCount = 2;
 		Throw();
 		// Throw 1 takes the three pins (10 each), the bonus pin (50), the box and the card, then all 50 strike
 		// pins past the goal (10 each, and 100 for the strike), and the end of field finishes it: a short
@@ -415,10 +415,12 @@ public class JobsBowlingTests
 		// Taken pins stay down (their level elements are disabled), so throw 2 finds none left.
 		Assert.Equal(680, BowlingScorer.Instance.displayScore);
 		// After the second throw: every placed pin is taken, a first perfect, and the extra mission (one box)
-		// is done: each is shown and tapped away, then the final result, with all three stars.
+		// is done: each is shown and tapped away, then the final result, with all three stars, once the
+		// interstitial has shown (its count starts again) and closed.
 		TapExtraResult("result_telop03");
 		TapExtraResult("result_telop02");
 		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Result && BowlingResult.Instance.root.activeSelf, 10f), manager.sequence + HomeScene.Errors());
+		Assert.Equal(0, ad.impressionsCount);
 		Assert.Equal(2, manager.numberOfPlayTimes);
 		Assert.True(BowlingScorer.Instance.isPerfect);
 		Assert.True(BowlingScorer.Instance.MissionComplete());

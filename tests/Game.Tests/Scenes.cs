@@ -35,6 +35,26 @@ public static class HomeScene
 		FieldInfo products = typeof(MitanexIAB).GetField("productList", Statics);
 		products.SetValue(null, Activator.CreateInstance(products.FieldType, true));
 		RestartKpiHelper();
+		RestartFiveAdHelper();
+	}
+
+	/// <summary>
+	/// FiveAdHelper's static constructor makes the object the SDK shows its ads through, with the helper that
+	/// mutes the music, and Engine.Reset destroys it. This makes it again as the constructor does, as a fresh
+	/// start of the game would (its listener, a plain object, stays).
+	/// </summary>
+	static void RestartFiveAdHelper()
+	{
+		FieldInfo helperObject = typeof(FiveAdHelper).GetField("helperObject", Statics);
+		if ((FiveAdHelperObject)helperObject.GetValue(null) != null) return;
+		GameObject adObject = new GameObject(typeof(FiveAdObject).ToString());
+		adObject.AddComponent<FiveAdObject>();
+		UnityEngine.Object.DontDestroyOnLoad(adObject);
+		FiveAdHelperObject helper = adObject.AddComponent<FiveAdHelperObject>();
+		helper.onFinish += (Action)Delegate.CreateDelegate(typeof(Action), typeof(FiveAdHelper).GetMethod("ShowInterstitialWithVolume", Statics));
+		helperObject.SetValue(null, helper);
+		typeof(FiveAdHelper).GetProperty("isPerform").SetValue(null, false);
+		FiveAd.Initialize(null, adObject);
 	}
 
 	/// <summary>
@@ -150,14 +170,23 @@ public static class HomeScene
 		return transition;
 	}
 
-	/// <summary>The ad manager the boot scene places and keeps across scenes.</summary>
+	/// <summary>
+	/// The ad manager the boot scene places and keeps across scenes, with its targets as the scene holds them
+	/// (the menu dialogs' i-mobile banner; the result's nend interstitial on every third result), and the ad
+	/// SDKs as the boot scene sets them up (PreLoginManager.AdSettings).
+	/// </summary>
 	public static AdMobManager AdMob()
 	{
 		GameObject ads = Go("AdMobManager", null, false);
 		AdMobManager adMob = ads.AddComponent<AdMobManager>();
 		adMob.nendAdBanner = Add<NendAdBanner>("NendAdBanner", ads);
-		adMob.adMobData = new[] { new AdMobManager.AdMobData { target = AdMobManager.AdMobData.Target.menu }, new AdMobManager.AdMobData { target = AdMobManager.AdMobData.Target.result, type = AdMobManager.AdMobData.Type.interstitial, impressions = true, nendSpotID_Android = "1" } };
+		adMob.adMobData = new[] {
+			new AdMobManager.AdMobData { target = AdMobManager.AdMobData.Target.menu, iMobileSpotID_Android = "YOUR_IMOBILE_SPOT_ID" },
+			new AdMobManager.AdMobData { target = AdMobManager.AdMobData.Target.result, type = AdMobManager.AdMobData.Type.interstitial,
+				impressions = true, nendSpotID_Android = "YOUR_NEND_SPOT_ID" } };
 		ads.SetActive(true);
+		PreLoginManager boot = Go("PreLoginManager", null, false).AddComponent<PreLoginManager>();
+		typeof(PreLoginManager).GetMethod("AdSettings", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(boot, null);
 		return adMob;
 	}
 
