@@ -26,6 +26,7 @@
 //   put_share: ShareDataList answers, for each share id, how many times it was shared today: the first share
 //   of the day (Shared 1) puts a 3 action point present in the post box, later ones (Shared > 1) give nothing.
 // - Campaign codes go through Campaigns (one campaign, code "WELCOME"); the reward arrives as a present.
+// - Facebook (linking, friends, gifts, ranking, invites, pictures): see Facebook.cs.
 // Status codes: NoTuna (ResultCode.GOLD_TUNA_NO_MONEY, PutBarricadeUnlock.StatusCode.NoGem) and the Campaign*
 // codes (PutCampaignCode.StatusCode) are the values the game's code gives them. Picked here, where the game
 // checks none: UnknownUser (post_login/post_*facebook with no such user), NoSuchPost, BadInviteCode, ReceiptRefused.
@@ -100,7 +101,7 @@ namespace ServerStandIn
 			{ "get_maintenance_info", a => new Map { { "MaintenanceStatus", MaintenanceStatus }, { "MaintenanceBody", MaintenanceBody } } },
 			{ "post_entry", PostEntry },
 			{ "post_login", a => Login (FindByDevice (a)) },
-			{ "post_login_check_facebook", a => new Map { { "Login", FindByFacebook (a.Str ("facebook_id")) != null ? 1u : 0u } } },
+			{ "post_login_check_facebook", LoginCheckFacebook },
 			{ "post_login_facebook", PostLoginFacebook },
 			{ "post_relogin_facebook", PostReloginFacebook },
 		}); } }
@@ -132,10 +133,8 @@ namespace ServerStandIn
 			{ "put_post_all_receive", PutPostAllReceive },
 			{ "put_post_delete", PutPostDelete },
 			{ "put_give_energy", PutGiveEnergy },
-			{ "get_facebook_friend", (u, a) => new Map {
-				{ "PesterCount", (ushort)0 }, { "OnePageFriendNum", (ushort)a.Num ("limit") },
-				{ "PesterUserList", new Map[0] }, { "FacebookFriendList", new Map[0] } } },
-			{ "put_facebook_invite", (u, a) => PostCounts (u, new Map ()) },
+			{ "get_facebook_friend", GetFacebookFriend },
+			{ "put_facebook_invite", PutFacebookInvite },
 			{ "put_enter_invite_code", PutEnterInviteCode },
 			{ "get_campaign_list", (u, a) => new Map { { "CampaignList", Campaigns.Select (c => new Map {
 				{ "CampaignId", c.CampaignId }, { "CampaignName", c.CampaignName }, { "LimitFrom", c.LimitFrom.ToString (DateFormat) },
@@ -197,17 +196,6 @@ namespace ServerStandIn
 			var user = FindByDevice (a);
 			if (user != null && !string.IsNullOrEmpty (a.Str ("facebook_id")) && FindByFacebook (a.Str ("facebook_id")) == null)
 				user.FacebookId = a.Str ("facebook_id");
-			return Login (user);
-		}
-
-		/// <summary>Logs in to the user of the Facebook id, moving it to this device's ids.</summary>
-		Map PostReloginFacebook (Args a)
-		{
-			var user = FindByFacebook (a.Str ("facebook_id"));
-			if (user != null) {
-				user.Pid = a.Str ("pid");
-				user.Uuid = a.Str ("uuid");
-			}
 			return Login (user);
 		}
 
@@ -359,23 +347,17 @@ namespace ServerStandIn
 			return new Map { { "PostList", PostList (u) } };
 		}
 
-		/// <summary>Each friend who plays (found by Facebook id) gets a present of one action point.</summary>
-		Map PutGiveEnergy (User u, Args a)
-		{
-			foreach (var item in a.List ("post_list")) {
-				var friend = FindByFacebook (new Args (item as Dictionary<string, object>).Str ("friend_id"));
-				if (friend != null && friend != u)
-					AddPost (friend, new Post { PostType = 4, FriendFacebookId = u.FacebookId ?? "", Title = a.Str ("facebook_name") ?? "", Message = "行動力のプレゼント", ItemType = 2, ItemQunantity = 1 });
-			}
-			return new Map ();
-		}
-
 		// ---- login chain
+
+		ulong NewestStage (User u)
+		{
+			return u.Stages.Values.Where (s => s.Unlock == 1 && !Master.IsSpecial (s.StageId)).Select (s => s.StageId).DefaultIfEmpty (1ul).Max ();
+		}
 
 		Map GetUserData (User u, Args a)
 		{
 			var map = new Map { { "CatCoin", u.CatCoin } };
-			var latest = u.Stages.Values.Where (s => s.Unlock == 1 && !Master.IsSpecial (s.StageId)).Select (s => s.StageId).DefaultIfEmpty (1ul).Max ();
+			var latest = NewestStage (u);
 			map.Add ("StageId", latest);
 			map.Add ("LatestStageId", latest);
 			map.Add ("GoldTuna", u.Tuna);
@@ -388,10 +370,9 @@ namespace ServerStandIn
 			map.Add ("StageList", StageList (u));
 			map.Add ("CatList", CatList (u));
 			map.Add ("CardList", CardList (u));
-			map.Add ("PesterCount", (ushort)0);
+			Pester (u, map);
 			map.Add ("OnePageFriendNum", (ushort)10);
-			map.Add ("PesterUserList", new Map[0]);
-			map.Add ("FacebookFriendList", new Map[0]);
+			map.Add ("FacebookFriendList", FriendList (FriendsWhoPlay (a.Str ("facebook_id"))));
 			map.Add ("BarricadeList", BarricadeList (u));
 			return map;
 		}
@@ -627,16 +608,6 @@ namespace ServerStandIn
 				}
 			}
 			return new Map { { "UnlockStageId", unlockStage }, { "GoldTuna", u.Tuna }, { "BarricadeList", BarricadeList (u) } };
-		}
-
-		Map GetStageRanking (User u, Args a)
-		{
-			var stageId = a.Num ("stage_id");
-			StageRow row;
-			var ranking = new List<Map> ();
-			if (u.Stages.TryGetValue (stageId, out row) && row.Score > 0)
-				ranking.Add (new Map { { "Rank", (ushort)1 }, { "FacebookId", u.FacebookId ?? "" }, { "FacebookName", "" }, { "FacebookPicture", "" }, { "Score", row.Score } });
-			return new Map { { "StageId", stageId }, { "PesterCount", (ushort)0 }, { "PesterUserList", new Map[0] }, { "Ranking", ranking } };
 		}
 
 		/// <summary>The stages of the user (friend_id "") or of the player with that Facebook id, in master stage order.</summary>

@@ -1,6 +1,7 @@
 // The game-server stand-in: answers the game's API (POST /bowling/api/<name>.php, msgpack maps in and out)
-// and serves the master-data files as the asset bundles (GET /bowling/asset/android/<Name>.unity3d), on an
-// HttpListener bound to 127.0.0.1. State is plain and in memory (see State.cs); Api.cs has the 39 APIs.
+// and serves the master-data files as the asset bundles (GET /bowling/asset/android/<Name>.unity3d) and a blank
+// picture for the Facebook picture URLs (GET .../picture), on an HttpListener bound to 127.0.0.1. State is plain
+// and in memory (see State.cs); Api.cs has the 39 APIs, Facebook.cs their Facebook parts.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -85,7 +86,10 @@ namespace ServerStandIn
 			try {
 				var path = context.Request.Url.AbsolutePath;
 				byte[] body = null;
-				if (context.Request.HttpMethod == "GET" && path.StartsWith (AssetPath) && path.EndsWith (".unity3d")) {
+				if (context.Request.HttpMethod == "GET" && path.EndsWith ("/picture")) {
+					body = Picture;
+					response.ContentType = "image/png";
+				} else if (context.Request.HttpMethod == "GET" && path.StartsWith (AssetPath) && path.EndsWith (".unity3d")) {
 					var name = Path.GetFileNameWithoutExtension (path);
 					var file = Path.Combine (Master.Folder, name + ".json");
 					if (Array.IndexOf (Master.BundleNames, name) >= 0 && File.Exists (file))

@@ -36,6 +36,10 @@ namespace ServerStandIn
 		public uint UserId;
 		public string Pid, Uuid, ApiKey;
 		public string FacebookId;
+		/// <summary>Facebook ids of friends this player gave an action point, to the day of the last gift.</summary>
+		public readonly Dictionary<string, DateTime> Gifts = new Dictionary<string, DateTime> ();
+		/// <summary>Facebook ids this player invited (put_facebook_invite).</summary>
+		public readonly List<string> Invited = new List<string> ();
 		public ulong CatCoin;
 		/// <summary>Tuna bought (GoldTuna) and tuna given (GoldTunaFree); spending takes the given ones first.</summary>
 		public uint GoldTuna, GoldTunaFree;

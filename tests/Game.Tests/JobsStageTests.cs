@@ -27,14 +27,6 @@ public class JobsStageTests : IDisposable
 		server.Dispose();
 	}
 
-	/// <summary>get_user_data again after the test changed the server's record.</summary>
-	static void Reload()
-	{
-		GetUserDataController reload = HomeScene.Add<GetUserDataController>("Net");
-		reload.Initialize(UserData.Instance.userId, UserData.Instance.apiKey, null, null);
-		HomeScene.Run((ok, fail) => reload.RequestGetUserData(ok, fail, fail, fail));
-	}
-
 	// ---- StageSetting scene
 
 	/// <summary>The StageSetting scene's objects with the inspector fields its jobs read.</summary>
@@ -97,7 +89,7 @@ public class JobsStageTests : IDisposable
 		row.Achievement = 2;
 		row.PinCount = 2;
 		row.ExtraMissionClear = 1;
-		Reload();
+		HomeScene.Reload();
 
 		StageSettingManager manager = StageSetting();
 
@@ -350,7 +342,7 @@ public class JobsStageTests : IDisposable
 		// An action point short of full: the "full again" reminder has a time.
 		user.Energy = user.EnergyMax - 1;
 		user.EnergyChangeDate = DateTime.Now;
-		Reload();
+		HomeScene.Reload();
 		// (The header's action-point counter works out the time left each frame.)
 		UserData.Instance.userActionPoint.UpdateSpontaneousRecovery();
 		LocalNotificationManager notifications = HomeScene.Add<LocalNotificationManager>("LocalNotificationManager");

@@ -19,6 +19,7 @@ public static class HomeScene
 	public static void Reset()
 	{
 		Engine.Reset();
+		FB.Logout();
 		foreach (Type t in new[] { typeof(UserData), typeof(GameData), typeof(UserCard), typeof(LoadingTipsUtility), typeof(TinyAudio),
 			typeof(RankingData), typeof(TextureCache), typeof(AdMobManager) })
 			foreach (FieldInfo f in t.GetFields(BindingFlags.NonPublic | BindingFlags.Static))
@@ -242,26 +243,74 @@ public static class HomeScene
 	}
 
 	/// <summary>
-	/// A new player's login as the title does it: get_store_url, post_entry, post_login, get_asset_version,
-	/// the master-data bundles into MasterData, get_user_data into UserData. Returns the server's record of the player.
+	/// A new player's login as the title does it: get_store_url, a new device (NewDevice) logged in (LogIn, as
+	/// facebookUser if given), get_asset_version, the master-data bundles into MasterData, get_user_data into
+	/// UserData. Returns the server's record of the player.
 	/// </summary>
-	public static User Login(GameServerHost host)
+	public static User Login(GameServerHost host, string facebookUser = null)
 	{
 		GameObject net = Go("Network");
-		string pid = UserData.Instance.platformId = Guid.NewGuid().ToString();
-		string uuid = UserData.Instance.uuId = Guid.NewGuid().ToString();
 		Run((ok, fail) => net.AddComponent<GetStoreURLController>().RequestGetStoreURL(ok, fail, fail, fail));
-		Run((ok, fail) => net.AddComponent<PostEntryContolloer>().RequestPostEntry(pid, uuid, ok, fail, fail, fail));
-		Run((ok, fail) => net.AddComponent<PostLoginController>().RequestPostLogin(pid, uuid, ok, fail, fail, fail));
+		NewDevice(facebookUser);
 		GetAssetVersionController versions = net.AddComponent<GetAssetVersionController>();
 		Run((ok, fail) => versions.RequestGetAssetVersion(ok, fail, fail, fail));
 		LoadMasterData(versions.assetVersionData);
-		GetUserDataController userData = net.AddComponent<GetUserDataController>();
-		userData.Initialize(UserData.Instance.userId, UserData.Instance.apiKey, null, null);
-		Run((ok, fail) => userData.RequestGetUserData(ok, fail, fail, fail));
+		Reload();
 		UnityEngine.Object.Destroy(net);
 		Engine.Step();
 		return host.Users[(uint)UserData.Instance.userId];
+	}
+
+	/// <summary>The accounts of friends who play: each a new device logged in as its own Facebook user.</summary>
+	public static void Friends(params string[] facebookUsers)
+	{
+		foreach (string id in facebookUsers)
+			NewDevice(id);
+	}
+
+	/// <summary>A new device: new ids in UserData, their account made by post_entry, then logged in (LogIn).</summary>
+	static void NewDevice(string facebookUser)
+	{
+		string pid = UserData.Instance.platformId = Guid.NewGuid().ToString();
+		string uuid = UserData.Instance.uuId = Guid.NewGuid().ToString();
+		GameObject net = Go("PostEntry");
+		Run((ok, fail) => net.AddComponent<PostEntryContolloer>().RequestPostEntry(pid, uuid, ok, fail, fail, fail));
+		UnityEngine.Object.Destroy(net);
+		LogIn(facebookUser);
+	}
+
+	/// <summary>
+	/// This device (UserData's ids) logs in as the title does. With a Facebook user (set as FACEBOOK_USER): the
+	/// Facebook login, post_login_check_facebook (the id free or this device's own) and post_relogin_facebook,
+	/// the user's name and picture into UserData. Without one: post_login.
+	/// </summary>
+	public static void LogIn(string facebookUser)
+	{
+		string pid = UserData.Instance.platformId, uuid = UserData.Instance.uuId;
+		GameObject net = Go("LogIn");
+		FacebookController.Instance.FacebookLogout();
+		Environment.SetEnvironmentVariable("FACEBOOK_USER", facebookUser);
+		if (facebookUser == null)
+			Run((ok, fail) => net.AddComponent<PostLoginController>().RequestPostLogin(pid, uuid, ok, fail, fail, fail));
+		else {
+			Run((ok, fail) => FacebookController.Instance.FacebookLogin(ok, fail));
+			LoginCheckFacebookContoller check = net.AddComponent<LoginCheckFacebookContoller>();
+			Run((ok, fail) => check.RequestLoginCheckFacebook(pid, uuid, ok, fail, fail, fail));
+			Assert.True(check.isLogin);
+			Run((ok, fail) => net.AddComponent<PostReLoginFacebookController>().RequestReLoginFacebook(pid, uuid, FB.UserId, ok, fail, fail, fail));
+			UserData.Instance.facebookNickname = FacebookController.Instance.facebookMyNickname;
+			UserData.Instance.facebookMyPicture = FacebookController.Instance.faceboookMyPicture;
+		}
+		UnityEngine.Object.Destroy(net);
+	}
+
+	/// <summary>get_user_data into UserData, with the Facebook id and token while logged in, as the title asks for it.</summary>
+	public static void Reload()
+	{
+		GetUserDataController reload = Add<GetUserDataController>("GetUserData");
+		reload.Initialize(UserData.Instance.userId, UserData.Instance.apiKey, FB.UserId, FB.AccessToken);
+		Run((ok, fail) => reload.RequestGetUserData(ok, fail, fail, fail));
+		UnityEngine.Object.Destroy(reload.gameObject);
 	}
 	/// <summary>A stage icon prefab with the parts StageDetailController and its icon controllers set.</summary>
 	static GameObject StagePrefab()
