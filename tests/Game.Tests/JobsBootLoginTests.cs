@@ -171,6 +171,48 @@ public class JobsBootLoginTests : IDisposable
 		Assert.Empty (server.Host.Users);
 	}
 
+	/// A new device at the title: Facebook first (as FACEBOOK_USER), then Start makes the account and links the id.
+	static TitleManager StartWithFacebook (string facebookUser)
+	{
+		Environment.SetEnvironmentVariable ("FACEBOOK_USER", facebookUser);
+		TitleManager title = BuildTitle ();
+		Engine.Step ();
+		title.OnClickFacebook ();
+		Assert.True (Engine.RunUntil (() => title.facebookButton.collider.enabled, 5f));
+		Assert.True (FB.IsLoggedIn);
+		Assert.False (title.facebookButton.activeSelf);
+		title.OnClickStart ();
+		return title;
+	}
+
+	[Fact]
+	public void J3_FacebookAtTheTitleLinksTheNewAccountAndAnotherDeviceSwitchesToIt ()
+	{
+		HomeScene.Friends ("1002", "1003");
+		HomeScene.Reset ();
+		StartWithFacebook ("1001");
+		Assert.True (Engine.RunUntil (() => Engine.LoadedLevels.Count > 0, 30f), string.Join ("\n", Engine.Logs));
+
+		ServerStandIn.User user = server.Host.Users [(uint)UserData.Instance.userId];
+		Assert.Equal ("1001", user.FacebookId);
+		Assert.Equal (user.Pid, UserData.Instance.platformId);
+		Assert.Equal ("Tama", UserData.Instance.facebookNickname);
+		Assert.Equal (new[] { "Mike", "Kuro" }, UserData.Instance.friendData.friendList.Select (f => f.facebookFriendName));
+
+		// Another device: the id is the first account's, so the title asks, and Yes moves this device to it.
+		HomeScene.Reset ();
+		TitleManager title = StartWithFacebook ("1001");
+		MenuCommonDialog dialog = null;
+		Assert.True (Engine.RunUntil (() => (dialog = title.uiRoot.GetComponentInChildren<MenuCommonDialog> ()) != null, 10f));
+		Assert.StartsWith ("[000000]このFacebookアカウントは\n別のユーザーに使われているにゃ", dialog.messageLabel.text);
+		Engine.Step (30);
+		dialog.OnClickYes ();
+		Assert.True (Engine.RunUntil (() => Engine.LoadedLevels.Count > 0, 30f));
+		Assert.Equal (user.UserId, (uint)UserData.Instance.userId);
+		Assert.Equal (user.Pid, UserData.Instance.platformId);
+		Assert.Equal (4, server.Host.Users.Count);
+	}
+
 	[Fact]
 	public void J4_GooglePlaySignInFailsAndTheButtonShowsSignIn ()
 	{

@@ -252,7 +252,7 @@ public class JobsDialogTests : IDisposable
 		HomeScene.NoErrors();
 	}
 
-	// ---- J19-J22 the post box
+	// ---- J19-J21 the post box
 
 	/// The server's welcome present (made at post_entry) and a news post added here.
 	void AddNews()
@@ -358,83 +358,137 @@ public class JobsDialogTests : IDisposable
 		HomeScene.NoErrors();
 	}
 
-	[Fact]
-	public void J22_ReceivingAllGiftsCreditsThemAndRemovesTheirRows()
+	// ---- J22-J25 with Facebook: this player is 1001, the friends who play log in on their own devices
+
+	/// The friends' accounts, then this player's: a new device logged in as 1001 at the title.
+	void LogInWithFriends(params string[] friends)
 	{
+		HomeScene.Friends(friends);
+		user = HomeScene.Login(server.Host, "1001");
+	}
+
+	[Fact]
+	public void J22_ReceivingAllCollectsAFriendsGiftAndTheWelcomePresent()
+	{
+		LogInWithFriends();
+		User player = user;
+		// On Mike's device, an action point for this player.
+		HomeScene.Friends("1002");
+		NetworkHelper.PutGiveEnergy.PostList[] to = { new NetworkHelper.PutGiveEnergy.PostList { friend_id = "1001" } };
+		HomeScene.Run((ok, fail) => HomeScene.Add<PutGiveEnergyController>("Give").RequestPutGiveEnergy(to, ok, fail, fail, fail));
+		// Back on this device.
+		UserData.Instance.platformId = player.Pid;
+		UserData.Instance.uuId = player.Uuid;
+		HomeScene.LogIn("1001");
+		HomeScene.Reload();
 		AddNews();
 		PostDialog dialog = OpenPostBox();
+		Assert.Equal(new[] { "ようこそ", "Mike", "おしらせ" }, Rows(dialog).Select(r => r.messageLabel.text));
+		Assert.True(dialog.allReceiveButton.gameObject.collider.enabled);
 		int actionPoints = UserData.Instance.userActionPoint.Value;
 
 		dialog.OnClickAllReceive();
 		Common("全て受け取るかにゃ").OnClickYes();
 		Common("受け取ったにゃ");
 
-		Assert.Equal(actionPoints + 1, UserData.Instance.userActionPoint.Value);
+		Assert.Equal(actionPoints + 2, UserData.Instance.userActionPoint.Value);
+		Assert.Equal((ulong)actionPoints + 2, user.Energy);
 		Assert.Equal(new ushort[] { 2 }, user.Posts.Select(p => p.PostType));
 		Assert.Equal(new[] { "おしらせ" }, UserData.Instance.message.details.Select(d => d.title));
 		Assert.Equal(new[] { 2 }, Rows(dialog).Select(r => r.message_.postType));
 		HomeScene.NoErrors();
 	}
 
-	// ---- J23-J25 Facebook friends (Facebook stays logged out with the SDK stand-in)
-
-	[Fact]
-	public void J23_TheFriendButtonWithoutFacebookOnlyShowsTheNotice()
+	/// The footer's friend button: the friend list, its rows built from a row prefab, once its first page is shown.
+	FriendListDialog OpenFriendList()
 	{
 		HomeFooter footer = new GameObject("HomeFooter").AddComponent<HomeFooter>();
 		Wire(footer);
-		dialogs.prefabFriendListDialog = Prefab<FriendListDialog>();
+		GameObject go;
+		FriendListDialog prefab = PrefabOf<FriendListDialog>(out go);
+		prefab.avatarAtlasManager = go.AddComponent<AvatarAtlasManager>();
+		FriendListContent row = PrefabOf<FriendListContent>(out prefab.prefabFriendListContent);
+		row.button.gameObject.AddComponent<UISprite>();
+		dialogs.prefabFriendListDialog = go;
 
 		footer.OnClickFriendButton();
-		Common("Facebookにログインするにゃ").OnClickOK();
-		Step(() => Open<MenuCommonDialog>() == null);
+		FriendListDialog dialog = null;
+		Step(() => (dialog = Open<FriendListDialog>()) != null && FriendRows(dialog).Length > 0 && !dialog.Collider.activeSelf);
+		return dialog;
+	}
 
-		Assert.Null(Open<FriendListDialog>());
+	static FriendListContent[] FriendRows(FriendListDialog dialog)
+	{
+		return dialog.grid.GetComponentsInChildren<FriendListContent>();
+	}
+
+	[Fact]
+	public void J23_TheFriendListShowsTheFriendsWhoPlayTenAPageWithTheirPictures()
+	{
+		string[] friends = Enumerable.Range(1002, 11).Select(id => id.ToString()).ToArray();
+		LogInWithFriends(friends);
+		FriendListDialog dialog = OpenFriendList();
+
+		FriendListContent[] rows = FriendRows(dialog);
+		Assert.Equal(new[] { "Mike", "Kuro" }, rows.Take(2).Select(r => r.friendName.text));
+		Assert.Equal(10, rows.Length);
+		Assert.Equal("すてーじ 1", rows[0].unlockedLevel.text);
+		Assert.True(dialog.nextButton.activeSelf);
+		Assert.False(dialog.prevButton.activeSelf);
+		Step(() => rows[9].icon.spriteName != null);
+		Assert.Equal(friends.Take(10), rows.Select(r => r.icon.spriteName));
+		Assert.NotNull(rows[9].icon.atlas.GetSprite("1011"));
+
+		dialog.OnClickNextPage();
+		Step(() => FriendRows(dialog).Length == 1);
+		Assert.Equal("Kotetsu", FriendRows(dialog)[0].friendName.text);
+		Assert.False(dialog.nextButton.activeSelf);
+		Assert.True(dialog.prevButton.activeSelf);
+
+		dialog.OnClickPrevPage();
+		Step(() => FriendRows(dialog).Length == 10);
+		Assert.Equal("Mike", FriendRows(dialog)[0].friendName.text);
+		Assert.True(dialog.nextButton.activeSelf);
 		HomeScene.NoErrors();
 	}
 
 	[Fact]
-	public void J24_GivingAFriendAnActionPointSendsItAndMarksThePresent()
+	public void J24_GivingAFriendAnActionPointFromItsRowSendsAPresentAndGreysTheButton()
 	{
-		User friend = new User { UserId = 99, FacebookId = "100200300" };
-		server.Host.Users[friend.UserId] = friend;
-		FriendData.FriendDataDetail detail = new FriendData.FriendDataDetail { facebookFriendId = friend.FacebookId, facebookFriendName = "ともだち", StagePosition = 1 };
-		UserData.Instance.friendData.Add(detail);
-		GameObject row = new GameObject("FriendListContent");
-		row.SetActive(false);
-		FriendListContent content = row.AddComponent<FriendListContent>();
-		Wire(content);
-		content.button.gameObject.AddComponent<UISprite>();
-		row.SetActive(true);
-		content.Initialize(detail);
-		Assert.True(content.button.gameObject.collider.enabled);
+		LogInWithFriends("1002", "1003");
+		FriendListDialog dialog = OpenFriendList();
+		FriendListContent mike = FriendRows(dialog).Single(r => r.friendName.text == "Mike");
+		Assert.True(mike.button.gameObject.collider.enabled);
 
-		content.OnClickRequestActionPoint();
+		mike.OnClickRequestActionPoint();
 		Common("プレゼントしたにゃ").OnClickOK();
-		Step(() => detail.presentFlag);
+		Step(() => UserData.Instance.friendData.GetFriendDataDetail("1002").presentFlag);
 
-		Assert.Equal(2, friend.Posts.Single().ItemType);
-		Assert.Equal(1u, friend.Posts.Single().ItemQunantity);
-		Assert.False(content.button.gameObject.collider.enabled);
+		Post gift = server.Host.Users.Values.Single(u => u.FacebookId == "1002").Posts.Last();
+		Assert.Equal(new object[] { (ushort)1, (ushort)2, 1u, "Tama" }, new object[] { gift.PostType, gift.ItemType, gift.ItemQunantity, gift.Title });
+		Assert.False(mike.button.gameObject.collider.enabled);
+		Assert.True(FriendRows(dialog).Single(r => r.friendName.text == "Kuro").button.gameObject.collider.enabled);
+		// The server keeps today's gift: a new get_user_data still marks Mike as given.
+		HomeScene.Reload();
+		Assert.Equal(1, UserData.Instance.pesterCount);
+		Assert.True(UserData.Instance.friendData.GetFriendDataDetail("1002").presentFlag);
+		Assert.False(UserData.Instance.friendData.GetFriendDataDetail("1003").presentFlag);
 		HomeScene.NoErrors();
 	}
 
 	[Fact]
-	public void J25_InvitingFacebookFriendsWhileLoggedOutSendsNoInvite()
+	public void J25_InvitingFacebookFriendsSendsTheInviteAndRecordsTheFriends()
 	{
+		LogInWithFriends("1002");
 		dialogs.prefabInviteInputDialog = Prefab<InviteInputDialog>();
 		dialogs.ShowInviteInputDialog();
 		Engine.Step(10);
-		bool answered = false;
-		FacebookController.Instance.FacebookFriendInvite("title", "message", () => answered = true, () => answered = true);
 
 		Open<InviteInputDialog>().OnClickFB();
-		Common("Facebookにログインするにゃ");
-		Engine.Step(30);
+		Common("招待メッセージを送ったにゃ");
 
-		Assert.False(answered);
-		Assert.False(FacebookController.Instance.facebookInviteStatus);
-		Assert.Equal(1u, user.PostCount);
+		Assert.True(FacebookController.Instance.facebookInviteStatus);
+		Assert.Equal(ServerFixture.FacebookUsers.Split(',').Select(u => u.Split(':')[0]).Skip(1), user.Invited);
 		HomeScene.NoErrors();
 	}
 

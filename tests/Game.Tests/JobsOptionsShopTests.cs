@@ -67,6 +67,10 @@ public class JobsOptionsShopTests : IDisposable
 		foreach (string name in new[] { "BGMOn", "BGMOff", "SEOn", "SEOff", "PushOn", "PushOff", "FBOn", "FBOff" })
 			HomeScene.Set(option, name, Button(go, name));
 		option.colliderAll = HomeScene.Go("ColliderAll", go);
+		option.getUserDataController = go.AddComponent<GetUserDataController>();
+		option.loginCheckFacebookContoller = go.AddComponent<LoginCheckFacebookContoller>();
+		option.postReLoginFacebookController = go.AddComponent<PostReLoginFacebookController>();
+		option.avatarAtlasManager = go.AddComponent<AvatarAtlasManager>();
 		option.AchievementButton = HomeScene.Go("Achievement", go);
 		dialogs.prefabOptionDialog = go;
 
@@ -148,26 +152,44 @@ public class JobsOptionsShopTests : IDisposable
 	// ---- J29
 
 	[Fact]
-	public void FacebookSwitchInTheOptionsStaysUnlinkedWhenTheLoginIsCancelled()
+	public void FacebookSwitchInTheOptionsLinksShowsTheFriendsOnTheMapUnlinksAndLinksAgain()
 	{
+		HomeScene.Friends("1002", "1003");
 		HomeScene.Login(server.Host);
-		Home();
+		dialogs = HomeScene.Ui();
 		OptionPrefabs();
+		HomeScene.Arrive(dialogs);
 		HomeFooter footer = Footer();
 		Engine.Step();
 		OptionDialog option = OpenOptions(footer);
-		Assert.Equal("dialog_btn04", Sprite(option.FBOff));
+		Environment.SetEnvironmentVariable("FACEBOOK_USER", "1001");
 
 		option.OnClickFBON();
 		Assert.True(Engine.RunUntil(() => !option.colliderAll.activeSelf && dialogs.isEscape, 5f));
-		Assert.False(FB.IsLoggedIn);
-		Assert.False(FacebookController.Instance.facebookLoginStatus);
-		Assert.Equal("dialog_btn04", Sprite(option.FBOff));
-		Assert.Null(ServerUser().FacebookId);
+		Assert.Equal("1001", ServerUser().FacebookId);
+		Assert.Equal("dialog_btn04", Sprite(option.FBOn));
+		Assert.Equal("Tama", UserData.Instance.facebookNickname);
+		// The friends wait on their newest stage, stage 1, with their pictures from the server.
+		FriendIconController icon = HomeScene.Stage(1).friendIconController;
+		Assert.True(icon.gameObject.activeSelf);
+		Assert.True(Engine.RunUntil(() => icon.userIcon.atlas != null, 5f));
+		Assert.Equal("1002", icon.userIcon.spriteName);
+		Assert.NotNull(icon.userIcon.atlas.GetSprite("1002"));
+		Assert.Equal(new[] { "Mike", "Kuro" }, UserData.Instance.friendData.GetStageList(1).Select(f => f.facebookFriendName));
 
-		// Still unlinked: the off switch has nothing to unlink and sends no get_user_data.
 		option.OnClickFBOFF();
-		Assert.False(option.colliderAll.activeSelf);
+		Assert.True(Engine.RunUntil(() => !option.colliderAll.activeSelf && dialogs.isEscape, 5f));
+		Assert.False(FB.IsLoggedIn);
+		Assert.Equal("dialog_btn04", Sprite(option.FBOff));
+		Assert.Empty(UserData.Instance.friendData.friendList);
+		Assert.False(HomeScene.Stage(1).friendIconController.gameObject.activeSelf);
+
+		// Linking again: the id is this account's own.
+		option.OnClickFBON();
+		Assert.True(Engine.RunUntil(() => !option.colliderAll.activeSelf && dialogs.isEscape, 5f));
+		Assert.True(FB.IsLoggedIn);
+		Assert.Equal(2, UserData.Instance.friendData.friendList.Count);
+		HomeScene.NoErrors();
 	}
 
 	// ---- J30

@@ -218,25 +218,61 @@ public class JobsStageTests : IDisposable
 		HomeScene.NoErrors();
 	}
 
-	[Fact]
-	public void J39_WithoutFacebookLoginTheRankingIsNotAskedForAndItsNoticeShows()
+	/// <summary>The StageSetting scene's ranking strip, with its row prefab and the atlas of the players' pictures.</summary>
+	static RankingManager Ranking()
 	{
-		user.Stages[1].Score = 720;
+		GameObject row = HomeScene.Prefab("RankingContent");
+		RankingContent content = row.AddComponent<RankingContent>();
+		content.dragScrollView = row.AddComponent<UIDragScrollView>();
+		content.dragScrollViewActionButton = row.AddComponent<UIDragScrollView>();
+		content.button = HomeScene.Add<UIButton>("present", row);
+		content.button.gameObject.AddComponent<UISprite>();
+		content.button.gameObject.AddComponent<BoxCollider>();
+		HomeScene.Wire<UISprite>(content, row, "icon", "rank");
+		HomeScene.Wire<UILabel>(content, row, "score", "rakningName");
+
+		RankingManager ranking = HomeScene.Add<RankingManager>("RankingManager");
+		ranking.prefabRankingContent = row;
+		ranking.scrollView = HomeScene.Add<UIScrollView>("ScrollView", ranking.gameObject);
+		ranking.scrollView.gameObject.AddComponent<UIPanel>();
+		ranking.grid = HomeScene.Add<UIGrid>("Grid", ranking.scrollView.gameObject);
+		ranking.center = ranking.grid.gameObject.AddComponent<UICenterOnChild>();
+		HomeScene.Wire<UISprite>(ranking, ranking.gameObject, "arrowLeft", "arrowRight");
+		ranking.avatarAtlasManager = ranking.gameObject.AddComponent<AvatarAtlasManager>();
+		return ranking;
+	}
+
+	[Fact]
+	public void J39_TheRankingListsThePlayerAndTheFriendsByScoreAndARowGivesAFriendAnActionPoint()
+	{
+		HomeScene.Friends("1002", "1003", "1004");
+		User me = HomeScene.Login(server.Host, "1001");
+		Func<string, User> player = id => server.Host.Users.Values.Single(u => u.FacebookId == id);
+		me.Stages[1].Score = 720;
+		player("1002").Stages[1].Score = 900;
+		player("1003").Stages[1].Score = 720;
+		RankingManager ranking = Ranking();
 		StageSettingManager manager = StageSetting();
 
-		Assert.True(manager.noFBLoginRankingMessage.activeSelf);
-		RankingData.Instance.Load(1);
-		Engine.Step(5);
-		Assert.False(RankingData.Instance.isLoading);
-		Assert.Empty(RankingData.Instance.rankingList);
-		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(StageRankingController)));
+		// Shiro (1004) has no score on the stage; equal scores share a rank.
+		Assert.False(manager.noFBLoginRankingMessage.activeSelf);
+		RankingContent[] rows = null;
+		Assert.True(Engine.RunUntil(() => (rows = ranking.grid.GetComponentsInChildren<RankingContent>()).Length == 3, 5f));
+		Assert.Equal(new[] { "Mike", "Tama", "Kuro" }, rows.Select(r => r.rakningName.text));
+		Assert.Equal(new[] { "900", "720", "720" }, rows.Select(r => r.score.text));
+		Assert.Equal(new[] { "rank_number_1", "rank_number_2", "rank_number_2" }, rows.Select(r => r.rank.spriteName));
+		Assert.True(Engine.RunUntil(() => rows[0].icon.spriteName == "1002", 5f));
+		Assert.NotNull(rows[0].icon.atlas.GetSprite("1001"));
+		Assert.False(rows[1].button.gameObject.collider.enabled);
+		Assert.True(rows[2].button.gameObject.collider.enabled);
 
-		// The request Load makes once logged in: get_stage_ranking into RankingData.
-		HomeScene.Run((ok, fail) => StageRankingController.Instance.RequestStageRanking(1, ok, fail, fail, fail));
-		RankingData.RankingDataDetail mine = RankingData.Instance.rankingList.Single();
-		Assert.Equal(720, mine.score);
-		Assert.Equal(1, mine.rank);
-		Assert.Same(mine, RankingData.Instance.GetRankingDataDetail(1));
+		rows[2].OnClickPresent();
+		Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(MenuCommonDialog)) != null, 5f));
+		Assert.False(rows[2].button.gameObject.collider.enabled);
+		Assert.True(UserData.Instance.friendData.GetFriendDataDetail("1003").presentFlag);
+		Post gift = player("1003").Posts.Last();
+		Assert.Equal(new object[] { (ushort)1, (ushort)2, "Tama" }, new object[] { gift.PostType, gift.ItemType, gift.Title });
+		Assert.Single(player("1002").Posts);
 		HomeScene.NoErrors();
 	}
 
