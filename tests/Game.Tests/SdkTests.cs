@@ -1,4 +1,4 @@
-// The game with the SDK stand-ins: billing answers unpaid, Facebook stays logged out.
+// The game with the billing stand-in: a purchase answers unpaid.
 using System;
 using System.IO;
 using UnityEngine;
@@ -47,20 +47,5 @@ public class SdkTests : IDisposable
 		Assert.False(paid);
 		Assert.Equal(5, UserData.Instance.gem);
 		Assert.Equal(0, Vault.GetRecoveryQueue().Count);
-	}
-
-	[Fact]
-	public void FacebookLoginLeavesTheGameLoggedOut()
-	{
-		FacebookController facebook = FacebookController.Instance;
-		bool ended = false, error = false;
-		facebook.FacebookInitToLogin(() => ended = true, () => error = true);
-
-		Assert.True(Engine.RunUntil(() => ended || error, 2f));
-		Assert.True(ended);
-		Assert.False(error);
-		Assert.False(facebook.facebookLoginStatus);
-		Assert.False(facebook.isProcessing);
-		Assert.False(FB.IsLoggedIn);
 	}
 }

@@ -5,7 +5,7 @@ using ServerStandIn;
 /// <summary>
 /// Starts the game-server stand-in on a free loopback port and points the game at it (GAME_SERVER_URL),
 /// with PERSISTENT_DATA_PATH set to a fresh temp folder, FACEBOOK_USERS to the Facebook users below and
-/// FACEBOOK_USER unset (no Facebook login); Dispose stops it and puts the settings back.
+/// FACEBOOK_USER unset (no Facebook login); Dispose stops it, logs Facebook out and puts the settings back.
 /// Use it as an xunit class fixture (IClassFixture&lt;ServerFixture&gt;) or with `using var server = new ServerFixture ();`.
 /// </summary>
 public sealed class ServerFixture : IDisposable
@@ -31,6 +31,7 @@ public sealed class ServerFixture : IDisposable
 	public void Dispose ()
 	{
 		Host.Stop ();
+		FB.Logout ();
 		for (int i = 0; i < Settings.Length; i++)
 			Environment.SetEnvironmentVariable (Settings [i], old [i]);
 		try { Directory.Delete (PersistentDataPath, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
