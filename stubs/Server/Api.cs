@@ -350,6 +350,7 @@ namespace ServerStandIn
 
 		// ---- login chain
 
+		/// <summary>The newest unlocked normal stage (stage 1 is unlocked from post_entry on, so there is always one).</summary>
 		ulong NewestStage (User u)
 		{
 			return u.Stages.Values.Where (s => s.Unlock == 1 && !Master.IsSpecial (s.StageId)).Select (s => s.StageId).DefaultIfEmpty (1ul).Max ();
@@ -562,7 +563,7 @@ namespace ServerStandIn
 				u.CatCoin += coins;
 
 				// The next normal stage, as the game unlocks it after clearing its newest stage.
-				var newest = u.Stages.Values.Where (s => s.Unlock == 1 && !Master.IsSpecial (s.StageId)).Select (s => s.StageId).DefaultIfEmpty (0ul).Max ();
+				var newest = NewestStage (u);
 				StageRow next;
 				if (!Master.IsSpecial (stageId) && stageId == newest && stars > 0 && u.Stages.TryGetValue (stageId + 1, out next) && !Master.IsSpecial (stageId + 1)) {
 					var lockOf = Master.LockOf (stageId + 1);
@@ -606,7 +607,7 @@ namespace ServerStandIn
 				u.Barricades [id] = 1;
 				// As the game does: the barricaded stage opens when it is the next one to unlock.
 				var lockOf = Master.Locks.FirstOrDefault (l => l.Id == id);
-				var newest = u.Stages.Values.Where (s => s.Unlock == 1 && !Master.IsSpecial (s.StageId)).Select (s => s.StageId).DefaultIfEmpty (0ul).Max ();
+				var newest = NewestStage (u);
 				StageRow row;
 				if (lockOf != null && lockOf.StageId == newest + 1 && u.Stages.TryGetValue (lockOf.StageId, out row)) {
 					row.Unlock = 1;
