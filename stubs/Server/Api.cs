@@ -26,7 +26,8 @@
 // - Daily: put_login_bonus gives the next day of a 7-day table once a day (BonusReceive 0 after that).
 //   put_share: ShareDataList answers, for each share id, how many times it was shared today: the first share
 //   of the day (Shared 1) puts a 3 action point present in the post box, later ones (Shared > 1) give nothing.
-// - Campaign codes go through Campaigns (one campaign, code "WELCOME"); the reward arrives as a present.
+// - Campaign codes go through Campaigns (one campaign, code "WELCOME"); the reward arrives as a GameUserItem
+//   post (PostType 3), opened from its row with put_post_read, as the invite bonus is; receive-all takes presents only.
 // - Facebook (linking, friends, gifts, ranking, invites, pictures): see Facebook.cs.
 // Status codes: NoTuna (ResultCode.GOLD_TUNA_NO_MONEY, PutBarricadeUnlock.StatusCode.NoGem) and the Campaign*
 // codes (PutCampaignCode.StatusCode) are the values the game's code gives them. Picked here, where the game
@@ -661,7 +662,7 @@ namespace ServerStandIn
 				return Status (CampaignCodeError);
 			if (!u.UsedCampaigns.Add (campaign.CampaignId))
 				return Status (CampaignCodeUsed);
-			AddPost (u, new Post { PostType = 1, Title = campaign.CampaignName, Message = "キャンペーンのプレゼントです", ItemType = campaign.ItemType, ItemQunantity = campaign.ItemQunantity });
+			AddPost (u, new Post { PostType = 3, Title = campaign.CampaignName, Message = "キャンペーンのプレゼントです", ItemType = campaign.ItemType, ItemQunantity = campaign.ItemQunantity });
 			return PostCounts (u, new Map ());
 		}
 

@@ -110,7 +110,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	/// Runs until a MenuCommonDialog showing `text` is open, returns it.
-	static MenuCommonDialog Common(string text)
+	internal static MenuCommonDialog Common(string text)
 	{
 		MenuCommonDialog found = null;
 		Step(() => (found = Open<MenuCommonDialog>()) != null && found.messageLabel.text.Contains(text));
@@ -261,7 +261,7 @@ public class JobsDialogTests : IDisposable
 		user.Posts.Add(new Post { Id = id, PostId = id, PostType = 2, Title = "おしらせ", Message = "メンテナンスのおしらせ" });
 	}
 
-	PostDialog OpenPostBox()
+	internal static PostDialog OpenPostBox(HomeMenuDialogManager dialogs, User user)
 	{
 		GameObject go;
 		PostDialog prefab = PrefabOf<PostDialog>(out go);
@@ -283,7 +283,7 @@ public class JobsDialogTests : IDisposable
 		return dialog.uiGrid.GetComponentsInChildren<PostContent>();
 	}
 
-	static PostContent Row(PostDialog dialog, int postType)
+	internal static PostContent Row(PostDialog dialog, int postType)
 	{
 		return Rows(dialog).Single(r => r.message_.postType == postType);
 	}
@@ -292,7 +292,7 @@ public class JobsDialogTests : IDisposable
 	public void J19_OpeningThePostBoxListsThePostsFromTheServer()
 	{
 		AddNews();
-		PostDialog dialog = OpenPostBox();
+		PostDialog dialog = OpenPostBox(dialogs, user);
 
 		Assert.Equal(new[] { "ようこそ", "おしらせ" }, UserData.Instance.message.details.Select(d => d.title));
 		Assert.Equal(2, UserData.Instance.message.unreadCount);
@@ -322,7 +322,7 @@ public class JobsDialogTests : IDisposable
 	[Fact]
 	public void J20_ClaimingAPresentCreditsItsItemAndRemovesIt()
 	{
-		PostDialog dialog = OpenPostBox();
+		PostDialog dialog = OpenPostBox(dialogs, user);
 		PostContent present = Row(dialog, 1);
 		int actionPoints = UserData.Instance.userActionPoint.Value;
 
@@ -343,7 +343,7 @@ public class JobsDialogTests : IDisposable
 	public void J21_DeletingAPostRemovesItOnTheServerAndInTheList()
 	{
 		AddNews();
-		PostDialog dialog = OpenPostBox();
+		PostDialog dialog = OpenPostBox(dialogs, user);
 		PostContent news = Row(dialog, 2);
 
 		news.OnClickContents();
@@ -368,7 +368,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
-	public void J22_ReceivingAllCollectsAFriendsGiftAndTheWelcomePresent()
+	public void J22_ReceivingAllCollectsTheGiftsAndLeavesTheCampaignReward()
 	{
 		LogInWithFriends();
 		User player = user;
@@ -380,12 +380,14 @@ public class JobsDialogTests : IDisposable
 		UserData.Instance.platformId = player.Pid;
 		UserData.Instance.uuId = player.Uuid;
 		HomeScene.LogIn("1001");
+		HomeScene.Run((ok, fail) => HomeScene.Add<PutCampaignCodeController>("Campaign").RequestPutCampaignCode(1, "WELCOME", ok, fail, fail, fail));
 		HomeScene.Reload();
 		AddNews();
-		PostDialog dialog = OpenPostBox();
-		Assert.Equal(new[] { "ようこそ", "Mike", "おしらせ" }, Rows(dialog).Select(r => r.messageLabel.text));
+		PostDialog dialog = OpenPostBox(dialogs, user);
+		Assert.Equal(new[] { "ようこそ", "Mike", server.Host.Campaigns[0].CampaignName, "おしらせ" }, Rows(dialog).Select(r => r.messageLabel.text));
 		Assert.True(dialog.allReceiveButton.gameObject.collider.enabled);
 		int actionPoints = UserData.Instance.userActionPoint.Value;
+		int tuna = UserData.Instance.gem;
 
 		dialog.OnClickAllReceive();
 		Common("全て受け取るかにゃ").OnClickYes();
@@ -393,9 +395,11 @@ public class JobsDialogTests : IDisposable
 
 		Assert.Equal(actionPoints + 2, UserData.Instance.userActionPoint.Value);
 		Assert.Equal((ulong)actionPoints + 2, user.Energy);
-		Assert.Equal(new ushort[] { 2 }, user.Posts.Select(p => p.PostType));
-		Assert.Equal(new[] { "おしらせ" }, UserData.Instance.message.details.Select(d => d.title));
-		Assert.Equal(new[] { 2 }, Rows(dialog).Select(r => r.message_.postType));
+		Assert.Equal(tuna, UserData.Instance.gem);
+		Assert.Equal((uint)tuna, user.Tuna);
+		Assert.Equal(new ushort[] { 3, 2 }, user.Posts.Select(p => p.PostType));
+		Assert.Equal(new[] { server.Host.Campaigns[0].CampaignName, "おしらせ" }, UserData.Instance.message.details.Select(d => d.title));
+		Assert.Equal(new[] { 3, 2 }, Rows(dialog).Select(r => r.message_.postType));
 		HomeScene.NoErrors();
 	}
 

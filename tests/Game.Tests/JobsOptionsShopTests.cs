@@ -358,6 +358,19 @@ public class JobsOptionsShopTests : IDisposable
 		Assert.Equal(server.Host.Campaigns[0].CampaignName, ServerUser().Posts.Last().Title);
 		Assert.Contains(server.Host.Campaigns[0].CampaignId, ServerUser().UsedCampaigns);
 		Assert.Equal(ServerUser().NewPostCount.ToString(), Find<HeaderPost>().noticeCount.label.text);
+		Engine.Step(10);
+		Find<MenuCommonDialog>().OnClickOK();
+		Assert.True(Engine.RunUntil(() => Find<MenuCommonDialog>() == null, 2f));
+
+		// The reward is claimed from its row in the post box: the tuna window opens and the tuna are the player's.
+		PostDialog box = JobsDialogTests.OpenPostBox(dialogs, ServerUser());
+		int tuna = UserData.Instance.gem;
+		JobsDialogTests.Row(box, 3).OnClickContents();
+		Assert.True(Engine.RunUntil(() => Find<PostInviteCodeDialog>() != null, 5f));
+		Assert.Equal("[FF8C00]" + server.Host.Campaigns[0].ItemQunantity, Find<PostInviteCodeDialog>().gemLabel.text);
+		Assert.Equal(tuna + (int)server.Host.Campaigns[0].ItemQunantity, UserData.Instance.gem);
+		Assert.Equal((uint)UserData.Instance.gem, ServerUser().Tuna);
+		Assert.Equal(UserData.Instance.displayGem.ToString(), Find<HeaderGem>().gem.text);
 	}
 
 	// ---- J33, J34
