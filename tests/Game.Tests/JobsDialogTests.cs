@@ -64,7 +64,7 @@ public class JobsDialogTests : IDisposable
 				else if (ft == typeof(HomeMenuDialogBase))
 					value = c.gameObject.GetComponent<HomeMenuDialogBase>() ?? c.gameObject.AddComponent<HomeMenuDialogBase>();
 				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract
-					&& ((ft.Assembly == typeof(UILabel).Assembly && ft.Namespace == null) || (ft.Name.EndsWith("Controller") && ft.Assembly == typeof(UserData).Assembly) || ft == typeof(PostNoticeCount) || ft == typeof(PlayerRecord)))
+					&& ((ft.Assembly == typeof(UILabel).Assembly && ft.Namespace == null) || (ft.Name.EndsWith("Controller") && ft.Assembly == typeof(UserData).Assembly) || ft == typeof(PostNoticeCount) || ft == typeof(PlayerRecord) || ft == typeof(AvatarAtlasManager)))
 					value = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(ft).Invoke(Child(c, f.Name), null);
 				if (value == null) continue;
 				f.SetValue(c, value);
@@ -498,21 +498,34 @@ public class JobsDialogTests : IDisposable
 
 	// ---- J26 a score record
 
-	[Fact]
-	public void J26_TheOwnScoreRecordShowsTheReportCardFromTheServer()
+	/// The score record dialog prefab: its first row, copied into a page of rows.
+	void ScoreRecordPrefab()
 	{
-		user.Stages[1].Score = 1234;
-		user.Stages[1].Achievement = 2;
 		GameObject go;
 		ScoreRecordDialog prefab = PrefabOf<ScoreRecordDialog>(out go);
 		go.AddComponent<GetReportCardController>();
 		GameObject rowObject = (GameObject)typeof(ScoreRecordDialog).GetField("mEriaRecordObject", All).GetValue(prefab);
 		rowObject.SetActive(false);
+		// The first row stands on the page with the rows copied from it.
+		rowObject.transform.parent = ((GameObject)typeof(ScoreRecordDialog).GetField("mPageObject", All).GetValue(prefab)).transform;
 		rowObject.AddComponent<UISprite>();
 		StageRecord stageRecord = rowObject.AddComponent<StageRecord>();
 		Wire(stageRecord);
 		typeof(StageRecord).GetField("mStageStar", All).SetValue(stageRecord, new[] { 1, 2, 3 }.Select(i => new GameObject("star" + i).AddComponent<UISprite>()).ToArray());
 		dialogs.prefabScoreRecordDialog = go;
+	}
+
+	static string Label(Component c, string field)
+	{
+		return ((UILabel)c.GetType().GetField(field, All).GetValue(c)).text;
+	}
+
+	[Fact]
+	public void J26_TheOwnScoreRecordShowsTheReportCardFromTheServer()
+	{
+		user.Stages[1].Score = 1234;
+		user.Stages[1].Achievement = 2;
+		ScoreRecordPrefab();
 		UserIconController icon = new GameObject("UserIcon").AddComponent<UserIconController>();
 		Wire(icon);
 		Engine.Step();
@@ -531,6 +544,40 @@ public class JobsDialogTests : IDisposable
 		Assert.Equal("1234", ((UILabel)typeof(StageRecord).GetField("mStageScore", All).GetValue(first)).text);
 		PlayerRecord player = (PlayerRecord)typeof(ScoreRecordDialog).GetField("mPlayerRecord", All).GetValue(dialog);
 		Assert.Equal("あなた", ((UILabel)typeof(PlayerRecord).GetField("mPlayerName", All).GetValue(player)).text);
+		HomeScene.NoErrors();
+	}
+
+	[Fact]
+	public void J26_AFriendsRecordPagesThroughTheMapsAreasEachWithItsStagesAndRate()
+	{
+		// Mike reached stage 22, scored ten points a stage number and took every pin of stages 1-4, 21 and 22.
+		LogInWithFriends("1002");
+		User mike = server.Host.Users.Values.Single(u => u.FacebookId == "1002");
+		for (ulong id = 1; id <= 22; id++)
+		{
+			mike.Stages[id].Unlock = 1;
+			mike.Stages[id].Score = id * 10;
+			mike.Stages[id].PinCount = id <= 4 || id > 20 ? (uint)LevelDataUtility.GetTotalPin((int)id) : 0;
+		}
+		HomeScene.Reload();
+		ScoreRecordPrefab();
+		HomeMenuManager map = HomeScene.Arrive(dialogs);
+		map.OnClickNext();
+		Step(() => !map.IsMoveTween);
+
+		HomeScene.Stage(22).friendIconController.OnClickIcon();
+		ScoreRecordDialog dialog = null;
+		Step(() => (dialog = Open<ScoreRecordDialog>()) != null && dialog.GetComponentsInChildren<StageRecord>(true).Length == GameData.Instance.RecordPageMaxNum);
+		PlayerRecord player = (PlayerRecord)typeof(ScoreRecordDialog).GetField("mPlayerRecord", All).GetValue(dialog);
+		Func<string[]> page = () => new[] { Label(player, "mEriaName"), Label(player, "mEriaPerfectRate") }.Concat(dialog.GetComponentsInChildren<StageRecord>()
+			.OrderBy(r => r.GetRecordNo()).Select(r => Label(r, "mStageName") + " " + Label(r, "mStageScore"))).ToArray();
+
+		Assert.False(dialog.playerRecordData.isPlayerMine);
+		Assert.Equal(new[] { "えりあ01", "20.0%" }.Concat(Enumerable.Range(1, 20).Select(id => "すてーじ  " + id.ToString("00") + " " + id * 10)), page());
+		dialog.OnClick_NextEria();
+		Assert.Equal(new[] { "えりあ02", "50.0%", "すてーじ  21 210", "すてーじ  22 220", "すてーじ  23 －", "すてーじ  24 －" }, page());
+		dialog.OnClick_NextEria();
+		Assert.Equal(new[] { "すぺしゃる", "0.0%", "すてーじ  01 －", "すてーじ  02 －" }, page());
 		HomeScene.NoErrors();
 	}
 }

@@ -9,6 +9,8 @@ using Xunit;
 public class JobsHomeTests : IDisposable
 {
 	readonly ServerFixture server = new ServerFixture();
+	/// The map's first area: stages 1-20, one page of the map.
+	static readonly string[] FirstArea = Enumerable.Range(1, 20).Select(i => "Stage" + i).ToArray();
 
 	public JobsHomeTests() { HomeScene.Reset(); }
 
@@ -168,7 +170,7 @@ public class JobsHomeTests : IDisposable
 		home.gameObject.SetActive(true);
 
 		Assert.True(Engine.RunUntil(() => !home.homeCollider.activeSelf && UserData.Instance.userActionPoint.Value == 2, 10f));
-		Assert.Equal(new[] { "Stage1", "Stage2", "Stage3", "Stage4" }, HomeScene.StageNames());
+		Assert.Equal(FirstArea, HomeScene.StageNames());
 		Assert.Equal("えりあ1", home.headerAreaIndex.text);
 		Assert.Equal(1, UserData.Instance.currentArea);
 		Assert.True(HomeScene.Stage(1).collider.enabled);
@@ -247,18 +249,20 @@ public class JobsHomeTests : IDisposable
 		home.OnClickNext();
 		Assert.Equal(2, UserData.Instance.currentArea);
 		Assert.True(Engine.RunUntil(() => !home.IsMoveTween, 5f));
-		Assert.Equal(new[] { "Stage5", "Stage6", "Stage7", "Stage8" }, HomeScene.StageNames());
+		Assert.Equal(new[] { "Stage21", "Stage22", "Stage23", "Stage24" }, HomeScene.StageNames());
 		Assert.Equal("えりあ2", home.headerAreaIndex.text);
 		Assert.False(home.NextButton.activeSelf);
 		Assert.True(home.PrevButton.activeSelf);
-		Assert.False(HomeScene.Stage(5).collider.enabled);
-		Assert.Equal("home_stage_unlock", HomeScene.Stage(5).areaIconController.spriteStage.spriteName);
+		Assert.False(HomeScene.Stage(21).collider.enabled);
+		Assert.Equal("home_stage_unlock", HomeScene.Stage(21).areaIconController.spriteStage.spriteName);
+		Assert.True(HomeScene.Stage(23).isBlock);
+		Assert.Equal("[FF0000]15", HomeScene.Stage(23).areaIconController.needStar.text);
 		Assert.Equal(0f, home.Area.transform.localPosition.x);
 
 		home.OnClickPrev();
 		Assert.True(Engine.RunUntil(() => !home.IsMoveTween, 5f));
 		Assert.Equal(1, UserData.Instance.currentArea);
-		Assert.Equal(new[] { "Stage1", "Stage2", "Stage3", "Stage4" }, HomeScene.StageNames());
+		Assert.Equal(FirstArea, HomeScene.StageNames());
 		Assert.Equal("えりあ1", home.headerAreaIndex.text);
 		Assert.True(HomeScene.Stage(1).collider.enabled);
 		HomeScene.NoErrors();
@@ -284,7 +288,7 @@ public class JobsHomeTests : IDisposable
 		home.OnClickChangeAreaType();
 		Assert.True(Engine.RunUntil(() => HomeMenuManager.currentAreaType == GameData.AreaType.normal && !home.homeCollider.activeSelf, 10f));
 		Engine.Step();
-		Assert.Equal(new[] { "Stage1", "Stage2", "Stage3", "Stage4" }, HomeScene.StageNames());
+		Assert.Equal(FirstArea, HomeScene.StageNames());
 		Assert.Equal("えりあ1", home.headerAreaIndex.text);
 		Assert.Equal("home_menu_specialStage", home.areaTypeChangeButtonSprite.spriteName);
 		HomeScene.NoErrors();

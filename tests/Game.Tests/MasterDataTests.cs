@@ -58,14 +58,14 @@ public class MasterDataTests : IDisposable
 
 		Assert.Equal(4, MasterData.area.firstBlockStageId);
 		Assert.True(MasterData.area.IsLocked(4));
-		BowlingArea.StageLock stageLock = MasterData.area.GetLock(7);
+		BowlingArea.StageLock stageLock = MasterData.area.GetLock(23);
 		Assert.Equal(2, stageLock.id);
 		Assert.Equal(15, stageLock.stars);
 		Assert.False(MasterData.area.IsLocked(5));
 		Assert.Null(MasterData.area.GetLock(5));
 		// The special area has no locks: BowlingManager.CheckNextLevelBlock finds none there.
 		Assert.Null(MasterData.specialarea.GetLock(10002));
-		Assert.Equal(8, MasterData.area.Count);
+		Assert.Equal(24, MasterData.area.Count);
 	}
 
 	[Fact]
@@ -78,8 +78,8 @@ public class MasterDataTests : IDisposable
 		Assert.Equal(3 + 1 + BowlingStrike.count, LevelDataUtility.GetTotalPin(1));
 		Assert.Equal(TypeArea.Island, MasterData.stages.FindByLevel(10002).levelData.typeArea);
 		// No stage between the last normal and the first special one.
-		Assert.Null(MasterData.stages.FindByLevel(9));
-		Assert.Equal(0, LevelDataUtility.GetTotalPin(9));
+		Assert.Null(MasterData.stages.FindByLevel(25));
+		Assert.Equal(0, LevelDataUtility.GetTotalPin(25));
 	}
 
 	[Fact]

@@ -426,6 +426,7 @@ public static class HomeScene
 		home.putCheckEnergyController = Add<PutCheckEnergyController>("PutCheckEnergyController");
 		home.putLoginBonusController = Add<PutLoginBonusController>("PutLoginBonusController");
 		home.debugUserIDLabel = Add<UILabel>("debugUserID");
+		home.avatarAtlasManager = go.AddComponent<AvatarAtlasManager>();
 		return home;
 	}
 

@@ -21,7 +21,7 @@ public class UserDataTests : IDisposable
 	public void ImportFollowsTheServersUnlocksStarsBarricadesCardsAndCats()
 	{
 		User user = HomeScene.Login(server.Host);
-		for (ulong id = 1; id <= 5; id++) {
+		for (ulong id = 1; id <= 21; id++) {
 			user.Stages[id].Unlock = 1;
 			user.Stages[id].Achievement = 2;
 		}
@@ -40,12 +40,12 @@ public class UserDataTests : IDisposable
 		Assert.True(Engine.RunUntil(() => done));
 
 		UserData data = UserData.Instance;
-		Assert.Equal(5, data.unlockedLevel);
-		Assert.Equal(5, data.confirmedUnlockStageLevel);
+		Assert.Equal(21, data.unlockedLevel);
+		Assert.Equal(21, data.confirmedUnlockStageLevel);
 		Assert.Equal(2, data.unlockedArea);
 		Assert.Equal(10001, data.unlockedSpecialLevel);
 		Assert.Equal(1, data.unlockedSpecialArea);
-		Assert.Equal(10, data.stage.totalStars);
+		Assert.Equal(42, data.stage.totalStars);
 		Assert.Equal(3, data.stage.specialTotalStars);
 		Assert.Equal(1, data.stage.specialClearCount);
 		Assert.False(data.lastNomarlStageEffectFlag);
