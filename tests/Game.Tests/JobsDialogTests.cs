@@ -541,9 +541,9 @@ public class JobsDialogTests : IDisposable
 		Assert.True(record.stage[1].unlock);
 		Assert.False(record.stage[2].unlock);
 		StageRecord first = dialog.GetComponentsInChildren<StageRecord>(true).Single(r => r.CheckRecordNo(1));
-		Assert.Equal("1234", ((UILabel)typeof(StageRecord).GetField("mStageScore", All).GetValue(first)).text);
+		Assert.Equal("1234", Label(first, "mStageScore"));
 		PlayerRecord player = (PlayerRecord)typeof(ScoreRecordDialog).GetField("mPlayerRecord", All).GetValue(dialog);
-		Assert.Equal("あなた", ((UILabel)typeof(PlayerRecord).GetField("mPlayerName", All).GetValue(player)).text);
+		Assert.Equal("あなた", Label(player, "mPlayerName"));
 		HomeScene.NoErrors();
 	}
 

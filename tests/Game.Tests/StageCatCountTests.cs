@@ -24,38 +24,10 @@ public class StageCatCountTests : IDisposable
 		server.Dispose();
 	}
 
-	/// <summary>The StageSetting scene: its manager and the character list with one row per master cat.</summary>
-	static StageSettingManager StageSetting()
-	{
-		HomeScene.Ui();
-		StageSettingController list = HomeScene.Add<StageSettingController>("StageSettingController");
-		list.table = HomeScene.Add<UITable>("Table");
-		list.scrollView = HomeScene.Add<UIScrollView>("ScrollView");
-		GameObject row = HomeScene.Prefab("CharacterContent");
-		StageCharacterController character = row.AddComponent<StageCharacterController>();
-		character.ballTexture = HomeScene.Add<UISprite>("ball", row);
-		character.ballNum = HomeScene.Add<UILabel>("num", row);
-		character.dragScrollView = HomeScene.Add<UIDragScrollView>("drag", row);
-		list.characterContentPrefab = row;
-
-		GameObject go = HomeScene.Go("StageSettingManager", null, false);
-		StageSettingManager manager = go.AddComponent<StageSettingManager>();
-		list.manager = manager;
-		manager.stageSettingController = list;
-		HomeScene.Wire<UILabel>(manager, go, "stageDescription", "stageIndexLabel", "score", "getCatCount", "extraMissionStatus", "catButtonLabel");
-		HomeScene.Wire<UISprite>(manager, go, "stageBackground", "star1", "star2", "star3", "perfectIcon", "extraMissionIcon");
-		HomeScene.Wire<Transform>(manager, go, "colliderAll", "stageInfoRoot", "catShowRoot", "catContents", "noFBLoginRankingMessage");
-		manager.stageBackgroundButton = HomeScene.Add<UIButton>("stageBackgroundButton", go);
-		manager.catContentsPanel = HomeScene.Add<UIPanel>("catContentsPanel", go);
-		go.SetActive(true);
-		Engine.Step();
-		return manager;
-	}
-
 	[Fact]
 	public void ReadingACatPresentRefreshesTheCatCountInTheSameForm()
 	{
-		StageSettingManager manager = StageSetting();
+		StageSettingManager manager = JobsStageTests.StageSetting();
 		int i = Array.FindIndex(MasterData.character.details, d => d.id != TypeCharacter.Kihon);
 		TypeCharacter cat = MasterData.character.details[i].id;
 		UILabel count = manager.stageSettingController.stateCharacterList[i].ballNum;
