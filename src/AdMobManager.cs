@@ -160,8 +160,8 @@ public class AdMobManager : MonoBehaviour
 	
 	/// <summary>
 	/// Switching to the same target again is a no-op, so the impression counter and loaded state
-	/// survive repeated calls. Find returns null for a target with no entry in adMobData, and the
-	/// type checks below then dereference it.
+	/// survive repeated calls. Find returns null for a target with no entry in adMobData, which
+	/// leaves no ad selected.
 	/// </summary>
 	public void SetTarget(AdMobData.Target target)
 	{
@@ -173,6 +173,7 @@ public class AdMobManager : MonoBehaviour
 		isRequest_ = false;
 		
 		targetData_ = Find(target);
+		if(targetData_ == null) return;
 		
 		if(targetData_.type == AdMobData.Type.banner)
 		{
