@@ -56,6 +56,13 @@ public class AppearLeaveTweenPlayControl : MonoBehaviour
 		// leave tweens.
 		if(appeared == false)
 		{
+			if(appearTweeners != null)
+			{
+				foreach(var it in appearTweeners)
+				{
+					EventDelegate.Remove(it.onFinished, OnFinished);
+				}
+			}
 			appeared = true;
 			OnFinished();
 			return;

@@ -62,4 +62,9 @@ public class EventDelegate
 		list.Add(del);
 		return del;
 	}
+
+	public static bool Remove(List<EventDelegate> list, Callback callback)
+	{
+		return list != null && list.RemoveAll(del => del != null && del.mCallback == callback) > 0;
+	}
 }

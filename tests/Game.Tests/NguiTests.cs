@@ -60,6 +60,13 @@ public class NguiTests
 		Assert.InRange(leaveSprite.alpha, 0.4f, 0.6f);
 		Assert.True(Engine.RunUntil(() => finishes == 2, 5f));
 		Assert.Equal(0f, leaveSprite.alpha);
+
+		// Closed while still appearing: it finishes at once, and only once.
+		control.PlayAppear();
+		control.PlayLeave();
+		Assert.Equal(3, finishes);
+		Engine.Step(60);
+		Assert.Equal(3, finishes);
 	}
 
 	[Fact]
