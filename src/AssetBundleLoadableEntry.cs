@@ -76,8 +76,8 @@ public class AssetBundleLoadableEntry : AssetBundleEntry
 			Debug.Log("error:"+error);
 		}else
 		{
-			// Only a successful load waits here, and completion is delivered after Resume.
-			while(suspend){
+			// Only a successful load waits here, and completion is delivered after Resume or Cancel.
+			while(suspend && !canceled){
 				yield return null;
 			}
 		}
