@@ -17,6 +17,7 @@ public class AssetBundleLoader : SingletonMonoBehaviour<AssetBundleLoader>
 	
 	private AssetBundleLoadableEntry currentEntry;
 	private bool suspend;	
+	private bool currentLoading;
 	private string lastError_;
 	
 	private Dictionary<string, AssetBundle> assetList = new Dictionary<string, AssetBundle>();
@@ -83,8 +84,8 @@ public class AssetBundleLoader : SingletonMonoBehaviour<AssetBundleLoader>
 	void Update()
 	{
 		// DoUpdate drains the whole queue, but currentEntry stays null until its first Dequeue. A
-		// resumed coroutine therefore starts only after the suspended wait ends.
-		if(queue.Count > 0 && currentEntry == null)
+		// coroutine is therefore started only when the loader is not suspended.
+		if(queue.Count > 0 && currentEntry == null && !suspend)
 		{
 			StartCoroutine("DoUpdate");
 		}
@@ -290,7 +291,9 @@ public class AssetBundleLoader : SingletonMonoBehaviour<AssetBundleLoader>
 				yield return null;
 			}
 			currentEntry = queue.Dequeue();
+			currentLoading = true;
 			yield return StartCoroutine(currentEntry.DoLoad());
+			currentLoading = false;
 		}
 		currentEntry = null;
 		
@@ -316,6 +319,7 @@ public class AssetBundleLoader : SingletonMonoBehaviour<AssetBundleLoader>
 		}else
 		{
 			AssetBundleLoadableEntry entry = FindInQueue(assetName);
+			if(entry == null && currentLoading && currentEntry != null && currentEntry.name == assetName) entry = currentEntry;
 			if(entry == null)
 			{
 				entry = new AssetBundleLoadableEntry(assetName, GetVersionNumber(assetName));
@@ -344,6 +348,7 @@ public class AssetBundleLoader : SingletonMonoBehaviour<AssetBundleLoader>
 			currentEntry.Cancel();
 			currentEntry = null;
 		}
+		StopCoroutine("DoUpdate");
 		queue.Clear();
 	}
 }
