@@ -58,7 +58,14 @@ public class AvatarAtlasManager : MonoBehaviour {
         }
 
         // The old atlas is destroyed so repeated loads do not leak atlases.
-        if (atlas != null) Destroy(atlas);
+        if (atlas != null) {
+            Material material = atlas.spriteMaterial;
+            if (material != null) {
+                if (material.mainTexture != null) Destroy(material.mainTexture);
+                Destroy(material);
+            }
+            Destroy(atlas.gameObject);
+        }
         // Example: 82x82 cells give 6 per 512 row, 36 avatars per atlas before padding.
         atlas = UIAtlasUtility.CreateCustom(list.ToArray(), 512, 512, 82, 82, pad);
         if (atlas != null)
