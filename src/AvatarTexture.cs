@@ -32,8 +32,9 @@ public class AvatarTexture {
         foreach (TextureCacheDetail iter in TextureCacheList) {
             if (iter.url == url) {
                 DateTime createTime = iter.createTime;    //生成された時間
-                // Entries older than 24 hours count as missing but stay in the list.
+                // Entries older than 24 hours count as missing and are removed from the list.
                 if (createTime.AddHours(24) < DateTime.Now) {
+                    TextureCacheList.Remove(iter);
                     return null; //アバターの場合は情報発生日から24時間以上経過しているものについては再取得する
                 }
                 UpdateList(iter);
