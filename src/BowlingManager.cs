@@ -499,11 +499,9 @@ public class BowlingManager : SingletonMonoBehaviour<BowlingManager>
 						SingletonMonoBehaviour<ConnectingIndicator>.Instance.Play(ConnectingIndicator.Type.Normal, false);
 					} else {
 						UserData.Instance.getLoginBonusFlag = true;
-						// After a successful re-login the retry counter is set to zero, so the
-						// loop ends with success still false and the user sees the failure dialog
-						// instead of a resend with the new key. Resending would need a retry count
-						// above zero here.
-						retryCount = 0;
+						// After a successful re-login at least one attempt is kept, so the result
+						// is resent with the new key.
+						retryCount = Mathf.Max(retryCount, 1);
 					}
 				}
 				else
@@ -785,7 +783,7 @@ public class BowlingManager : SingletonMonoBehaviour<BowlingManager>
 						SingletonMonoBehaviour<ConnectingIndicator>.Instance.Play(ConnectingIndicator.Type.Normal, false);
 					} else {
 						UserData.Instance.getLoginBonusFlag = true;
-						retryCount = 0;
+						retryCount = Mathf.Max(retryCount, 1);
 					}
 				}
 				else

@@ -11,6 +11,7 @@ namespace UnityEngine
 
 		public static float Abs (float f) { return Math.Abs (f); }
 		public static int Min (int a, int b) { return a < b ? a : b; }
+		public static int Max (int a, int b) { return a > b ? a : b; }
 		public static float Sin (float f) { return (float)Math.Sin (f); }
 		public static float Cos (float f) { return (float)Math.Cos (f); }
 		public static float Floor (float f) { return (float)Math.Floor (f); }

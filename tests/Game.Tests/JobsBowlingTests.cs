@@ -590,4 +590,21 @@ public class JobsBowlingTests
 		Assert.Null(LevelDetailObject.Find());
 		HomeScene.NoErrors();
 	}
+
+	[Fact]
+	public void J48_AResultSentWithAnExpiredKeyIsSentAgainAfterTheReLogin()
+	{
+		using ServerFixture server = new ServerFixture();
+		Start(server);
+		PlayToResult();
+		Assert.True(Engine.RunUntil(() => BowlingResult.Instance.backToHome.gameObject.activeSelf, 10f), HomeScene.Errors());
+		Engine.Step(2);
+		UserData.Instance.apiKey = "expired";
+		BowlingScene.Click(BowlingResult.Instance.backToHome.GetComponent<UIEventListener>());
+		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Last() == "HomeMenu" && Engine.LoadedLevels.Count > 3, 10f), HomeScene.Errors());
+		ServerStandIn.User user = server.Host.Users.Values.Single();
+		Assert.Equal(user.ApiKey, UserData.Instance.apiKey);
+		Assert.Equal(680ul, user.Stages[1].Score);
+		HomeScene.NoErrors();
+	}
 }
