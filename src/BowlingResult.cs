@@ -151,6 +151,7 @@ public class BowlingResult : SingletonMonoBehaviour<BowlingResult>
 		int index = 0;
 		while (index < bonusTotal)
 		{
+			this.bonus.pin[index].gameObject.SetActive(true);
 			this.bonus.pin[index].spriteName = ((index >= bonusCount) ? "result_icon_bonuspin_gray" : "result_icon_bonuspin");
 			index++;
 		}
