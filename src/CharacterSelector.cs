@@ -261,7 +261,7 @@ public class CharacterSelector : SingletonMonoBehaviour<CharacterSelector> {
 							ConnectingIndicator.Instance.Play(ConnectingIndicator.Type.Normal, false);
 						} else {
 							UserData.Instance.getLoginBonusFlag = true;
-							i = 0;
+							i = 1;
 						}
 					} else if (response.Status == 9500) {
 						ConnectingIndicator.Instance.Stop();
@@ -479,7 +479,7 @@ public class CharacterSelector : SingletonMonoBehaviour<CharacterSelector> {
 						ConnectingIndicator.Instance.Play(ConnectingIndicator.Type.Normal, false);
 					} else {
 						UserData.Instance.getLoginBonusFlag = true;
-						i = 0;
+						i = 1;
 					}
 				} else if (response.Status == 9500) {
 					ConnectingIndicator.Instance.Stop();

@@ -462,6 +462,22 @@ public class JobsBowlingTests
 	}
 
 	[Fact]
+	public void J44_AnExpiredKeyIsRenewedAndThePickSentAgain()
+	{
+		using ServerFixture server = new ServerFixture();
+		Start(server, 1, u => u.Cats[(ulong)TypeCharacter.Mike] = 2);
+		// The server answers 9800 to a key that is not the latest; the game logs in again and resends.
+		UserData.Instance.apiKey = "expired";
+		ClickItemAndConfirm(TypeCharacter.Mike);
+		Assert.True(Engine.RunUntil(() => manager.sequence == BowlingSequence.Launch, 10f), HomeScene.Errors());
+		ServerStandIn.User user = server.Host.Users.Values.Single();
+		Assert.Equal(user.ApiKey, UserData.Instance.apiKey);
+		Assert.Equal(1u, user.Cats[(ulong)TypeCharacter.Mike]);
+		Assert.Equal(1, UserData.Instance.ownership[TypeCharacter.Mike]);
+		HomeScene.NoErrors();
+	}
+
+	[Fact]
 	public void J45_BuyCatWithCoins_AndTheShortagePath()
 	{
 		using ServerFixture server = new ServerFixture();
