@@ -52,7 +52,7 @@ namespace EasyLib
           return null;
 
         sourceRects.Add(
-          new TextureAtlasRect(0, 0, arrangeWidth + padding*2, arrangeHeight + padding*2, i)
+          new TextureAtlasRect(0, 0, arrangeWidth, arrangeHeight, i)
         );
       }
       var freeRects = new List<AtlasRect>();
@@ -182,12 +182,12 @@ namespace EasyLib
         Texture2D texture = textures[textureRects[i].index];
         if (textureRects[i].rotated)
         {
-          if (textureRects[i].width < texture.height || textureRects[i].height < texture.width)
+          if (textureRects[i].width < texture.height + padding*2 || textureRects[i].height < texture.width + padding*2)
             return false;
         }
         else
         {
-          if (textureRects[i].width < texture.width || textureRects[i].height < texture.height)
+          if (textureRects[i].width < texture.width + padding*2 || textureRects[i].height < texture.height + padding*2)
             return false;
         }
       }
@@ -405,7 +405,7 @@ namespace EasyLib
               // the slot.
               atlas.SetPixel(
                 textureRects[i].left + y + padding,
-                textureRects[i].bottom - (x + padding),
+                textureRects[i].bottom - 1 - (x + padding),
                 texture.GetPixel(x, y)
               );
             }
