@@ -33,6 +33,7 @@ public class Effect_ItemEffectController : MonoBehaviour
 		{
 			foreach (ParticleSystem particle in particles)
 			{
+				particle.enableEmission = true;
 				particle.Play();
 			}
 		}		
