@@ -56,14 +56,14 @@ public class Effect_NukoConditionControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the last particle in the array decides the result; true means it is no longer alive.
+    /// Every particle in the array decides the result; true means none of them is still alive.
     /// </summary>
     private bool ParticleAliveCheck(ParticleSystem[] particles)
     {
-        bool check = false;
+        bool check = true;
         foreach (ParticleSystem particle in particles)
         {
-            check = particle.IsAlive() ? false : true;
+            check = particle.IsAlive() ? false : check;
         }
         return check;
     }
