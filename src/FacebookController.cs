@@ -431,7 +431,11 @@ public class FacebookController : SingletonMonoBehaviour<FacebookController>
 		string link = null;
 
 		// リンク先URL
+#if UNITY_IPHONE
+		link = detail.linkiPhone;
+#else
 		link = detail.linkAndroid;
+#endif
 
 		// Both null and empty links fall back to the site top.
 		if(string.IsNullOrEmpty(link))
@@ -487,6 +491,7 @@ public class FacebookController : SingletonMonoBehaviour<FacebookController>
 	{
 		// Cleared before calling Error so the handler runs once per failure.
 		this.updator_ = null;
+		this.isProcessing_ = false;
 		
 		if( this.Error != null )
             this.Error();
