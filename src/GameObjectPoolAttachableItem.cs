@@ -13,6 +13,11 @@ public sealed class GameObjectPoolAttachableItem : GameObjectPoolItem
 		}
 	}
 
+	void OnDestroy()
+	{
+		if (isLinked) Destroy();
+	}
+
 	void Destroy()
 	{
 		if (isLinked)
