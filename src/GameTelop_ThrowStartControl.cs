@@ -47,7 +47,7 @@ public class GameTelop_ThrowStartControl : MonoBehaviour
 		// Tweenコンポーネントの初期設定
 		if (tweens == null) 
 		{
-			tweens = GetComponentsInChildren<UITweener>( );
+			tweens = GetComponentsInChildren<UITweener>( true );
 		}
 		foreach( var tween in tweens )
 		{
