@@ -104,11 +104,12 @@ public class GetCollectionListController : MonoBehaviour
 				
 				if (response.Status == 0)
 				{
+					UserData.Instance.cardList.Clear ();
+
 					for (int i = 0; i < response.CardList.Length; i++)
 					{
 						if (response.CardList [i].Unlock == 1) {
-							// Unlocked ids are appended without clearing the list, so repeating
-							// the request can add duplicates.
+							// The list is rebuilt from the response on every request.
 							UserData.Instance.cardList.Add ((int)response.CardList [i].CardId);
 						}
 					}
