@@ -96,8 +96,11 @@ public class GetReportCardController : MonoBehaviour {
 						sList[i] = new PlayerRecordData.RecordStageList();
 						sList[i].StageId = MasterData.stages.details[i].level;
 						
-						// The bound is checked against the stage index i, not responseCount.
-						if( i >= response.ReportCard.Length ) {	// レポートカードにないのはスキップ
+						// The bound is checked against responseCount, the next unread report entry.
+						if( responseCount >= response.ReportCard.Length ) {	// レポートカードにないのはスキップ
+							if(sList[i].StageId == 1) {
+								sList[i].Unlock = true;
+							}
 							continue;
 						}
 						// Report entries are consumed in order. The pointer only advances on an id

@@ -580,4 +580,27 @@ public class JobsDialogTests : IDisposable
 		Assert.Equal(new[] { "すぺしゃる", "0.0%", "すてーじ  01 －", "すてーじ  02 －" }, page());
 		HomeScene.NoErrors();
 	}
+
+	[Fact]
+	public void J26_AFriendsReportWithoutTheStagesNotReachedStillFillsTheSpecialStages()
+	{
+		// Mike reached stage 2 and played the first special stage; the server sends no row for the stages not reached.
+		LogInWithFriends("1002");
+		User mike = server.Host.Users.Values.Single(u => u.FacebookId == "1002");
+		for (ulong id = 3; id <= 24; id++) mike.Stages.Remove(id);
+		mike.Stages[2].Unlock = mike.Stages[10001].Unlock = 1;
+		mike.Stages[10001].Score = 500;
+		HomeScene.Reload();
+		ScoreRecordPrefab();
+		HomeScene.Arrive(dialogs);
+
+		HomeScene.Stage(2).friendIconController.OnClickIcon();
+		ScoreRecordDialog dialog = null;
+		Step(() => (dialog = Open<ScoreRecordDialog>()) != null && dialog.GetComponentsInChildren<StageRecord>(true).Length == GameData.Instance.RecordPageMaxNum);
+		dialog.OnClick_NextEria();
+		dialog.OnClick_NextEria();
+		Assert.Equal(new[] { "すてーじ  01 500", "すてーじ  02 －" }, dialog.GetComponentsInChildren<StageRecord>()
+			.OrderBy(r => r.GetRecordNo()).Select(r => Label(r, "mStageName") + " " + Label(r, "mStageScore")));
+		HomeScene.NoErrors();
+	}
 }
