@@ -706,8 +706,10 @@ public class HomeMenuManager : MonoBehaviour {
 		{
             // The finish callback runs only after the second pass, with the map back at rest.
             isMoveTween_ = false;
-            if (OnAreaMoveFinish != null)
-				OnAreaMoveFinish();
+            System.Action onFinish = OnAreaMoveFinish;
+            OnAreaMoveFinish = null;
+            if (onFinish != null)
+				onFinish();
             homeCollider.SetActive(false);
 		}
 	}
