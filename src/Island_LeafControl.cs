@@ -32,6 +32,10 @@ public class Island_LeafControl : MonoBehaviour
         // Fixed at three entries; the arrays in the inspector need at least three items.
         currentTimes = new float[3];
         baseRotations = new float[3];
+        for (int i = 0; i < 3; i++)
+        {
+            baseRotations[i] = leafs[i].transform.localEulerAngles.z;
+        }
     }
 
     /// <summary>
