@@ -131,7 +131,7 @@ public class LevelBuilderForGame : LevelBuilder
 		{
 			foreach (var prefab in localPrefab)
 			{
-				if (prefab.name == id) return prefab;
+				if (prefab != null && prefab.name == id) return prefab;
 			}
 			foreach (var prefab in localGimmicks)
 			{
