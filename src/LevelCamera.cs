@@ -89,6 +89,10 @@ public class LevelCamera : MonoBehaviour
 			shake -= 0.01f;
 			transform.localPosition = cameraPosition + Vector3.right * Random.Range(0.0f, shake);
 		}
+		else
+		{
+			transform.localPosition = cameraPosition;
+		}
 		
 		if (traceVertical)
 		{
