@@ -48,6 +48,7 @@ public class SpecialStageRewardDialog : MonoBehaviour
     public void Show(System.Action onComplete = null)
     {
         OnComplete = onComplete;
+        isPlaying_ = true;
 
         // Input stays locked by isPlaying_ until the scale-up completes, so OK cannot close a
         // dialog that is still opening.
