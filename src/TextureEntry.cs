@@ -168,6 +168,10 @@ public class TextureEntry
 			}
 		}
 
+		//不透明なピクセルが無い場合は、テクスチャ全体をTrim領域とする
+		if (trim.right < trim.left)
+			trim = new TrimCoordinate(0, 0, texture.width, texture.height);
+
         //画像を中央据え置き設定の場合、TrimインスによってROI領域を調整
 		if (!fillExtend)
         {            
