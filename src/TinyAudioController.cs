@@ -44,6 +44,8 @@ public class TinyAudioController : MonoBehaviour
     /// </summary>
     public bool isPause { get; private set; }
 
+    private bool pausedWhilePlaying;
+
     void Update()
     {
 		// The next queued clip starts only once the source has gone silent, so a non-looping clip
@@ -114,6 +116,7 @@ public class TinyAudioController : MonoBehaviour
         queue.Clear();
         // Playing directly also lifts a pause, otherwise Update would keep holding the queue.
         isPause = false;
+        if (isFade) { StopFadeOut(); }
         Play(clip, loop);
     }
 
@@ -318,6 +321,7 @@ public class TinyAudioController : MonoBehaviour
     /// <param name="pause"></param>
     public void PauseClip(bool pause)
     {
+        if (pause && !isPause) { pausedWhilePlaying = audio.isPlaying; }
         isPause = pause;
         if (isPause)
         {
@@ -326,7 +330,8 @@ public class TinyAudioController : MonoBehaviour
         else
         {
             // Resuming calls Play, which continues a paused clip where it left off.
-            audio.Play();
+            if (pausedWhilePlaying) { audio.Play(); }
+            pausedWhilePlaying = false;
         }
     }
 
