@@ -64,6 +64,7 @@ public class TransitionFootStamp : MonoBehaviour {
 	{
 		// Dropping every handler keeps callbacks from earlier plays from firing on the next Play.
 		OnFinish = null;
+        StopCoroutine("MaskWhiteOut");
         alpha_color = new Color(255.0f, 255.0f, 255.0f, 0.0f);
 
         if (MaskUISprite != null)
