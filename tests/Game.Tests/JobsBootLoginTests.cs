@@ -1,4 +1,4 @@
-// Jobs of the first scene and the title (jobs.md J1-J6) and the silent re-login (J51), driven through the
+// Jobs of the first scene and the title and the silent re-login, driven through the
 // game's own entries on objects built as the scenes would hold them.
 using System;
 using System.Linq;
@@ -91,7 +91,7 @@ public class JobsBootLoginTests : IDisposable
 	}
 
 	[Fact]
-	public void J1_StartLoadsTheSavedIdsAndGoesToLogin ()
+	public void StartLoadsTheSavedIdsAndGoesToLogin ()
 	{
 		UserData.Instance.uuId = "uu-1";
 		UserData.Instance.platformId = "pf-1";
@@ -119,7 +119,7 @@ public class JobsBootLoginTests : IDisposable
 		Assert.Equal ("久しぶりに遊んで欲しいのにゃ！", TinyLocalNotification.Scheduled [1].message);
 	}
 	[Fact]
-	public void J2_StartAtTheTitleMakesAnAccountLoadsTheMasterDataAndOpensTheStory ()
+	public void StartAtTheTitleMakesAnAccountLoadsTheMasterDataAndOpensTheStory ()
 	{
 		TitleManager title = BuildTitle ();
 		TransitionTips tips = TransitionTips.Instance;
@@ -153,7 +153,7 @@ public class JobsBootLoginTests : IDisposable
 		Assert.Equal (user.ApiKey, UserData.Instance.apiKey);
 	}
 	[Fact]
-	public void J3_FacebookAtTheTitleCancelledLeavesTheButtonLoggedOut ()
+	public void FacebookAtTheTitleCancelledLeavesTheButtonLoggedOut ()
 	{
 		TitleManager title = BuildTitle ();
 		Engine.Step ();
@@ -186,7 +186,7 @@ public class JobsBootLoginTests : IDisposable
 	}
 
 	[Fact]
-	public void J3_FacebookAtTheTitleLinksTheNewAccountAndAnotherDeviceSwitchesToIt ()
+	public void FacebookAtTheTitleLinksTheNewAccountAndAnotherDeviceSwitchesToIt ()
 	{
 		HomeScene.Friends ("1002", "1003");
 		HomeScene.Reset ();
@@ -214,7 +214,7 @@ public class JobsBootLoginTests : IDisposable
 	}
 
 	[Fact]
-	public void J4_GooglePlaySignInFailsAndTheButtonShowsSignIn ()
+	public void GooglePlaySignInFailsAndTheButtonShowsSignIn ()
 	{
 		TitleManager title = BuildTitle ();
 		Engine.Step ();
@@ -228,7 +228,7 @@ public class JobsBootLoginTests : IDisposable
 	}
 
 	[Fact]
-	public void J5_BackKeyAtTheTitleAsksAndYesQuits ()
+	public void BackKeyAtTheTitleAsksAndYesQuits ()
 	{
 		TitleManager title = BuildTitle ();
 		Engine.Step ();
@@ -247,7 +247,7 @@ public class JobsBootLoginTests : IDisposable
 	}
 
 	[Fact]
-	public void J6_TappingATitleCatPlaysItsTweenAndTheNextTapSendsItBack ()
+	public void TappingATitleCatPlaysItsTweenAndTheNextTapSendsItBack ()
 	{
 		TitleActionController cats = Place<TitleActionController> ("TitleAction", c => {
 			c.logoLast = Child (c.transform, "Logo");
@@ -292,7 +292,7 @@ public class JobsBootLoginTests : IDisposable
 		}
 	}
 	[Fact]
-	public void J51_AReLoginTheServerRefusesShowsTheHomeErrorAndTheRequestWaits ()
+	public void AReLoginTheServerRefusesShowsTheHomeErrorAndTheRequestWaits ()
 	{
 		// (The re-login that succeeds and retries: NetworkTests.ExpiredApiKeyLogsInAgainAndRetries.)
 		UserData.Instance.userId = 7;
@@ -320,7 +320,7 @@ public class JobsBootLoginTests : IDisposable
 	}
 
 	[Fact]
-	public void J2_DuringMaintenanceTheTitleShowsTheNoticeAndOkGoesToMaintenance ()
+	public void DuringMaintenanceTheTitleShowsTheNoticeAndOkGoesToMaintenance ()
 	{
 		server.Host.MaintenanceStatus = 1;
 		TitleManager title = BuildTitle ();

@@ -1,4 +1,4 @@
-// Jobs J43-J48 of the Bowling scene, driven through the game's own entries on a scene built as the
+// Jobs of the Bowling scene, driven through the game's own entries on a scene built as the
 // Bowling scene holds it (BowlingScene below), against the server stand-in.
 using System;
 using System.Collections;
@@ -394,7 +394,7 @@ public class JobsBowlingTests
 	}
 
 	[Fact]
-	public void J43_PlayStage_HitsScoreAndTheSequenceReachesTheResult()
+	public void PlayStage_HitsScoreAndTheSequenceReachesTheResult()
 	{
 		using ServerFixture server = new ServerFixture();
 		Start(server);
@@ -445,7 +445,7 @@ public class JobsBowlingTests
 	}
 
 	[Fact]
-	public void J44_PickCat_ConsumesOneOnTheServerAndStartsTheThrow()
+	public void PickCat_ConsumesOneOnTheServerAndStartsTheThrow()
 	{
 		using ServerFixture server = new ServerFixture();
 		// A player who owns two Mike (a paid cat).
@@ -462,7 +462,7 @@ public class JobsBowlingTests
 	}
 
 	[Fact]
-	public void J44_AnExpiredKeyIsRenewedAndThePickSentAgain()
+	public void AnExpiredKeyIsRenewedAndThePickSentAgain()
 	{
 		using ServerFixture server = new ServerFixture();
 		Start(server, 1, u => u.Cats[(ulong)TypeCharacter.Mike] = 2);
@@ -478,7 +478,7 @@ public class JobsBowlingTests
 	}
 
 	[Fact]
-	public void J45_BuyCatWithCoins_AndTheShortagePath()
+	public void BuyCatWithCoins_AndTheShortagePath()
 	{
 		using ServerFixture server = new ServerFixture();
 		Start(server);
@@ -510,7 +510,7 @@ public class JobsBowlingTests
 	}
 
 	[Fact]
-	public void J46_PauseMuteSoundAndResume_SavesTheOption()
+	public void PauseMuteSoundAndResume_SavesTheOption()
 	{
 		using ServerFixture server = new ServerFixture();
 		Start(server);
@@ -533,7 +533,7 @@ public class JobsBowlingTests
 	}
 
 	[Fact]
-	public void J47_GiveUp_SendsRetireAndGoesHome()
+	public void GiveUp_SendsRetireAndGoesHome()
 	{
 		using ServerFixture server = new ServerFixture();
 		Start(server);
@@ -556,7 +556,7 @@ public class JobsBowlingTests
 	}
 
 	[Fact]
-	public void J48_SubmitResult_RecordsTheStarsOpensTheNextStageAndGoesHome()
+	public void SubmitResult_RecordsTheStarsOpensTheNextStageAndGoesHome()
 	{
 		using ServerFixture server = new ServerFixture();
 		// HomeMenu → StageSetting, where the player (stage 1's tutorial seen) starts stage 1; then the Bowling scene.
@@ -608,7 +608,7 @@ public class JobsBowlingTests
 	}
 
 	[Fact]
-	public void J48_AResultSentWithAnExpiredKeyIsSentAgainAfterTheReLogin()
+	public void AResultSentWithAnExpiredKeyIsSentAgainAfterTheReLogin()
 	{
 		using ServerFixture server = new ServerFixture();
 		Start(server);

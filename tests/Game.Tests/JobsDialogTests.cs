@@ -1,4 +1,4 @@
-// Jobs J16-J26 (the HomeMenu dialogs), each from its entry through the game's own dialogs and request
+// Jobs of the HomeMenu dialogs, each from its entry through the game's own dialogs and request
 // controllers against the server stand-in, with a user logged in and the master data loaded by the
 // game's controllers (HomeScene.Login of Scenes.cs). Prefabs are GameObjects kept under an inactive holder (as a prefab asset is
 // outside the scene); their inspector fields are wired by Wire() below.
@@ -118,11 +118,11 @@ public class JobsDialogTests : IDisposable
 		return found;
 	}
 
-	// ---- J16 unlock a barricaded stage with gems
+	// ---- unlock a barricaded stage with gems
 
 	HomeMenuManager home;
 
-	/// The home map after its start-up chain (J11), the barricaded stage tapped: its unlock dialog (J15).
+	/// The home map after its start-up chain, the barricaded stage tapped: its unlock dialog.
 	StageUnlockDialog OpenStageUnlock(int stage)
 	{
 		HomeScene.StageUnlockDialog(dialogs);
@@ -133,7 +133,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
-	public void J16_UnlockingABarricadeWithGemsSpendsThemOnTheServer()
+	public void UnlockingABarricadeWithGemsSpendsThemOnTheServer()
 	{
 		BowlingArea.StageLock stageLock = MasterData.area.stageLocks[0];
 		StageUnlockDialog dialog = OpenStageUnlock(stageLock.stageId);
@@ -162,7 +162,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
-	public void J16_UnlockingWithoutGemsOpensTheNoGemDialogAndKeepsTheBarricade()
+	public void UnlockingWithoutGemsOpensTheNoGemDialogAndKeepsTheBarricade()
 	{
 		user.GoldTunaFree = 0;
 		BowlingArea.StageLock stageLock = MasterData.area.stageLocks[0];
@@ -177,7 +177,7 @@ public class JobsDialogTests : IDisposable
 		HomeScene.NoErrors();
 	}
 
-	// ---- J17 refill action points with gems; J18 share for action points
+	// ---- refill action points with gems; share for action points
 
 	ActionPointDialog OpenActionPoint()
 	{
@@ -195,7 +195,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
-	public void J17_RefillingActionPointsSpendsGemsAndFillsToTheMax()
+	public void RefillingActionPointsSpendsGemsAndFillsToTheMax()
 	{
 		SpendActionPoints(1);
 		ActionPointDialog dialog = OpenActionPoint();
@@ -213,7 +213,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
-	public void J17_RefillingWithoutGemsOpensTheNoGemDialog()
+	public void RefillingWithoutGemsOpensTheNoGemDialog()
 	{
 		SpendActionPoints(1);
 		user.GoldTunaFree = 0;
@@ -230,7 +230,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
-	public void J18_SharingGivesActionPointsOnceADayAndOpensTheIntentUrl()
+	public void SharingGivesActionPointsOnceADayAndOpensTheIntentUrl()
 	{
 		ActionPointDialog dialog = OpenActionPoint();
 
@@ -252,7 +252,7 @@ public class JobsDialogTests : IDisposable
 		HomeScene.NoErrors();
 	}
 
-	// ---- J19-J21 the post box
+	// ---- the post box
 
 	/// The server's welcome present (made at post_entry) and a news post added here.
 	void AddNews()
@@ -289,7 +289,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
-	public void J19_OpeningThePostBoxListsThePostsFromTheServer()
+	public void OpeningThePostBoxListsThePostsFromTheServer()
 	{
 		AddNews();
 		PostDialog dialog = OpenPostBox(dialogs, user);
@@ -304,7 +304,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
-	public void J19_AnEmptyPostBoxOnlySaysThereAreNoMessages()
+	public void AnEmptyPostBoxOnlySaysThereAreNoMessages()
 	{
 		user.Posts.Clear();
 		UserData.Instance.message.Import(new NetworkHelper.MessageDetail[0]);
@@ -320,7 +320,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
-	public void J20_ClaimingAPresentCreditsItsItemAndRemovesIt()
+	public void ClaimingAPresentCreditsItsItemAndRemovesIt()
 	{
 		PostDialog dialog = OpenPostBox(dialogs, user);
 		PostContent present = Row(dialog, 1);
@@ -340,7 +340,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
-	public void J21_DeletingAPostRemovesItOnTheServerAndInTheList()
+	public void DeletingAPostRemovesItOnTheServerAndInTheList()
 	{
 		AddNews();
 		PostDialog dialog = OpenPostBox(dialogs, user);
@@ -358,7 +358,7 @@ public class JobsDialogTests : IDisposable
 		HomeScene.NoErrors();
 	}
 
-	// ---- J22-J25 with Facebook: this player is 1001, the friends who play log in on their own devices
+	// ---- with Facebook: this player is 1001, the friends who play log in on their own devices
 
 	/// The friends' accounts, then this player's: a new device logged in as 1001 at the title.
 	void LogInWithFriends(params string[] friends)
@@ -368,7 +368,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
-	public void J22_ReceivingAllCollectsTheGiftsAndLeavesTheCampaignReward()
+	public void ReceivingAllCollectsTheGiftsAndLeavesTheCampaignReward()
 	{
 		LogInWithFriends();
 		User player = user;
@@ -427,7 +427,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
-	public void J23_TheFriendListShowsTheFriendsWhoPlayTenAPageWithTheirPictures()
+	public void TheFriendListShowsTheFriendsWhoPlayTenAPageWithTheirPictures()
 	{
 		string[] friends = Enumerable.Range(1002, 11).Select(id => id.ToString()).ToArray();
 		LogInWithFriends(friends);
@@ -457,7 +457,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
-	public void J24_GivingAFriendAnActionPointFromItsRowSendsAPresentAndGreysTheButton()
+	public void GivingAFriendAnActionPointFromItsRowSendsAPresentAndGreysTheButton()
 	{
 		LogInWithFriends("1002", "1003");
 		FriendListDialog dialog = OpenFriendList();
@@ -481,7 +481,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
-	public void J25_InvitingFacebookFriendsSendsTheInviteAndRecordsTheFriends()
+	public void InvitingFacebookFriendsSendsTheInviteAndRecordsTheFriends()
 	{
 		LogInWithFriends("1002");
 		dialogs.prefabInviteInputDialog = Prefab<InviteInputDialog>();
@@ -496,7 +496,7 @@ public class JobsDialogTests : IDisposable
 		HomeScene.NoErrors();
 	}
 
-	// ---- J26 a score record
+	// ---- a score record
 
 	/// The score record dialog prefab: its first row, copied into a page of rows.
 	void ScoreRecordPrefab()
@@ -521,7 +521,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
-	public void J26_TheOwnScoreRecordShowsTheReportCardFromTheServer()
+	public void TheOwnScoreRecordShowsTheReportCardFromTheServer()
 	{
 		user.Stages[1].Score = 1234;
 		user.Stages[1].Achievement = 2;
@@ -548,7 +548,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
-	public void J26_AFriendsRecordPagesThroughTheMapsAreasEachWithItsStagesAndRate()
+	public void AFriendsRecordPagesThroughTheMapsAreasEachWithItsStagesAndRate()
 	{
 		// Mike reached stage 22, scored ten points a stage number and took every pin of stages 1-4, 21 and 22.
 		LogInWithFriends("1002");
@@ -582,7 +582,7 @@ public class JobsDialogTests : IDisposable
 	}
 
 	[Fact]
-	public void J26_AFriendsReportWithoutTheStagesNotReachedStillFillsTheSpecialStages()
+	public void AFriendsReportWithoutTheStagesNotReachedStillFillsTheSpecialStages()
 	{
 		// Mike reached stage 2 and played the first special stage; the server sends no row for the stages not reached.
 		LogInWithFriends("1002");

@@ -1,4 +1,4 @@
-// Jobs J7-J15: the maintenance scene, the story comic and the home map, driven through the game's own
+// Jobs of the maintenance scene, the story comic and the home map, driven through the game's own
 // scene scripts on GameObjects built as the scenes would hold them, against the server stand-in.
 using System;
 using System.Linq;
@@ -34,7 +34,7 @@ public class JobsHomeTests : IDisposable
 	}
 
 	[Fact]
-	public void J7_MaintenanceNoticeShowsTheServersTextAndRefreshes()
+	public void MaintenanceNoticeShowsTheServersTextAndRefreshes()
 	{
 		server.Host.MaintenanceStatus = 1;
 		server.Host.MaintenanceBody = "10:00まで";
@@ -51,7 +51,7 @@ public class JobsHomeTests : IDisposable
 	}
 
 	[Fact]
-	public void J8_NewsFromMaintenanceOpensTheNoticePage()
+	public void NewsFromMaintenanceOpensTheNoticePage()
 	{
 		MaintenanceManager manager = Maintenance();
 		Engine.Step(2);
@@ -68,7 +68,7 @@ public class JobsHomeTests : IDisposable
 	}
 
 	[Fact]
-	public void J9_BackToTheTitleAfterTheTransition()
+	public void BackToTheTitleAfterTheTransition()
 	{
 		MaintenanceManager manager = Maintenance();
 		Engine.Step(2);
@@ -101,7 +101,7 @@ public class JobsHomeTests : IDisposable
 	}
 
 	[Fact]
-	public void J10_OpeningComicTypesEachPageThenGoesHome()
+	public void OpeningComicTypesEachPageThenGoesHome()
 	{
 		StoryLineManager story = Story(0);
 		Assert.Equal("opening_01", story.storyLine.mainTexture.name);
@@ -132,7 +132,7 @@ public class JobsHomeTests : IDisposable
 	}
 
 	[Fact]
-	public void J10_AreaComicHasFourPagesAndSkipGoesHome()
+	public void AreaComicHasFourPagesAndSkipGoesHome()
 	{
 		StoryLineManager story = Story(3);
 		Assert.Equal("factory_01", story.storyLine.mainTexture.name);
@@ -159,7 +159,7 @@ public class JobsHomeTests : IDisposable
 	}
 
 	[Fact]
-	public void J11_ArrivingHomeChecksEnergyAndBuildsTheFirstArea()
+	public void ArrivingHomeChecksEnergyAndBuildsTheFirstArea()
 	{
 		User user = HomeScene.Login(server.Host);
 		// The tutorial already seen; 2 action points left on the server since the login.
@@ -186,7 +186,7 @@ public class JobsHomeTests : IDisposable
 	}
 
 	[Fact]
-	public void J12_DailyLoginBonusIsGrantedShownAndClosed()
+	public void DailyLoginBonusIsGrantedShownAndClosed()
 	{
 		User user = HomeScene.Login(server.Host);
 		UserData.Instance.tutorialHomeMenuFirstPlay = false;
@@ -242,7 +242,7 @@ public class JobsHomeTests : IDisposable
 	}
 
 	[Fact]
-	public void J13_NextAndPrevPageBetweenAreas()
+	public void NextAndPrevPageBetweenAreas()
 	{
 		HomeMenuManager home = Arrived();
 
@@ -269,7 +269,7 @@ public class JobsHomeTests : IDisposable
 	}
 
 	[Fact]
-	public void J14_ChangeAreaTypeSwitchesToTheSpecialMapAndBack()
+	public void ChangeAreaTypeSwitchesToTheSpecialMapAndBack()
 	{
 		HomeMenuManager home = Arrived();
 
@@ -295,7 +295,7 @@ public class JobsHomeTests : IDisposable
 	}
 
 	[Fact]
-	public void J15_UnlockedStageGoesToStageSetting()
+	public void UnlockedStageGoesToStageSetting()
 	{
 		HomeMenuManager home = Arrived();
 
@@ -311,7 +311,7 @@ public class JobsHomeTests : IDisposable
 	}
 
 	[Fact]
-	public void J36_BackKeyAtHomeAsksAndYesGoesToTheTitle()
+	public void BackKeyAtHomeAsksAndYesGoesToTheTitle()
 	{
 		HomeMenuManager home = Arrived();
 
@@ -328,7 +328,7 @@ public class JobsHomeTests : IDisposable
 	}
 
 	[Fact]
-	public void J15_BarricadedStageOpensTheUnlockDialog()
+	public void BarricadedStageOpensTheUnlockDialog()
 	{
 		HomeMenuDialogManager ui = HomeScene.Ui();
 		HomeScene.StageUnlockDialog(ui);

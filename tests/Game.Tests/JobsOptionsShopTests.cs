@@ -1,5 +1,5 @@
-// Job tests J27-J36 (home footer, options and their links, shop, invites and campaigns, cat sale and header
-// ad, back to the title). The user logs in through the game's own controllers against the server stand-in
+// Job tests of the home footer, options and their links, shop, invites and campaigns, cat sale and header
+// ad, back to the title. The user logs in through the game's own controllers against the server stand-in
 // (post_entry, post_login, the master data through AssetBundleLoader, get_user_data), and the home scene's
 // dialogs are built as the scene holds them: prefabs under an inactive holder, copied by HomeMenuDialogManager.
 using System;
@@ -101,8 +101,6 @@ public class JobsOptionsShopTests : IDisposable
 		return button.GetComponent<UISprite>().spriteName;
 	}
 
-	// ---- J27
-
 	[Fact]
 	public void CollectionButtonLoadsTheCollectionScene()
 	{
@@ -115,8 +113,6 @@ public class JobsOptionsShopTests : IDisposable
 		Assert.True(Engine.RunUntil(() => Engine.LoadedLevels.Count > 0, 10f));
 		Assert.Equal(new[] { "Collection" }, Engine.LoadedLevels);
 	}
-
-	// ---- J28
 
 	[Fact]
 	public void OptionsSwitchedInTheDialogAreSavedOnCloseAndComeBackAfterARestart()
@@ -148,8 +144,6 @@ public class JobsOptionsShopTests : IDisposable
 		Assert.False(TinyAudio.GetEnable(TinyAudio.Type.SE));
 		Assert.True(UserData.Instance.userOption.enableLocalNotification);
 	}
-
-	// ---- J29
 
 	[Fact]
 	public void FacebookSwitchInTheOptionsLinksShowsTheFriendsOnTheMapUnlinksAndLinksAgain()
@@ -191,8 +185,6 @@ public class JobsOptionsShopTests : IDisposable
 		Assert.Equal(2, UserData.Instance.friendData.friendList.Count);
 		HomeScene.NoErrors();
 	}
-
-	// ---- J30
 
 	[Fact]
 	public void OptionLinksOpenTheStoreMailTermsAndPurchaseInfo()
@@ -241,8 +233,6 @@ public class JobsOptionsShopTests : IDisposable
 		Assert.Equal("3", Find<PurchaseInfoDialog>().goldTunaFree.text);
 		Assert.True(dialogs.isEscape);
 	}
-
-	// ---- J31
 
 	[Fact]
 	public void ShopListsTheServersPacksAndAnUnpaidPurchaseCreditsNothing()
@@ -301,8 +291,6 @@ public class JobsOptionsShopTests : IDisposable
 		Assert.False(footer.isPlaying_);
 		Assert.Equal(UserData.Instance.displayGem.ToString(), Find<HeaderGem>().gem.text);
 	}
-
-	// ---- J32
 
 	[Fact]
 	public void InviteListsTheCampaignsAndACampaignCodeIsRefusedThenRedeemed()
@@ -373,8 +361,6 @@ public class JobsOptionsShopTests : IDisposable
 		Assert.Equal(UserData.Instance.displayGem.ToString(), Find<HeaderGem>().gem.text);
 	}
 
-	// ---- J33, J34
-
 	void InvitePrefab()
 	{
 		InviteInputDialog dialog;
@@ -443,8 +429,6 @@ public class JobsOptionsShopTests : IDisposable
 		Assert.StartsWith(GameData.Instance.TwitterURL + "招待ID:" + code + ",", urls[1]);
 		Assert.EndsWith(" #" + GameData.Instance.title + " #" + GameData.Instance.titleCommon, urls[1]);
 	}
-
-	// ---- J35
 
 	[Fact]
 	public void CatSaleBannerOpensTheSaleAndTheHeaderAdShowsWithTheMusicMuted()

@@ -1,4 +1,4 @@
-// Jobs J37-J42, J49, J50: the card collection, the stage-setting scene (stage info, ranking, starting a
+// Jobs of the card collection, the stage-setting scene (stage info, ranking, starting a
 // stage, running out of action points, going back), the KPI log of dialog choices and the reminder
 // notifications, driven through the game's own scripts on GameObjects built as the scenes would hold them,
 // against the server stand-in.
@@ -82,7 +82,7 @@ public class JobsStageTests : IDisposable
 	}
 
 	[Fact]
-	public void J38_StageSettingShowsTheStagesRecordTipAndScoreTable()
+	public void StageSettingShowsTheStagesRecordTipAndScoreTable()
 	{
 		StageRow row = user.Stages[1];
 		row.Score = 450;
@@ -120,7 +120,7 @@ public class JobsStageTests : IDisposable
 	}
 
 	[Fact]
-	public void J42_BackButtonAndEscapeLeaveStageSettingForTheMapBelowIt()
+	public void BackButtonAndEscapeLeaveStageSettingForTheMapBelowIt()
 	{
 		LoadLevelHelper.PushLevel("HomeMenu");
 		Engine.Step();
@@ -142,7 +142,7 @@ public class JobsStageTests : IDisposable
 	}
 
 	[Fact]
-	public void J40_StartBowlingSpendsAnActionPointAndOpensTheBowlingScene()
+	public void StartBowlingSpendsAnActionPointAndOpensTheBowlingScene()
 	{
 		StageSettingManager manager = StageSetting();
 		ulong energy = user.Energy;
@@ -179,7 +179,7 @@ public class JobsStageTests : IDisposable
 	}
 
 	[Fact]
-	public void J41_OutOfActionPointsYesRefillsThemWithGems()
+	public void OutOfActionPointsYesRefillsThemWithGems()
 	{
 		StageSettingManager manager = StageSetting();
 		uint tuna = user.Tuna;
@@ -198,7 +198,7 @@ public class JobsStageTests : IDisposable
 	}
 
 	[Fact]
-	public void J41_OutOfActionPointsNoShowsTheAd()
+	public void OutOfActionPointsNoShowsTheAd()
 	{
 		StageSettingManager manager = StageSetting();
 		StartWithoutActionPoints(manager).OnClickNG();
@@ -215,7 +215,7 @@ public class JobsStageTests : IDisposable
 	}
 
 	[Fact]
-	public void J41_OutOfActionPointsAndGemsOffersTheShopAndLogsTheAnswer()
+	public void OutOfActionPointsAndGemsOffersTheShopAndLogsTheAnswer()
 	{
 		user.GoldTunaFree = 0;
 		StageSettingManager manager = StageSetting();
@@ -259,7 +259,7 @@ public class JobsStageTests : IDisposable
 	}
 
 	[Fact]
-	public void J39_TheRankingListsThePlayerAndTheFriendsByScoreAndARowGivesAFriendAnActionPoint()
+	public void TheRankingListsThePlayerAndTheFriendsByScoreAndARowGivesAFriendAnActionPoint()
 	{
 		HomeScene.Friends("1002", "1003", "1004");
 		User me = HomeScene.Login(server.Host, "1001");
@@ -295,7 +295,7 @@ public class JobsStageTests : IDisposable
 	// ---- Collection scene
 
 	[Fact]
-	public void J37_CollectionShowsOwnedCardsAndOpeningANewOneClearsItsBadge()
+	public void CollectionShowsOwnedCardsAndOpeningANewOneClearsItsBadge()
 	{
 		user.Cards[2] = 1;
 		user.Cards[3] = 1;
@@ -375,7 +375,7 @@ public class JobsStageTests : IDisposable
 	// ---- App-wide jobs
 
 	[Fact]
-	public void J49_DialogChoicesAreSentToTheServerAndThenDropped()
+	public void DialogChoicesAreSentToTheServerAndThenDropped()
 	{
 		KPIHelper.AddDialog("ReviewDialog", "Yes", "Home");
 		KPIHelper.AddDialog("ReviewDialog", "No", "Home");
@@ -389,7 +389,7 @@ public class JobsStageTests : IDisposable
 	}
 
 	[Fact]
-	public void J50_GoingToTheBackgroundSchedulesTheRemindersOnlyWhenEnabled()
+	public void GoingToTheBackgroundSchedulesTheRemindersOnlyWhenEnabled()
 	{
 		// An action point short of full: the "full again" reminder has a time.
 		user.Energy = user.EnergyMax - 1;

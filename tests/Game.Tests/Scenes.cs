@@ -430,7 +430,7 @@ public static class HomeScene
 		return home;
 	}
 
-	/// <summary>A logged-in player (tutorial seen) arriving on the home map: waits out its start-up chain (J11).</summary>
+	/// <summary>A logged-in player (tutorial seen) arriving on the home map: waits out its start-up chain.</summary>
 	public static HomeMenuManager Arrive(HomeMenuDialogManager ui)
 	{
 		UserData.Instance.tutorialHomeMenuFirstPlay = false;
