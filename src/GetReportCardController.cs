@@ -96,18 +96,12 @@ public class GetReportCardController : MonoBehaviour {
 						sList[i] = new PlayerRecordData.RecordStageList();
 						sList[i].StageId = MasterData.stages.details[i].level;
 						
-						// The bound is checked against responseCount, the next unread report entry.
-						if( responseCount >= response.ReportCard.Length ) {	// レポートカードにないのはスキップ
-							if(sList[i].StageId == 1) {
-								sList[i].Unlock = true;
-							}
-							continue;
-						}
 						// Report entries are consumed in order. The pointer only advances on an id
 						// match, so entries must come in the same stage order as the master data.
 						// For example, reports for stages 1 and 3 against master stages 1, 2, 3
 						// fill stage 1, leave stage 2 at defaults, then fill stage 3.
-						if( (int)response.ReportCard[responseCount].StageId == MasterData.stages.details[i].level ) {
+						// Once every report entry is read, the remaining stages keep their defaults.
+						if( responseCount < response.ReportCard.Length && (int)response.ReportCard[responseCount].StageId == MasterData.stages.details[i].level ) {	// レポートカードにないのはスキップ
 							sList[i].Score = (int)response.ReportCard[responseCount].Score;
 							sList[i].Achievement = response.ReportCard[responseCount].Achievement;
 							sList[i].Unlock = false;
