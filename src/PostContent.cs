@@ -94,11 +94,12 @@ public class PostContent : MonoBehaviour
     //表示ボタン押下
     public void OnClickContents()
     {
-        // This guard blocks double taps. It stays set until PlayEnd runs.
+        // This guard blocks double taps. It stays set until PlayEnd runs, so a tap during the
+        // escape animation returns before setting it.
         if (isPlaying_) return;
+        if (SingletonMonoBehaviour<HomeMenuDialogManager>.Instance.playingEscape) return;
         isPlaying_ = true;
 
-        if (SingletonMonoBehaviour<HomeMenuDialogManager>.Instance.playingEscape) return;
 
         TinyAudio.PlaySE(SEKettei);
 

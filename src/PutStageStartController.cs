@@ -142,14 +142,14 @@ public class PutStageStartController : MonoBehaviour
 					// UserData.
 					HeaderGem.Instance.UpdateGem();
 					HeaderCoin.Instance.UpdateCoin();
+					// ピンMAX
+					UserData.Instance.actionPointMax = (int)response.EnergyMax;
 					// ピン
 					UserData.Instance.userActionPoint.Value = (int)response.Energy;
 					// Energy is set before the recovery base time, which is derived from the
 					// server's change date and server date together with the same energy value.
 					UserData.Instance.userActionPoint.MakeRecoveryBaseDateTime(
 						response.EnergyChangeDate, response.ServerDate, (int)response.Energy);
-					// ピンMAX
-					UserData.Instance.actionPointMax = (int)response.EnergyMax;
 
 					stageStartResponse = new StageStartResponse();
 					stageStartResponse.card1 = (response.Card1 != 0);

@@ -228,6 +228,9 @@ public class TitleManager : MonoBehaviour
         OnAlphaPanel(false, true);
         startButton.collider.enabled = true;
         facebookButton.collider.enabled = true;
+
+        // A failed login during Start ends the chain through Error, whose OK clears isPlaying_.
+        if (!FacebookController.Instance.facebookLoginStatus && clickStartButtonFlag_) Error();
     }
 
     public void OnClickStart()
@@ -292,18 +295,17 @@ public class TitleManager : MonoBehaviour
         userCreate_ = true;
 
         Guid g = Guid.NewGuid();
-        UserData.Instance.platformId = g.ToString();
-
         Guid i = Guid.NewGuid();
-        UserData.Instance.uuId = i.ToString();
 
-        postEntryController.RequestPostEntry(UserData.Instance.platformId, UserData.Instance.uuId, CreateUserDataComplete, Error, Maintenance, ApplicationUpdate);
+        postEntryController.RequestPostEntry(g.ToString(), i.ToString(), () => CreateUserDataComplete(g.ToString(), i.ToString()), Error, Maintenance, ApplicationUpdate);
     }
 
-    void CreateUserDataComplete()
+    void CreateUserDataComplete(string platformId, string uuId)
     {
-        // The ids are persisted only after the server has accepted the entry. A failed entry
-        // therefore leaves nothing saved, and the next start registers again.
+        // The ids are kept and persisted only after the server has accepted the entry. A failed
+        // entry therefore leaves none behind, and the retry or the next start registers again.
+        UserData.Instance.platformId = platformId;
+        UserData.Instance.uuId = uuId;
         SaveData.SaveId();
         GameStart();
     }

@@ -721,8 +721,9 @@ public class UserData
     {
         money                                   = (int)response.CatCoin;                                                // キャッツカリカリ
 
-        // The Value setter compares against actionPointMax, which still holds the previous
-        // import's value (0 on the first import) until the assignment below.
+        // Set before Value, whose setter compares against it.
+        actionPointMax                           = (int)response.EnergyMax;
+
         userActionPoint.Value                    = (int)response.Energy;                                                 // AP
 
         userActionPoint.MakeRecoveryBaseDateTime(response.EnergyChangeDate, response.ServerDate, (int)response.Energy);
@@ -730,8 +731,6 @@ public class UserData
         // Must be positive. Recalculate subtracts this interval in a loop until the remainder is
         // smaller.
         userActionPoint.RecoveryRequireSeconds   =  GameData.Instance.actionPointRecoveryRequireSeconds;
-
-        actionPointMax                           = (int)response.EnergyMax;
 
         gem                                     = (int)response.GoldTuna;                                               // ゴールデンツナ
 

@@ -153,6 +153,62 @@ public class JobsBootLoginTests : IDisposable
 		Assert.Equal (user.ApiKey, UserData.Instance.apiKey);
 	}
 	[Fact]
+	public void AFirstEntryThatFailsIsRegisteredAfreshWhenTheTitleReloads ()
+	{
+		TitleManager title = BuildTitle ();
+		Engine.Step ();
+		title.OnClickStart ();
+		// The store URL comes; the entry that follows finds the server gone.
+		Assert.True (Engine.RunUntil (() => GameData.Instance.linkStoreURL == server.Host.StoreUrl, 10f));
+		ServerStandIn.GameServerHost down = ServerStandIn.GameServerHost.Start (0);
+		down.Stop ();
+		Environment.SetEnvironmentVariable ("GAME_SERVER_URL", down.BaseUrl);
+		MenuCommonDialog dialog = null;
+		Assert.True (Engine.RunUntil (() => (dialog = title.uiRoot.GetComponentInChildren<MenuCommonDialog> ()) != null, 10f));
+		Assert.StartsWith ("[000000]通信接続に失敗したのにゃ", dialog.messageLabel.text);
+		Environment.SetEnvironmentVariable ("GAME_SERVER_URL", server.Host.BaseUrl);
+		Engine.Step (30);
+		dialog.OnClickOK ();
+		Assert.True (Engine.RunUntil (() => Engine.LoadedLevels.Count > 0, 10f));
+		Assert.Equal (new[] { "Login" }, Engine.LoadedLevels);
+
+		title = BuildTitle ();
+		Engine.Step ();
+		title.OnClickStart ();
+		Assert.True (Engine.RunUntil (() => Engine.LoadedLevels.Count > 1, 30f), string.Join ("\n", Engine.Logs));
+		Assert.Equal (new[] { "Login", "StoryLine" }, Engine.LoadedLevels);
+		ServerStandIn.User user = Assert.Single (server.Host.Users.Values);
+		Assert.Equal (user.Pid, UserData.Instance.platformId);
+	}
+
+	[Fact]
+	public void StartWhenTheFacebookSessionCannotBeRenewedShowsTheErrorAndOkReturnsToTheTitle ()
+	{
+		// An account on this device, and a Facebook session the SDK kept from the last run.
+		HomeScene.Login (server.Host);
+		SaveData.SaveId ();
+		HomeScene.Reset ();
+		SaveData.LoadAll ();
+		Environment.SetEnvironmentVariable ("FACEBOOK_USER", "1001");
+		FB.Login (null, null);
+		Environment.SetEnvironmentVariable ("FACEBOOK_USER", null);
+		TitleManager title = BuildTitle ();
+		Engine.Step ();
+		title.OnClickStart ();
+		// The log-in chain's first step starts the Facebook re-login; the session then lapses.
+		Assert.True (Engine.RunUntil (() => ConnectingIndicator.Instance.GetComponent<UIProgressBar> ().value == 0.125f, 10f));
+		FB.Logout ();
+		MenuCommonDialog dialog = null;
+		Assert.True (Engine.RunUntil (() => (dialog = title.uiRoot.GetComponentInChildren<MenuCommonDialog> ()) != null, 10f));
+		Assert.StartsWith ("[000000]通信接続に失敗したのにゃ", dialog.messageLabel.text);
+
+		Engine.Step (30);
+		dialog.OnClickOK ();
+		Assert.True (Engine.RunUntil (() => Engine.LoadedLevels.Count > 0, 10f));
+		Assert.Equal (new[] { "Login" }, Engine.LoadedLevels);
+	}
+
+	[Fact]
 	public void FacebookAtTheTitleCancelledLeavesTheButtonLoggedOut ()
 	{
 		TitleManager title = BuildTitle ();

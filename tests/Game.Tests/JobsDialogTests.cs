@@ -326,6 +326,10 @@ public class JobsDialogTests : IDisposable
 		PostContent present = Row(dialog, 1);
 		int actionPoints = UserData.Instance.userActionPoint.Value;
 
+		// A tap while the escape animation plays is ignored, and the row still takes the next.
+		dialogs.playingEscape = true;
+		present.OnClickContents();
+		dialogs.playingEscape = false;
 		present.OnClickContents();
 		Common("はじめてのプレゼント").OnClickOK();
 		Step(() => present == null);

@@ -58,6 +58,14 @@ public class UserDataTests : IDisposable
 		Assert.Equal(1, data.message.allCount);
 		Assert.Equal(1, data.message.unreadCount);
 		Assert.Equal(6, data.actionPointMax);
+
+		// A raised maximum is known before the points: 6 of 8 leaves the running countdown.
+		user.EnergyMax = 8;
+		data.userActionPoint.RecoveryRemainSeconds = 600;
+		done = false;
+		controller.RequestGetUserData(() => done = true);
+		Assert.True(Engine.RunUntil(() => done));
+		Assert.Equal(600, data.userActionPoint.RecoveryRemainSeconds);
 		HomeScene.NoErrors();
 	}
 
