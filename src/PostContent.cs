@@ -100,7 +100,6 @@ public class PostContent : MonoBehaviour
         if (SingletonMonoBehaviour<HomeMenuDialogManager>.Instance.playingEscape) return;
         isPlaying_ = true;
 
-
         TinyAudio.PlaySE(SEKettei);
 
         if (OnCollider != null) 

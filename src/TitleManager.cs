@@ -294,10 +294,10 @@ public class TitleManager : MonoBehaviour
         // Marks a fresh account so GoHome opens the story scene instead of the home menu.
         userCreate_ = true;
 
-        Guid g = Guid.NewGuid();
-        Guid i = Guid.NewGuid();
+        string platformId = Guid.NewGuid().ToString();
+        string uuId = Guid.NewGuid().ToString();
 
-        postEntryController.RequestPostEntry(g.ToString(), i.ToString(), () => CreateUserDataComplete(g.ToString(), i.ToString()), Error, Maintenance, ApplicationUpdate);
+        postEntryController.RequestPostEntry(platformId, uuId, () => CreateUserDataComplete(platformId, uuId), Error, Maintenance, ApplicationUpdate);
     }
 
     void CreateUserDataComplete(string platformId, string uuId)

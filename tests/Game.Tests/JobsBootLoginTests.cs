@@ -163,14 +163,8 @@ public class JobsBootLoginTests : IDisposable
 		ServerStandIn.GameServerHost down = ServerStandIn.GameServerHost.Start (0);
 		down.Stop ();
 		Environment.SetEnvironmentVariable ("GAME_SERVER_URL", down.BaseUrl);
-		MenuCommonDialog dialog = null;
-		Assert.True (Engine.RunUntil (() => (dialog = title.uiRoot.GetComponentInChildren<MenuCommonDialog> ()) != null, 10f));
-		Assert.StartsWith ("[000000]通信接続に失敗したのにゃ", dialog.messageLabel.text);
+		ConfirmTheErrorBackToTheTitle (title);
 		Environment.SetEnvironmentVariable ("GAME_SERVER_URL", server.Host.BaseUrl);
-		Engine.Step (30);
-		dialog.OnClickOK ();
-		Assert.True (Engine.RunUntil (() => Engine.LoadedLevels.Count > 0, 10f));
-		Assert.Equal (new[] { "Login" }, Engine.LoadedLevels);
 
 		title = BuildTitle ();
 		Engine.Step ();
@@ -198,10 +192,15 @@ public class JobsBootLoginTests : IDisposable
 		// The log-in chain's first step starts the Facebook re-login; the session then lapses.
 		Assert.True (Engine.RunUntil (() => ConnectingIndicator.Instance.GetComponent<UIProgressBar> ().value == 0.125f, 10f));
 		FB.Logout ();
+		ConfirmTheErrorBackToTheTitle (title);
+	}
+
+	/// The title's connection error: its OK (the BackTitle retry) reloads the Login scene.
+	static void ConfirmTheErrorBackToTheTitle (TitleManager title)
+	{
 		MenuCommonDialog dialog = null;
 		Assert.True (Engine.RunUntil (() => (dialog = title.uiRoot.GetComponentInChildren<MenuCommonDialog> ()) != null, 10f));
 		Assert.StartsWith ("[000000]通信接続に失敗したのにゃ", dialog.messageLabel.text);
-
 		Engine.Step (30);
 		dialog.OnClickOK ();
 		Assert.True (Engine.RunUntil (() => Engine.LoadedLevels.Count > 0, 10f));
